@@ -1,0 +1,45 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// A camera state to run the bosses final animation and zoom.
+/// </summary>
+public class CameraState_EndGamePlunge : CameraState
+{
+    private Animation _Animation;
+    public AnimationClip Clip;
+
+    public float ZoomAmount;
+
+    public override void Awake()
+    {
+        _Animation = GetComponent<Animation>();
+        base.Awake();
+    }
+
+    public override void OnStateEnter()
+    {
+        ChangeZoom(ZoomAmount);
+        StartCoroutine(PlayAnimatedCameraSequence());
+    }
+
+    public override void OnStateExit()
+    {
+        base.OnStateExit();
+        StopCoroutine(PlayAnimatedCameraSequence());
+        Camera.transform.localPosition = Vector3.zero;
+    }
+
+    public IEnumerator PlayAnimatedCameraSequence()
+    {
+        _Animation.clip = Clip;
+        _Animation.Play();
+        yield return new WaitForSeconds(Clip.length);
+    }
+
+    public override void StateUpdate()
+    {
+        TrackPosition(GameInfo.Player.CameraFocusPosition);
+        base.StateUpdate();
+    }
+}

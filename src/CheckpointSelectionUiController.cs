@@ -1,0 +1,7 @@
+/// <summary>
+/// Singleton UI controller for the checkpoint selection screen.
+/// </summary>
+public class CheckpointSelectionUiController : UiController<CheckpointSelectionUiController>
+{
+
+}

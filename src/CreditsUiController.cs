@@ -1,0 +1,7 @@
+/// <summary>
+/// Singleton UI controller for the credits screen.
+/// </summary>
+public class CreditsUiController : UiController<CreditsUiController>
+{
+
+}

@@ -1,0 +1,7 @@
+public class CursedActorStatus : ActorStatus
+{
+    protected override EffectFactory.Effect GetIdleStatusEffect()
+    {
+        return Singleton<EffectFactory>.Instance.CurseIdleEffect;
+    }
+}

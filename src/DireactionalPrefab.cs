@@ -1,0 +1,10 @@
+using Malee.List;
+using UnityEngine;
+
+
+[System.Serializable]
+public class DireactionalPrefab
+{
+    public Direction Direction;
+    public GameObject Prefab;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class ExitSeedInfo
+{
+    public ExitType ExitType;
+    public CellBlockType CellBlockTarget;
+}

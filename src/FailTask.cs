@@ -1,0 +1,13 @@
+/*
+ * Leaf task that fails on every Execute, for branches that must fail.
+ */
+using UnityEngine;
+
+
+public class FailTask : Task
+{
+    public override TaskResult Execute()
+    {
+        return TaskResult.fail;
+    }
+}

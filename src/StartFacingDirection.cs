@@ -1,0 +1,18 @@
+using Assets.Scripts.Actors.Enemies;
+using UnityEngine;
+
+public class StartFacingDirection : MonoBehaviour
+{
+    public Direction Direction;
+
+    private void Start()
+    {
+        var actorAnimationController = GetComponent<ActorAnimationController>();
+        if (actorAnimationController != null)
+        {
+            actorAnimationController.SetDirection(this.Direction);
+        }
+
+        Destroy(this);
+    }
+}

@@ -1,0 +1,47 @@
+using System.Linq;
+using Assets.Scripts.Actors.Player;
+using Assets.Scripts.Actors.Player.MoveEvaluators;
+using UnityEngine;
+
+public class StatusTrap : Trap
+{
+    public StatusTrapTypes GasStatusType;
+    public int StatusDuration = 3;
+    public EffectFactory.Effect TriggerEffect;
+
+    public override bool ShouldStopPlayerSlide(IGridActor actor) {
+        if (actor.ShouldIgnoreGroundBaseTraps())
+            return false;
+        return StateCtrl.State == TrapState.activated;
+    }
+
+    void Start() {
+        Singleton<TurnController>.Instance.OnNewTurnEvent += this.OnNewTurnEvent;
+    }
+
+    void OnNewTurnEvent(int turnNumber) {
+        if (StateCtrl.State == TrapState.activated && OccupiedActors.Any()){
+            if (OccupiedActors.Any(a => !a.CanBeEffectedByStatuses || a.ShouldIgnoreGroundBaseTraps() ||  a.ShouldIgnoreTrapEffect(null)  ) ) {
+                return;
+            }
+            ApplyStatus();
+        }
+    }
+
+    protected override void activated_Enter(){
+    }
+
+    protected override void deactivated_Enter(){
+    }
+    private void ApplyStatus() {
+        //Spawn effect on myself
+        TriggerEffect.Spawn(StandPosition);
+        
+        switch (GasStatusType) {
+            case StatusTrapTypes.Confused:
+            AudioHelper.PlaySfx(Sfx.GasSpray);
+            ActorStatusFactory.ApplyStatus<ConfusedActorStatus>(this, gameObject, StatusDurationType.Tile, StatusDuration);
+                break;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using Assets.Scripts.Tiles;
+using UnityEngine;
+
+[Serializable]
+public class SwitchTileData
+{
+    public bool Enabled = false;
+    public bool PlayerSpawn = false;
+    public bool EnemySpawn = false;
+
+    public string[] TrapTypes;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TeleportingStatus : ActorStatus
+{
+    public TileBase TeleportingTile;
+}

@@ -1,0 +1,15 @@
+public class WateredDownHealingPotionStatus : PotionStatus {
+    private float _HealPercentage = 0.5f;
+    
+    protected override void StartStatusEffect(){
+        base.StartStatusEffect();
+
+        int max = Actor.HealthCtrl.HealthPoints.max;
+
+        Actor.HealthCtrl.HealDamage(UnityEngine.Mathf.CeilToInt( max * _HealPercentage * PotencyMultiplier), this, playEffect: true);
+    }
+
+    protected override EffectFactory.Effect GetStartStatusEffect(){
+        return Singleton<EffectFactory>.Instance.Recovery_OnProc;
+	}
+}
