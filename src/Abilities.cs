@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Assets.Scripts.Actor;
 using UnityEngine;
 
 public class Abilities : MonoBehaviour

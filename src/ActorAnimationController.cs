@@ -49,6 +49,11 @@ public abstract class ActorAnimationController : MonoBehaviour {
     {
     }
 
+    public virtual Color GetColor()
+    {
+        return Color.white;
+    }
+
     public virtual void SetAlpha(float value)
     {
     }

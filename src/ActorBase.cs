@@ -1,32 +1,10 @@
 using System;
-using Assets.Scripts.Actor.Enemies.MuseumSection.BonusRoulette;
-using Assets.Scripts.Actor.Inventory;
-using Assets.Scripts.Actor.UI;
-using Assets.Scripts.UI.Animations;
-using Assets.Scripts.UI.LevelEditing;
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Actor;
-using Assets.Scripts.Actor.Enemies.Halloween.Shutterbug;
-using Assets.Scripts.Actor.Enemies.MuseumSection.DinoBones.Scripts;
-using Assets.Scripts.Actor.Enemies.MuseumSection.DinoBones_T_Rex;
-using Assets.Scripts.Actor.Enemies_LogCamp;
-using Assets.Scripts.Actor.Enemies_Rooftop.Reconstruction.Boss.SharkBoss;
-using Assets.Scripts.Actor.Enemies_Rooftop.Robot.Boss;
-using Assets.Scripts.Actor.Inventory.ItemsAndUnlockables.Common_Scripts.Kitty_Scripts;
-using Assets.Scripts.Actor.Player;
-using Assets.Scripts.Actor.Projectiles;
-using Assets.Scripts.Actor.Types;
-using Assets.Scripts.Data_Serialization_Files;
-using Assets.Scripts.Level_Management;
-using Assets.Scripts.Managers;
-using Assets.Scripts.SaveDataScripts;
-using Assets.Scripts.UI.Scripts.Tutorial.TutorialOverlayNotification;
 using Assets.Scripts.Utilites;
 using UnityEngine;
-using Assets.Scripts.Actor.ActorEvents;
 
 public abstract class ActorBase : MonoBehaviour, IGridActor, IInventoryHolder
 {
@@ -722,7 +700,7 @@ public abstract class ActorBase : MonoBehaviour, IGridActor, IInventoryHolder
 
     }
 
-    public virtual IEnumerator PeformMove(TileBase to, Direction direction, bool faceDirection, bool force = false)
+    public virtual IEnumerator PeformMove(TileBase to, Direction direction, bool faceDirection = true, bool force = false)
     {
         if (!force && !to.CanMoveInto(direction, true))
         {
@@ -751,7 +729,7 @@ public abstract class ActorBase : MonoBehaviour, IGridActor, IInventoryHolder
                 true));
     }
 
-    public virtual IEnumerator TeleportMove(TileBase to, Direction direction, bool faceDirection, bool force = false, bool resumeMovement = true, PortalController.TeleportTransitionStyle style = PortalController.TeleportTransitionStyle.normal)
+    public virtual IEnumerator TeleportMove(TileBase to, Direction direction = Direction.None, bool faceDirection = false, bool force = false, bool resumeMovement = true, PortalController.TeleportTransitionStyle style = PortalController.TeleportTransitionStyle.normal)
     {
         if (to == null || (!force && !to.CanMoveInto(direction, false, true)) && !IsDieing())
         {
@@ -796,7 +774,7 @@ public abstract class ActorBase : MonoBehaviour, IGridActor, IInventoryHolder
     public bool IsFalling;
     public bool ShouldHideTileStatus;
 
-    public void Enter(IOccupiable space, bool triggerEvents)
+    public void Enter(IOccupiable space, bool triggerEvents = true)
     {
         LeaveAll(triggerEvents);
         OccupiedSpaces.AddIfUnique(space);
@@ -810,7 +788,7 @@ public abstract class ActorBase : MonoBehaviour, IGridActor, IInventoryHolder
             OnActorEnteredTile(this, space);
     }
 
-    public void Enter(IEnumerable<IOccupiable> spaces, bool triggerEvents)
+    public void Enter(IEnumerable<IOccupiable> spaces, bool triggerEvents = true)
     {
         foreach(var space in spaces)
         {
@@ -818,7 +796,7 @@ public abstract class ActorBase : MonoBehaviour, IGridActor, IInventoryHolder
         }
     }
 	
-	public void LeaveAll(bool triggerEvents)
+	public void LeaveAll(bool triggerEvents = true)
     {
         var tilesCopy = new List<IOccupiable>(OccupiedSpaces);
         OccupiedSpaces.Clear();
@@ -830,7 +808,7 @@ public abstract class ActorBase : MonoBehaviour, IGridActor, IInventoryHolder
         }
     }
     
-    public virtual void Leave(IOccupiable tile, bool triggerEvents)
+    public virtual void Leave(IOccupiable tile, bool triggerEvents = true)
     {
         if (tile == null)
         {
@@ -852,7 +830,7 @@ public abstract class ActorBase : MonoBehaviour, IGridActor, IInventoryHolder
             OnActorLeaveTile(this, space);
     }
 
-    public void Leave(IEnumerable<IOccupiable> spaces, bool triggerEvents)
+    public void Leave(IEnumerable<IOccupiable> spaces, bool triggerEvents = true)
     {
         var tilesStillOccupying = new List<IOccupiable>(OccupiedSpaces);
 

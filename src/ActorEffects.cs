@@ -1,6 +1,4 @@
-using Assets.Scripts.ActorStateMachine.GridPlayerStates;
 using DG.Tweening;
-using Tarodev;
 using UnityEngine;
 
 [RequireComponent(typeof(GridActorController))]

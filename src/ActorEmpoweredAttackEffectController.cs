@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using BehaviorDesigner.Runtime.Tactical.Utility;
 using DG.Tweening;
-using DG.Tweening.Core.Easing;
-using Tarodev;
 using UnityEngine;
 
 public class ActorEmpoweredAttackEffectController : MonoBehaviour

@@ -1,4 +1,3 @@
-using Tarodev;
 using UnityEngine;
 
 public class ActorEmpoweredSlideVisualController : MonoBehaviour

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using DG.Tweening.Core;
-using Tarodev;
 using UnityEngine;
 
 public class ActorEnrageVisualController : MonoBehaviour

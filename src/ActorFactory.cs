@@ -59,7 +59,7 @@ public class ActorFactory : Singleton<ActorFactory>
         return player;
     }
 
-    public static ActorBase SpawnActor( EnemyTypeData actorData, IOccupiable space, bool tiggerEvents, bool force = false, Action<Transform> actorEntrance = null )
+    public static ActorBase SpawnActor( EnemyTypeData actorData, IOccupiable space, bool tiggerEvents = true, bool force = false, Action<Transform> actorEntrance = null )
     {
         if ( !actorData.Enabled )
         {

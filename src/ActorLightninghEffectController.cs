@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using Tarodev;
 using UnityEngine;
 
 public class ActorLightninghEffectController : MonoBehaviour

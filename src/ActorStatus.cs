@@ -211,10 +211,10 @@ public abstract class ActorStatus : MonoBehaviour
         var activeBuffData = new BuffController.ActiveBuff
         {
             Buff = new Buff(
-                 metaData: buffData
+                 metadata: buffData
                 ,description: buffData.Description
-                ,name: BuffName
-                ,reanimationText: string.Empty
+                ,source: BuffName
+                ,stackText: string.Empty
             ),
         };
 

@@ -7,7 +7,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using Assets.Scripts.BehaviorNodes;
-using Assets.Scripts.LifeCycle.Data;
 using Assets.Scripts.Utilites;
 using UnityEngine;
 
@@ -21,7 +20,7 @@ public class AvoidPlayerAction : ActionTask {
   System.Collections.Generic.List<TileBase> _Path;
   private TaskResult result;
 
-  public AvoidPlayerAction(ActorBase actor, NodeParameter<TileBase> target, int spacesToMove,
+  public AvoidPlayerAction(ActorBase actor, NodeParameter<TileBase> target, int spacesToMove = 1,
                            NodeParameter<int> movesLeft = null) {
     _Actor = actor;
     _Target = target;

@@ -444,7 +444,7 @@ public abstract class BlockBossController : MonoBehaviour, IGridActor
         yield return Fade(numberOfSteps, duration, true, true);
     }
 
-    public IEnumerator Fade(int numberOfSteps, float duration, bool fadeIn, bool allGraphicElements)
+    public IEnumerator Fade(int numberOfSteps, float duration, bool fadeIn = true, bool allGraphicElements = true)
     {
         float stepDuration = duration / numberOfSteps;
         float stepAmount = 1 / (float)numberOfSteps;

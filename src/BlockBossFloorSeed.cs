@@ -1,5 +1,4 @@
 using System.Collections;
-using Assets.Scripts.Maps;
 using UnityEngine;
 
 public class BlockBossFloorSeed : FloorSeed

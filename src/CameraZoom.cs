@@ -43,6 +43,28 @@ public class CameraZoom
         CameraStateController.Instance.OverrideZoom = false;
     }
 
+    public static void StartSlowDownEffect(SlowDownEffectData data)
+    {
+        lock (SlowDownLock)
+        {
+            GameInfo.StartChildCoroutine(PerformSlowDownEffect(data));
+        }
+    }
+
+    static IEnumerator PerformSlowDownEffect(SlowDownEffectData data)
+    {
+        float timeScale = 1f;
+        var timeScaleController = Singleton<TimeScaleController>.Instance;
+
+        yield return DOTween.To(() => timeScale, s => timeScaleController.AddTimeScale(data, timeScale = s), data.Amount, data.InDuration).SetEase(data.EaseIn).WaitForCompletion();
+
+        yield return new WaitForSecondsRealtime(data.holdDuration);
+
+        yield return DOTween.To(() => timeScale, s => timeScaleController.AddTimeScale(data, timeScale = s), 1f, data.OutDuration).SetEase(data.EaseOut).WaitForCompletion();
+
+        timeScaleController.RemoveTimeScale(data);
+    }
+
     public static void ZoomIn()
     {
         // A smaller orthographic size zooms in; the offset is recorded even while the override is

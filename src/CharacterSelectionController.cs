@@ -1,11 +1,9 @@
 using DG.Tweening;
-using Malee.List;
 using MonsterLove.StateMachine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Utilities;
 
 public class CharacterSelectionController : Singleton<CharacterSelectionController>
 {

@@ -2,10 +2,8 @@ using DG.Tweening;
 using MonsterLove.StateMachine;
 using System.Collections;
 using System.Collections.Generic;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Utilities;
 
 public class CharacterSelector : MonoBehaviour{
     /// How much to move the selector for the idle bounce.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Assets.Scripts.Actors.Enemies;
-using Assets.Scripts.Actors.Player;
 using Assets.Scripts.Utilites;
 
 public class ComboTracker : Singleton<ComboTracker>

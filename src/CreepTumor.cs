@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using Assets.Scripts.Utilites.TileStatuses;
-using Assets.Scripts.Utilites.TileStatuses.NonGridActorDependent;
 using MonsterLove.StateMachine;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using DG.Tweening;
 using Assets.Scripts.Utilites;
-using Newtonsoft.Json.Schema;
 
 public class DarkFlameScatterAbility : ThrowProjectile
 {

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using Utilities;
 
 public class DifficultyController : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using Malee.List;
 using UnityEngine;
 
 

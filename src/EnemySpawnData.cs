@@ -1,10 +1,8 @@
-using Malee.List;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Utilities;
 using Random = UnityEngine.Random;
 
 public class EnemySpawnData : Singleton<EnemySpawnData>

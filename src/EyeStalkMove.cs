@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Actors.Player;
 using Assets.Scripts.Utilites;
 using DG.Tweening;
 using UnityEngine;

@@ -12,7 +12,7 @@ public class FaceTowardsTarget : ActionTask {
   NodeParameter<IGridActor> _Target;
   NodeParameter<Direction> _OutDirection;
 
-  public FaceTowardsTarget(IGridActor actor, NodeParameter<IGridActor> target, NodeParameter<Direction> outDirection) {
+  public FaceTowardsTarget(IGridActor actor, NodeParameter<IGridActor> target, NodeParameter<Direction> outDirection = null) {
     _Actor = actor;
     _Target = target;
     _OutDirection = outDirection;

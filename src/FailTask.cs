@@ -2,6 +2,7 @@
  * Leaf task that fails on every Execute, for branches that must fail.
  */
 using UnityEngine;
+using Assets.Scripts.BehaviorNodes;
 
 
 public class FailTask : Task

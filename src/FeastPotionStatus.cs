@@ -3,6 +3,7 @@
  * starts, with counts scaled by potency and each spawn delayed 0.2 seconds more than the last.
  */
 using System.Linq;
+using Assets.Scripts.Utilites;
 
 public class FeastPotionStatus : PotionStatus
 {

@@ -75,6 +75,14 @@ public class FloorInfo : MonoBehaviour
         transform.position = p;
     }
 
+    public IOccupiable[] GetSpacesWithTag(string tag) {
+        return Grid.GetSpacesWithTag(tag);
+    }
+
+    public IOccupiable GetSpaceByTag(string tag) {
+        return GetSpacesWithTag(tag).FirstOrDefault();
+    }
+
     public Vector3 GetCameraFocusTarget() {
         return transform.position + CameraOffset;
     }

@@ -16,7 +16,7 @@ public class FloorPortalTileStatus : TileStatus {
 
 		base.OnActorEnteredTile(actor, tile);
 
-		((GridPlayerController)(actor)).AbortSlide(playActorBumpFeedback: true, forcedNoFloorBump: true);
+		((GridPlayerController)(actor)).AbortSlide();
 		Singleton<MasterGameStateController>.Instance.TeleportToFloor(FloorPairing);
 	}
 

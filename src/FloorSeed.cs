@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Extensions;
-using Assets.Scripts.Maps;
 using UnityEngine;
 
 [RequireComponent(typeof(Grid))]

@@ -1,7 +1,5 @@
 using System.Collections;
-using doorOS;
 using Newtonsoft.Json.Linq;
-using player.Weapon;
 using UnityEngine;
 
 public class FloorTransition : MonoBehaviour

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using tk2dRuntime.TileMap;
 using UnityEngine;
 using Color = UnityEngine.Color;
 

@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Actors.Player;
 using Assets.Scripts.Utilites;
 using UnityEngine;
 

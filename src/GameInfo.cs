@@ -5,7 +5,6 @@ using System.Diagnostics;
 using UnityEngine;
 
 using Debug = UnityEngine.Debug;
-using Utilities;
 using Random = System.Random;
 
 public class GameInfo : Singleton<GameInfo>

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public delegate void OnActorKilledEventHandler(GridActorController actor);
+public delegate void OnActorKilledEventHandler(IGridActor actor);
 
 public abstract class GridActorController : ActorBase
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Utilites.TileStatuses;
-using Assets.Scripts.Utilites.TileStatuses.NonGridActorDependent;
 using DG.Tweening;
 using UnityEngine;
 

@@ -1,10 +1,3 @@
-using Assets.Scripts.Books;
-using Assets.Scripts.Grid.Conditionals;
-using Assets.Scripts.Grid.Environment.ActorStatus;
-using Assets.Scripts.Grid.Environment.Traps;
-using Assets.Scripts.Grid.Projectiles;
-using Assets.Scripts.Grid.TileStatus;
-using Assets.Scripts.StatsColleciton;
 using DG.Tweening;
 using MonsterLove.StateMachine;
 using Newtonsoft.Json;
@@ -13,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Utilites;
-using Statuses.PlayerStatus;
 using UnityEngine;
 
 public class GridPlayerController : GridActorController

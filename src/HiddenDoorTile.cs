@@ -1,5 +1,4 @@
 using System.Collections;
-using Assets.Scripts.Actors.Player;
 using DG.Tweening;
 using UnityEngine;
 

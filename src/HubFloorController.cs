@@ -1,9 +1,6 @@
 using System.Collections;
 using Newtonsoft.Json.Linq;
-using player.Weapon;
 using UnityEngine;
-using notifications;
-using player;
 
 public class HubFloorController : MonoBehaviour
 {

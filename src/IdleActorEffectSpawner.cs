@@ -6,7 +6,7 @@
  */
 using System.Collections;
 using System.Collections.Generic;
-using EffectFactory;
+using static EffectFactory;
 using UnityEngine;
 
 public class IdleActorEffectSpawner : ActorEventListenerParticleTrigger

@@ -11,7 +11,7 @@ public class InLane : Conditional {
     #endregion
 
     #region Constructors
-    public InLane(NodeParameter<IOccupiable> orgin, NodeParameter<IOccupiable> target,int range , bool ignoreGaps)
+    public InLane(NodeParameter<IOccupiable> orgin, NodeParameter<IOccupiable> target,int range = 100, bool ignoreGaps = false)
     {
         this._OriginTile = orgin;
         this._TargetTile = target;

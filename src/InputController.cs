@@ -122,7 +122,7 @@ public class InputController : Singleton<InputController>
         return device.AnyButton || device.Direction.Value != Vector2.zero;
     }
 #region Slide Input Detection
-    public static Direction GetSlideInputDirection(int deviceIndex) {
+    public static Direction GetSlideInputDirection(int deviceIndex = 0) {
         return Singleton<InputController>.Instance.GetSlideInputDirection(InputController.GetInputDevice(deviceIndex));
     }
 
@@ -264,7 +264,7 @@ public class InputController : Singleton<InputController>
         return InputManager.Devices[deviceIndex];
     }
 
-    public static Vector3 GetInputDirection(int deviceIndex) {
+    public static Vector3 GetInputDirection(int deviceIndex = 0) {
         return GetInputDirection(GetInputDevice(deviceIndex));
     }
 
@@ -331,7 +331,7 @@ public class InputController : Singleton<InputController>
         return device.Action2;
     }
 
-	public static bool GetSlideActivate(int deviceIndex) {
+	public static bool GetSlideActivate(int deviceIndex = 0) {
 		return GetSlideActivate(GetInputDevice(deviceIndex));
 	}
 	public static bool GetSlideActivate(InputDevice device) {
@@ -339,7 +339,7 @@ public class InputController : Singleton<InputController>
 		return device.RightTrigger || device.LeftTrigger;
 	}
 
-    public static bool GetDrinkPotion(int deviceIndex) {
+    public static bool GetDrinkPotion(int deviceIndex = 0) {
         return Input.GetKeyDown(KeyCode.Space) || GetDrinkPotion(InputController.GetInputDevice(deviceIndex));
     }
     public static bool GetDrinkPotion(InputDevice device) {

@@ -19,7 +19,7 @@ public class IsActorInRange : Conditional
 
     public override bool CheckCondition()
     {
-        int distance = ((TileBase)_Source.DominateSpace).GetDistance((TileBase)_Target.Value.DominateSpace);
+        float distance = ((TileBase)_Source.DominateSpace).GetDistance((TileBase)_Target.Value.DominateSpace);
 
         // With a range of 2, a target at distance 2 passes and one at distance 3 fails.
         return distance <= _Range;

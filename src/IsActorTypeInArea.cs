@@ -2,7 +2,6 @@
  * True when any space on the floor that carries the parameter's tag holds an actor of type T. The
  * tag is read when the condition is evaluated.
  */
-using Assets.Scripts.WorldGeneration;
 using UnityEngine;
 using System.Linq;
 

@@ -1,7 +1,6 @@
 /*
  * True when there is no tile one step ahead in the enemy's facing lane.
  */
-using Assets.Scripts.FloorStateManagement.StateMachine;
 using UnityEngine;
 
 public class IsFacingWall : Conditional

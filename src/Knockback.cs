@@ -2,7 +2,6 @@ using System.Collections;
 using DG.Tweening;
 using UnityEngine;
 using Assets.Scripts.BehaviorNodes;
-using Assets.Scripts.StatusEffects;
 using System.Collections.Generic;
 
 public class Knockback :ActionTask
@@ -32,7 +31,7 @@ public class Knockback :ActionTask
 
     IEnumerator PerformKnockback()
     {
-        List<TileBase> tiles = _Actor.DominateSpace.Trace(_Direction.Value, true, _Distance.Value).HitSpaces;
+        TileBase[] tiles = _Actor.DominateSpace.Trace(_Direction.Value, true, _Distance.Value).HitSpaces;
         foreach (var tile in tiles)
         {
             if (tile.CanMoveInto(_Direction.Value, true, false))

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Linq;
-using Assets.Scripts.Actors.Player;
-using Datatypes;
+using static Datatypes;
 using MonsterLove.StateMachine;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using BehaviourTrees;
 using UnityEngine;
 
 public class LichBossAbility : BossAbility

@@ -5,9 +5,6 @@
  using Assets.Scripts.BehaviorNodes;
  using DG.Tweening;
  using MonsterLove.StateMachine;
- using Rentadex.DebugTools;
- using Rentadex.Legacy;
- using Rentadex.Legacy.Data;
  using Spine.Unity;
  using UnityEngine;
  using static Datatypes;
@@ -41,7 +38,7 @@
      #region Positional Data
      public enum LichPosition
      {
-         None, FarLeft, Left, Right, FarRight
+         None, FarLeft, Left, Center, Right, FarRight
      }
 
      [Header("Positional Data")]
@@ -611,7 +608,7 @@
 
          yield return new WaitForSeconds(TotalIntroTime);
 
-         AudioHelper.PlaySfx(Sfx.Lich_Laugh.PickRandom(),1,1.2f);
+         AudioHelper.PlaySfx(Sfx.Lich_Laugh.PickRandom(),false,1,1.2f);
          AnimationCtrl.SetTrigger("Laugh");
          SpawnHealthBar();
 

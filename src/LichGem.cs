@@ -1,4 +1,3 @@
-using Assets.Scripts.Infastructure.Audio;
 using Assets.Scripts.Utilites;
 using DG.Tweening;
 using MonsterLove.StateMachine;

@@ -1,7 +1,5 @@
-using Assets.Scripts.Constraints;
 using Assets.Scripts.Utilites;
 using DG.Tweening;
-using GameC;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -259,7 +257,7 @@ public class LichGemController : MonoBehaviour
         yield return StasisBeamEffect.PlayZap(LichCrystal.transform, target, duration);
     }
 
-    public IEnumerator endStasisGrab(float gemRecallTime)
+    public IEnumerator endStasisGrab(float gemRecallTime = 1f)
     {
         StopCastingGems();
         foreach (var gem in Gems)

@@ -74,7 +74,7 @@ public class LichGrabTransitionAbility : LichBossAbility
     {
         AnimationCtrl.SetBool(GrabAnimationBool, true);
         AnimationCtrl.SetBool("GemGrab", true);
-        StartCoroutine(GemCtrl.StartStasisGrab(player.transform, gemStatisGrabOffset: GemStatisGrabOffset));
+        StartCoroutine(GemCtrl.StartStasisGrab(player.transform, 1f, GemStatisGrabOffset));
 
         yield return new WaitForSeconds(1f);
         
@@ -103,7 +103,7 @@ public class LichGrabTransitionAbility : LichBossAbility
         yield return new WaitForSeconds(.25f);
             
         StartCoroutine(GemCtrl.endStasisGrab());
-        StartCoroutine(GemCtrl.CrystalZap(player.transform, gemStatisGrabOffset: GemStatisGrabOffset));
+        StartCoroutine(GemCtrl.CrystalZap(player.transform, GemStatisGrabOffset, .1f));
             
         yield return new WaitForSeconds(.1f);
             

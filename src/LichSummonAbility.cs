@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Utilites;
-using BehaviourTrees;
 using UnityEngine;
 
 public class LichSummonAbility : LichBossAbility

@@ -1,5 +1,3 @@
-using Effects;
-using GameC;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Rendering;

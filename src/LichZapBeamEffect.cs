@@ -1,4 +1,3 @@
-using Effects;
 using System.Collections.Generic;
 using UnityEngine;
 

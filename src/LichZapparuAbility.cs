@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.Utilites;
-using BehaviourTrees;
 using UnityEngine;
 using System.Linq;
 

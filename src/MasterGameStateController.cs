@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using RalleZa.Audio;
 using MonsterLove.StateMachine;
 using localization.scriptableObjects;
 using System.Linq;
@@ -793,7 +792,7 @@ public class MasterGameStateController : Singleton<MasterGameStateController>
         StateMachine.ChangeState(GameStates.DepositingPerk);
     }
 
-    public void StopDepositingPerk(PerkData selectedPerk)
+    public void StopDepositingPerk(PerkData selectedPerk = null)
     {
         Singleton<PerkStore>.Instance.Deposit(selectedPerk);
         OnPerkDepositingStopped?.Invoke(selectedPerk);
@@ -812,7 +811,7 @@ public class MasterGameStateController : Singleton<MasterGameStateController>
         StateMachine.ChangeState(GameStates.WithdrawingPerk);
     }
 
-    public void StopWithdrawingPerk(PerkData selectedPerk)
+    public void StopWithdrawingPerk(PerkData selectedPerk = null)
     {
         if (selectedPerk != null)
         {

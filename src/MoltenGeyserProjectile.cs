@@ -3,6 +3,7 @@ using System.Linq;
 using Assets.Scripts.Utilites;
 using UnityEngine;
 using Random = UnityEngine.Random;
+using Assets.Scripts.Actors.Projctiles;
 
 public class MoltenGeyserProjectile : Projectile
 { 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.BehaviorNodes;
 using Assets.Scripts.Utilites;
-using Assets.Scripts.StatusEffects;
 
 public class MoveAlongPath : ActionTask {
     private readonly ActorBase _Actor;

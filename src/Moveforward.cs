@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.BehaviorNodes;
-using Assets.Scripts.StatusEffects;
 using UnityEngine;
 public class Moveforward : ActionTask {
     private TaskResult result;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using system.coroutinepool;
 using UnityEngine;
 
 public class MovementExecutionPool : Singleton<MovementExecutionPool> {

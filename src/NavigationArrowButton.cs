@@ -29,6 +29,11 @@ public class NavigationArrowButton : Module
         _OnActivationAction = onActivateAction;
     }
 
+    public void SetPosition(Vector2 position)
+    {
+        rectTransform.anchoredPosition = position;
+    }
+
     public void Press()
     {
         _AnimationController.SetTrigger("pressed");

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Extensions;
-using Assets.Scripts.Maps;
 using UnityEngine;
 
 public class NormalFloorSeed : FloorSeed

@@ -1,6 +1,3 @@
-using Assets.Scripts.Maps.Dodads;
-using Assets.Scripts.Maps.Grid;
-using Assets.Scripts.Seeding.AssetFactories;
 using MonsterLove.StateMachine;
 using UnityEngine;
 

@@ -8,14 +8,13 @@ using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
 using System.Linq;
-using NotificationData = NotificationController.NotificationData;
 
 public class NotificationItemModule : MonoBehaviour
 {
     public NotificationController.NotifcationType Type;
     public float ShinkExpandTime = 0.25f;
 
-    protected NotificationData _NotificationData;
+    protected NotificationController.NotificationData _NotificationData;
 
     private bool _Dismissing = false;
 
@@ -34,7 +33,7 @@ public class NotificationItemModule : MonoBehaviour
             DismissNotification();
     }
 
-    public virtual void SetupNotification(NotificationData notificationData)
+    public virtual void SetupNotification(NotificationController.NotificationData notificationData)
     {
         _NotificationData = notificationData;
         ResizeContent();

@@ -8,10 +8,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.ActorStatus;
-using Assets.Scripts.BossLogic.TaskTree;
-using Assets.Scripts.BossLogic.TaskTree.TaskTypes;
-using Assets.Scripts.Grid;
 using Assets.Scripts.Utilites;
 using UnityEngine;
 

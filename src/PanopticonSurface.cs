@@ -5,8 +5,6 @@
  * and finally marks those tiles as occupied by the boss.
  */
 using System.Collections.Generic;
-using Assets.Scripts.BossLogic.TaskTree;
-using Assets.Scripts.BossLogic.TaskTree.TaskTypes;
 
 public class PanopticonSurface : BossAbility
 {

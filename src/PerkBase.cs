@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Given the "Roguelike" genre, this is used to represent a variety of character

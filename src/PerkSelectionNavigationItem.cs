@@ -9,7 +9,7 @@ public class PerkSelectionNavigationItem : NavigationBarItem<PerkData>
 {
     public PerkUiSetter Setter;
 
-    public override void Initialize(PerkData data, bool selectable)
+    public override void Initialize(PerkData data, bool selectable = false)
     {
         base.Initialize(data, selectable);
         Setter.Init(data);

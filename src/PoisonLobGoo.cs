@@ -10,8 +10,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.ActorStatus;
-using Assets.Scripts.BossLogic.TaskTree;
 using Assets.Scripts.Utilites;
 using MonsterLove.StateMachine;
 using UnityEngine;

@@ -5,7 +5,7 @@
  * Rigidbody kinematic so it stays put until activated, and AutoPlay starts the sequence on Start.
  */
 using System.Collections;
-using EffectFactory;
+using static EffectFactory;
 using UnityEngine;
 
 public class PopOffEffect : MonoBehaviour

@@ -131,7 +131,7 @@ public class PotionStore : Singleton<PotionStore>
         //Drop any potion if they already had one
         if (HeldPotion != null)
         {
-            DropPotionSequence(GameInfo.Player.LastSpace, HeldPotion).Play();
+            DropPotionSequence((TileBase)GameInfo.Player.LastSpace, HeldPotion).Play();
             HeldPotion = null;
         }
         HeldPotion = potion.Type.GetAsset();

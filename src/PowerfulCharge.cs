@@ -10,7 +10,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.ActorStatus;
 using Assets.Scripts.Utilites;
 using DG.Tweening;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Assets.Scripts.Maps.Grid;
 using MonsterLove.StateMachine;
 using System.Collections;
 using System.Collections.Generic;

@@ -11,7 +11,7 @@ public class RasputinsRemedyPerk : PerkBase
 
     public override bool OnPotionDrank(PotionData potion)
     {
-        if (potion.Category == PotionType.Buff)
+        if (potion.Category == PotionCategory.Negative)
         {
             Singleton<EffectFactory>.Instance.Potion_Empowered_Proc.Spawn(PlayerCenterOfMass).AttachTo(PlayerGo).SetColor(potion.Tint);
             ProcPerkName();

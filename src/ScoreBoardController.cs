@@ -10,13 +10,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using _BoardGame.Factory;
 using _DataPersistance.Plunge.Online;
 using _ServerCom;
 using Newtonsoft.Json.Linq;
-using _DataPersistance.StreakStat;
-using Assets.Scripts.EventBus;
-using Assets.Scripts._BoardGame.Factory;
+using static _DataPersistance.StreakStat;
 using UnityEngine;
 
 public class ScoreBoardController : Singleton<ScoreBoardController>

@@ -13,6 +13,11 @@ public class ScrollingCombatText : MonoBehaviour {
     public Ease MoveEase;
     public float FadeDuration = .2f;
     
+    public static void Spawn(Vector3 position, string text, float duration)
+    {
+        Spawn(position, text, duration, Color.white);
+    }
+
     public static void Spawn(Vector3 position, string text, float duration, Color color, Ease moveEase = Ease.OutBack)
     {        
         if (!Singleton<DebugController>.Instance.ShowUi)

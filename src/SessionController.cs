@@ -22,8 +22,8 @@ public class SessionController : Singleton<SessionController>
         public string Message;
     }
     
-    public List<Progress<SessionStat>> Sessions = new List<Progress<SessionStat>>();
-    public Progress<SessionStat> CurrentSession;
+    public List<_DataPersistance.Progress<SessionStat>> Sessions = new List<_DataPersistance.Progress<SessionStat>>();
+    public _DataPersistance.Progress<SessionStat> CurrentSession;
     public float PlayTime = 0;
 
     public string LogOutputPath;
@@ -47,7 +47,7 @@ public class SessionController : Singleton<SessionController>
     public void StartNewSession()
     {
         PlayTime = 0;
-        CurrentSession = new Progress<SessionStat>();
+        CurrentSession = new _DataPersistance.Progress<SessionStat>();
         Sessions.Add(CurrentSession);
     }
     
@@ -61,7 +61,7 @@ public class SessionController : Singleton<SessionController>
         }
     }
 
-    private JArray ToLog(Progress<SessionStat> session)
+    private JArray ToLog(_DataPersistance.Progress<SessionStat> session)
     {
         List<LogEntry> logs = new List<LogEntry>();
         // Stats from every group are merged here, and the OrderBy below puts them back in time

@@ -2,6 +2,8 @@
  * Base for session events; each stamps local time on construction.
  */
 using System;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 public abstract class SessionStat : IJsonSerializeable
 {
@@ -12,5 +14,15 @@ public abstract class SessionStat : IJsonSerializeable
     public SessionStat()
     {
         TimeStamp = DateTime.Now;
+    }
+
+    public virtual JObject ToJObject()
+    {
+        return JObject.FromObject(this);
+    }
+
+    public virtual void PopulateFromJObject(JToken token)
+    {
+        JsonConvert.PopulateObject(token.ToString(), this);
     }
 }

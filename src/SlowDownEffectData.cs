@@ -14,4 +14,9 @@ public class SlowDownEffectData : ScriptableObject
     public Ease EaseIn;
     public Ease EaseOut;
     public float Amount;
+
+    public void Play()
+    {
+        CameraZoom.StartSlowDownEffect(this);
+    }
 }

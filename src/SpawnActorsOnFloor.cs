@@ -3,7 +3,6 @@
  * is set and fail when it is null.
  */
 using Assets.Scripts.BehaviorNodes;
-using Assets.Scripts.Managers.Loot;
 using System.Collections.Generic;
 using UnityEngine;
 

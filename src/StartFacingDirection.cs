@@ -1,4 +1,3 @@
-using Assets.Scripts.Actors.Enemies;
 using UnityEngine;
 
 public class StartFacingDirection : MonoBehaviour

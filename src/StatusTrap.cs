@@ -1,6 +1,4 @@
 using System.Linq;
-using Assets.Scripts.Actors.Player;
-using Assets.Scripts.Actors.Player.MoveEvaluators;
 using UnityEngine;
 
 public class StatusTrap : Trap

@@ -6,8 +6,6 @@
  */
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.BossLogic.TaskTree;
-using Assets.Scripts.BossLogic.TaskTree.TaskTypes;
 using UnityEngine;
 
 public class SummonEyeStalks : BossAbility

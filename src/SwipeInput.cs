@@ -25,7 +25,12 @@ public enum SwipeDirection
     Right = 1,
     Left = 2,
     Up = 4,
-    Down = 8
+    Down = 8,
+    NoSwipe = None,
+    RightUp = Right | Up,
+    RightDown = Right | Down,
+    LeftUp = Left | Up,
+    LeftDown = Left | Down
 }
 
 public class SwipeInput : Singleton<SwipeInput>

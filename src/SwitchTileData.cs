@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Tiles;
 using UnityEngine;
 
 [Serializable]

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Maps.Tiles;
 using Assets.Scripts.Utilites;
-using tk2dRuntime.TileMap;
 using UnityEngine;
 
 public class Telegraph : MonoBehaviour

@@ -33,7 +33,7 @@ public class ThornsPerk : PerkBase
             }
 
             // determine direction
-            playerSpace.GetDirectionTowards(attackable);
+            playerSpace.GetDirectionTowards((IOccupiable)attackable);
 
             StartCoroutine(Player.Attack(attackable));
 

@@ -2,9 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using tk2dRuntime.TileMap;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 
 /// <summary>
@@ -253,7 +251,7 @@ public abstract class TileBase : MonoBehaviour, IAttackable, IOccupiable
 
     #region Behaviours
 
-    public void Enter(IGridActor actor, bool triggerEvents)
+    public void Enter(IGridActor actor, bool triggerEvents = true)
     {
         if (!Accessable)
         {
@@ -314,7 +312,7 @@ public abstract class TileBase : MonoBehaviour, IAttackable, IOccupiable
         SpriteCtrl.SetVisible(false);
     }
 
-    public void Leave(IGridActor actor, bool triggerEvents)
+    public void Leave(IGridActor actor, bool triggerEvents = true)
     {
         Cell.Leave(actor, triggerEvents);
 
@@ -362,7 +360,7 @@ public abstract class TileBase : MonoBehaviour, IAttackable, IOccupiable
         return OccupiedActors.All(a => !a.Impassable);
     }
 
-    public virtual bool CanMoveInto(Direction direction, bool IsNpc = true, bool ignoreOccupied = false)
+    public virtual bool CanMoveInto(Direction direction = Direction.None, bool IsNpc = true, bool ignoreOccupied = false)
     {
         if (!Accessable
             || Broken
@@ -456,7 +454,7 @@ public abstract class TileBase : MonoBehaviour, IAttackable, IOccupiable
         return neigboringTiles;
     }
 
-    public TileBase GetTileInLane(Direction direction, int spacesAway)
+    public TileBase GetTileInLane(Direction direction, int spacesAway = 1)
     {
         var cellInlane = Cell.GetCellInlane(direction, spacesAway);
         var tileInLane = cellInlane != null ? cellInlane.Tile : null;
@@ -469,7 +467,7 @@ public abstract class TileBase : MonoBehaviour, IAttackable, IOccupiable
         return tileInLane;
     }
 
-    public Cell GetCellInLane(Direction direction, int spacesAway)
+    public Cell GetCellInLane(Direction direction, int spacesAway = 1)
     {
         return Cell.GetCellInlane(direction, spacesAway);
     }

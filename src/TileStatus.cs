@@ -66,7 +66,7 @@ public abstract class TileStatus : MonoBehaviour {
 			if(((ActorBase)actor).ShouldIgnoreNegativePotionEffects){
 				if(Source is PotionData){
 					PotionData potionInfo = (PotionData)Source;
-					if(potionInfo != null && potionInfo.Category == PotionData.PotionCategory.Bad){
+					if(potionInfo != null && potionInfo.Category == PotionCategory.Negative){
 						return true;
 					}
 				}

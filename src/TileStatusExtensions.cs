@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static class TileStatusExtensions {
 
-	public static T ApplyTileStatus<T>(this TileBase tile, object source, StatusDurationType durationType = StatusDurationType.Turns, int duration = 1, TileStatusSeedInfo parameters = null) 
+	public static T ApplyTileStatus<T>(this TileBase tile, object source = null, StatusDurationType durationType = StatusDurationType.Turns, int duration = 1, TileStatusSeedInfo parameters = null) 
 			where T: TileStatus
 	{
 	

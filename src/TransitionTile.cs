@@ -1,10 +1,6 @@
 using System.Collections;
 using System.Linq;
 using Assets.Scripts.Actors;
-using Assets.Scripts.Actors.Player;
-using Assets.Scripts.Menu;
-using Assets.Scripts.Misc;
-using Assets.Scripts.Pipelines;
 using Assets.Scripts.Utilites;
 using UnityEngine;
 

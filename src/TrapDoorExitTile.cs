@@ -1,5 +1,4 @@
 using System.Collections;
-using Assets.Scripts.Actors.Player;
 using UnityEngine;
 
 public class TrapDoorExitTile : TransitionTile

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Actors.Player;
 using UnityEngine;
 
 public class UnlockableFloorEntranceTile : TransitionTile

@@ -1,12 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ActionCS;
-using Assets.Scripts.Components;
-using Assets.Scripts.Infastructure.Audio;
 using Assets.Scripts.Utilites;
 using DG.Tweening;
-using GameC;
 using UnityEngine;
 
 public class WardenChairMove : BossAbility

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using MonsterLove.StateMachine;
+using Assets.Scripts.Actors.Projctiles;
 
 public class WardenFireball : BossAbility
 {

@@ -118,7 +118,7 @@ public class WardenSummon : BossAbility
 
         AudioHelper.PlaySfx(Sfx.EnemyTeleport);
         PortalEffect.Spawn(spawnLoc.StandPosition);
-        var enemy = ActorFactory.SpawnActor(_NextSummonedEnemy.Value, spawnLoc, playerFacing: true);
+        var enemy = ActorFactory.SpawnActor(_NextSummonedEnemy.Value, spawnLoc);
 
         // Push enemies to free space
         var foundSpaces =

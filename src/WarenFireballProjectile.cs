@@ -3,6 +3,7 @@ using Assets.Scripts.Utilites;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
+using Assets.Scripts.Actors.Projctiles;
 
 public class WarenFireballProjectile : Projectile
 {

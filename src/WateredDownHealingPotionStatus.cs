@@ -6,7 +6,7 @@ public class WateredDownHealingPotionStatus : PotionStatus {
 
         int max = Actor.HealthCtrl.HealthPoints.max;
 
-        Actor.HealthCtrl.HealDamage(UnityEngine.Mathf.CeilToInt( max * _HealPercentage * PotencyMultiplier), this, playEffect: true);
+        Actor.HealthCtrl.HealDamage(UnityEngine.Mathf.CeilToInt( max * _HealPercentage * PotencyMultiplier), this, display: true);
     }
 
     protected override EffectFactory.Effect GetStartStatusEffect(){

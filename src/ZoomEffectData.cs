@@ -16,4 +16,9 @@ public class ZoomEffectData : ScriptableObject
     public Ease InEase;
     public Ease OutEase;
     public float minZoomAmount = 10f;
+
+    public void Play()
+    {
+        CameraZoom.StartZoomEffect(this);
+    }
 }

@@ -7,7 +7,6 @@
 using System;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace _DataPersistance {
 

@@ -5,7 +5,6 @@
 using System;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace _DataPersistance {
 

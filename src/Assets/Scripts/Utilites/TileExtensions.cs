@@ -602,7 +602,7 @@ namespace Assets.Scripts.Utilites
         /// Always holds all four lane axes, and the keys are inserted in a random order on every
         /// call.
         /// </summary>
-        public static Dictionary<Direction, int> GetDirectionLengths(this TileBase start, bool ignoreEnemies)
+        public static Dictionary<Direction, int> GetDirectionLengths(this TileBase start, bool ignoreEnemies = false)
         {
             var directions = new List<Direction>{Direction.NorthEast, Direction.NorthWest, Direction.SouthEast, Direction.SouthWest};
             directions.Shuffle();

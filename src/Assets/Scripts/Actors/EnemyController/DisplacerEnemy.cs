@@ -1,8 +1,5 @@
 namespace Assets.Scripts.Actors.EnemyController
 {
-    using Assets.Scripts.Abilities.Items;
-    using Assets.Scripts.Actors.Player;
-    using Assets.Scripts.Actors.Tile;
     using Assets.Scripts.Utilites;
     using MonsterLove.StateMachine;
     using System.Collections;

@@ -1,10 +1,6 @@
 namespace Assets.Scripts.Actors.EnemyController
 {
-    using Assets.Scripts.Abilities.Items;
     using Assets.Scripts.Actors;
-    using Assets.Scripts.Actors.Player;
-    using Assets.Scripts.Tile;
-    using Assets.Scripts.UI.Meters;
     using Assets.Scripts.Utilites;
     using DG.Tweening;
     using MonsterLove.StateMachine;

@@ -1,7 +1,5 @@
 namespace Assets.Scripts.Actors.EnemyController
 {
-    using Assets.Scripts.Abilities.Items;
-    using Assets.Scripts.Actors.Player;
     using MonsterLove.StateMachine;
     using System;
     using System.Collections;

@@ -1,11 +1,6 @@
 namespace Assets.Scripts.Actors.EnemyController
 {
     using Assets.Scripts.Actors;
-    using Assets.Scripts.Actors.Player;
-    using Assets.Scripts.Actors.Tile;
-    using Assets.Scripts.Tile;
-    using Assets.Scripts.Tile.Statuses;
-    using Assets.Scripts.UI.Meters;
     using Assets.Scripts.Utilites;
     using MonsterLove.StateMachine;
     using System.Collections;
@@ -46,7 +41,7 @@ namespace Assets.Scripts.Actors.EnemyController
 
         protected virtual void SpawnPortal(TileBase tile)
         {
-            tile.ApplyTileStatus<LichPortalTileStatis>(null, StatusDurationType.Forever, turns: 1);
+            tile.ApplyTileStatus<LichPortalTileStatis>(null, StatusDurationType.Forever, duration: 1);
 
         }
         private IEnumerator Dying_Enter()
@@ -61,7 +56,7 @@ namespace Assets.Scripts.Actors.EnemyController
             // send message to any boss tracking these things
             EnemyKilledStateTracking();
             LeaveAll();
-            deathTile.ApplyTileStatus<BlockedEnemyMovementTileStatus>(null, StatusDurationType.Turns, turns: 2);
+            deathTile.ApplyTileStatus<BlockedEnemyMovementTileStatus>(null, StatusDurationType.Turns, duration: 2);
 
             // send dying message
             MessageController.SendMessage("gridActorDying", this);

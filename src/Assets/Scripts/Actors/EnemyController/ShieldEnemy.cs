@@ -1,8 +1,5 @@
 namespace Assets.Scripts.Actors.EnemyController
 {
-    using Assets.Scripts.Abilities.Items;
-    using Assets.Scripts.Actors.Player;
-    using Assets.Scripts.UI.Meters;
     using Assets.Scripts.Utilites;
     using MonsterLove.StateMachine;
     using System.Collections;
@@ -44,7 +41,7 @@ namespace Assets.Scripts.Actors.EnemyController
 
         public override IEnumerator ApplyDamage(int amount, object source, Direction direction = Direction.None, DamageType damageType = DamageType.Normal)
         {
-            if (!MeleeAttack.PerformingAbility && direction == Assets.Scripts.Utilites.Datatypes.Back(FacingDirection))
+            if (!MeleeAttack.PerformingAbility && direction == Datatypes.Back(FacingDirection))
             {
                 damageType = DamageType.Blocked;
                 if (!ActorStatusFactory.HasActorStatus<StunnedStatus>(this))

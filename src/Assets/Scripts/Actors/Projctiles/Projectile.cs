@@ -2,8 +2,6 @@ namespace Assets.Scripts.Actors.Projctiles
 {
     using Assets.Scripts.Actors;
     using Assets.Scripts.Actors.EnemyController;
-    using Assets.Scripts.Actors.Player;
-    using Assets.Scripts.Tile;
     using DG.Tweening;
     using System.Collections;
     using System.Linq;

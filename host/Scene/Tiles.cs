@@ -1,0 +1,47 @@
+/*
+ * The tile prefabs: the normal tile, the floor exit (a trap door with its cover and light), the
+ * hidden door, the unlockable floor entrance and the pressure plate. Each has a blank sprite.
+ */
+using UnityEngine;
+
+public class Tiles
+{
+    public GameObject Normal;
+    public GameObject Exit;
+    public GameObject HiddenDoor;
+    public GameObject UnlockableEntrance;
+    public GameObject PressurePlate;
+
+    public Tiles(BootScene scene, GameData data)
+    {
+        Normal = Tile<NormalTile>(scene, "Normal Tile").gameObject;
+        Exit = TrapDoor<TrapDoorExitTile>(scene, data, "Exit Tile").gameObject;
+        var hidden = TrapDoor<HiddenDoorTile>(scene, data, "Hidden Door Tile");
+        hidden.RisingEffect = data.Effect();
+        hidden.DoneRisingEffect = data.Effect();
+        hidden.Visual = scene.Prefab("Visual", hidden.transform);
+        hidden.ShakeGameObject = hidden.Visual;
+        HiddenDoor = hidden.gameObject;
+        UnlockableEntrance = TrapDoor<UnlockableFloorEntranceTile>(scene, data, "Unlockable Floor Entrance").gameObject;
+        PressurePlate = Tile<PressurePlateTile>(scene, "Pressure Plate Tile").gameObject;
+    }
+
+    public static T Tile<T>(BootScene scene, string name) where T : TileBase
+    {
+        var go = scene.Prefab(name);
+        Actors.Sprite(scene, go.transform);
+        return BootScene.Add<T>(go);
+    }
+
+    static T TrapDoor<T>(BootScene scene, GameData data, string name) where T : TransitionTile
+    {
+        var tile = Tile<T>(scene, name);
+        tile.LightSource = BootScene.Add<LightSource>(scene.Prefab("Light", tile.transform));
+        tile.OpenTrapDownGlowEffect = BootScene.Add<ParticleSystem>(scene.Prefab("Glow", tile.transform));
+        var cover = scene.Prefab("Cover", tile.transform);
+        BootScene.Add<Rigidbody>(cover);
+        BootScene.Add<PopOffEffect>(cover).SmokeTrailEffect = data.Effect();
+        tile.TrapDoorCover = cover;
+        return tile;
+    }
+}

@@ -1,0 +1,5 @@
+public enum ActorIndicatorType
+{
+    Player,
+    Enemy
+}

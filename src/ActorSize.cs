@@ -1,0 +1,6 @@
+public enum ActorSize
+{
+    Light,
+    Medium,
+    Heavy
+}

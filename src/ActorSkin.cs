@@ -1,0 +1,7 @@
+public enum ActorSkin
+{
+    None,
+    Flesh,
+    Metal,
+    Rock
+}

@@ -1,0 +1,8 @@
+public enum CellBlockType
+{
+    None,
+    Tutorial,
+    IronBlocks,
+    MadBlocks,
+    VoidBlocks
+}

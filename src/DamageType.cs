@@ -1,0 +1,11 @@
+public enum DamageType
+{
+    Normal,
+    Poison,
+    Burn,
+    Gaze,
+    Massive,
+    Molten,
+    Slam,
+    Blocked
+}

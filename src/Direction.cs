@@ -1,0 +1,13 @@
+public enum Direction
+{
+    None,
+    North,
+    NorthEast,
+    East,
+    SouthEast,
+    South,
+    SouthWest,
+    West,
+    NorthWest,
+    Any
+}

@@ -1,0 +1,6 @@
+public enum DoodadConfiguration
+{
+    Single,
+    Double,
+    Triple
+}

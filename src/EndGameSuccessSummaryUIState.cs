@@ -1,0 +1,31 @@
+/*
+ * The summary after a won run. It holds until the player confirms, then returns the UI to no
+ * state, which is what the won-run flow waits for. The wait runs on the UI state controller and
+ * ends by itself once the UI has left this state.
+ */
+using System.Collections;
+using UnityEngine;
+
+public class EndGameSuccessSummaryUIState : IUiState
+{
+    public void OnStateEnter(UiStateType prevState)
+    {
+        UiStateController.Instance.StartCoroutine(WaitForConfirm());
+    }
+
+    public void OnStateExit(UiStateType nextState)
+    {
+    }
+
+    IEnumerator WaitForConfirm()
+    {
+        // The first wait keeps a key pressed on the entering frame from closing the summary.
+        yield return null;
+        while (UiStateController.Instance.Current == UiStateType.ENDGAMESUMMARY_SUCCESS)
+        {
+            if (InputController.GetConfirmationInput())
+                UiStateController.Instance.SetState(UiStateType.NONE);
+            yield return null;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+public enum EnemyType
+{
+    None,
+    Alpha,
+    Coward,
+    Debris,
+    Displacer,
+    Doggo,
+    Doppelganger,
+    EyeStalk,
+    Fear,
+    Gamma,
+    Impaler,
+    LichBrokenStaffTipCrystal,
+    LichCrystalStand,
+    Luminater,
+    MirrorMaster,
+    MoltenCasing,
+    PoisonLobGoo,
+    Shield
+}

@@ -1,0 +1,10 @@
+public enum ExitType
+{
+    Floor,
+    CellBlockEntrance,
+    UnlockableFloor,
+    CharacterSelection,
+    HardModeCellBlockEntrance,
+    Hidden,
+    Credits
+}

@@ -1,0 +1,5 @@
+public enum FlashType
+{
+    Background,
+    Foreground
+}

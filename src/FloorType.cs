@@ -1,0 +1,6 @@
+public enum FloorType
+{
+    Normal,
+    EndBlockBoss,
+    Mask
+}

@@ -1,0 +1,4 @@
+public interface IBlocksNavigationModule
+{
+    bool ShouldBlockNavigation();
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IColorable
+{
+    Color DefaultColor { get; }
+
+    void SetColor(Color color);
+}

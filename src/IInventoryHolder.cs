@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IInventoryHolder
+{
+    Inventory Inventory { get; }
+    Transform transform { get; }
+}

@@ -1,0 +1,5 @@
+public interface IPortal
+{
+    void TeleportTo(IGridActor actor);
+    void CompletedTeleport();
+}

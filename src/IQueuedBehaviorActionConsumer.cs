@@ -1,0 +1,7 @@
+using System.Collections;
+
+public interface IQueuedBehaviorActionConsumer
+{
+    IEnumerator PeformQueuedBehavior(BehaviorActionType type);
+    bool InteractsWithPlayer(BehaviorActionType type);
+}

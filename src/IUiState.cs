@@ -1,0 +1,5 @@
+public interface IUiState
+{
+    void OnStateEnter(UiStateType prevState);
+    void OnStateExit(UiStateType nextState);
+}

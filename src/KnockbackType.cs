@@ -1,0 +1,6 @@
+public enum KnockbackType
+{
+    Slide,
+    Popup,
+    Jump
+}

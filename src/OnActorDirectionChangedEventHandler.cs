@@ -1,0 +1,1 @@
+public delegate void OnActorDirectionChangedEventHandler(ActorBase actor, Direction direction);

@@ -1,0 +1,1 @@
+public delegate void OnActorTakenDamagedHandler(IGridActor actor, int damageTaken);

@@ -1,0 +1,9 @@
+public enum PickupItemType
+{
+    NoItem,
+    Health,
+    Armor,
+    Key,
+    Potion,
+    CheatDeath
+}

@@ -1,0 +1,6 @@
+public enum PlayingCameraStyle
+{
+    Static,
+    Dynamic,
+    Inspect
+}

@@ -1,0 +1,8 @@
+public enum PotionCategory
+{
+    Offensive,
+    Defensive,
+    Recovery,
+    Utility,
+    Negative
+}

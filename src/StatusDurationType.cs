@@ -1,0 +1,12 @@
+namespace Scripts.Model
+{
+    public enum StatusDurationType
+    {
+        Turns,
+        Floor,
+        Floors = Floor,
+        Tile,
+        Instant,
+        Forever
+    }
+}

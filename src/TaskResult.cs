@@ -1,0 +1,11 @@
+namespace Assets.Scripts.BehaviorNodes
+{
+    public enum TaskResult
+    {
+        inactive,
+        executing,
+        success,
+        fail,
+        endturn
+    }
+}

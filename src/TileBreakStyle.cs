@@ -1,0 +1,5 @@
+public enum TileBreakStyle
+{
+    FlyUp,
+    FallDown
+}

@@ -1,0 +1,6 @@
+public enum TileStatusTypes
+{
+    None,
+    Portal,
+    LichTransitionPortal
+}

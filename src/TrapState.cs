@@ -1,0 +1,8 @@
+public enum TrapState
+{
+    unitialized,
+    activating,
+    activated,
+    deactivating,
+    deactivated
+}

@@ -1,0 +1,7 @@
+public enum TrapTileType
+{
+    BlockerToggle,
+    SpikeToggle,
+    GasTrap,
+    Breakaway
+}

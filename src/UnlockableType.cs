@@ -1,0 +1,7 @@
+public enum UnlockableType
+{
+    Cellblock,
+    Character,
+    Potion,
+    Perk
+}

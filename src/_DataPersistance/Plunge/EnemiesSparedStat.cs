@@ -1,0 +1,26 @@
+/*
+ * Counts the enemies left alive when a floor was cleared. Each field is written under a key equal
+ * to its name and read back from it.
+ */
+using System;
+using Newtonsoft.Json.Linq;
+
+namespace _DataPersistance.Plunge {
+
+    [Serializable]
+    public class EnemiesSparedStat : Stat {
+        public int Count;
+
+        public override JObject ToJObject() {
+            var obj = base.ToJObject();
+
+            obj.Add("Count", Count);
+
+            return obj;
+        }
+
+        public override void PopulateFromJObject(JToken token) {
+            Count = token.Value<int>("Count");
+        }
+    }
+}

@@ -1,0 +1,10 @@
+/*
+ * The outcome of a request to a game server.
+ */
+namespace _ServerCom
+{
+    public enum ServerProviderStatus
+    {
+        OK
+    }
+}
