@@ -31,6 +31,7 @@ public class BootScene
         World.Build(scene);
         Ui.Build(scene);
         Inputs.Build(scene);
+        Perks.Build(scene);
 
         scene.Root.SetActive(true);
         return scene;

@@ -2,7 +2,8 @@
  * The start: does Unity's part and no more. Builds the boot scene, then for each line typed on
  * standard input presses the named keys (KeyCode names, "+" between keys held together) for one
  * frame, runs two seconds of simulated frames and prints the status line. Return also submits the
- * selected UI element, as Unity's input module would. End of input or Application.Quit ends it.
+ * selected UI element and the arrow keys move the selection, as Unity's input module would; a name of
+ * a gamepad button (InControl's InputControlType, e.g. Action4) presses it on a pad. End of input or Application.Quit ends it.
  *   --development     a development build (Debug.isDebugBuild)
  *   --data DIR        the save folder (Application.persistentDataPath)
  *   --leaderboard URL the streak server's address
@@ -10,13 +11,26 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using InControl;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
 public static class Program
 {
+    // The arrow keys move the UI selection, as Unity's input module does.
+    static readonly Dictionary<KeyCode, MoveDirection> Moves = new Dictionary<KeyCode, MoveDirection>
+    {
+        { KeyCode.UpArrow, MoveDirection.Up },
+        { KeyCode.DownArrow, MoveDirection.Down },
+        { KeyCode.LeftArrow, MoveDirection.Left },
+        { KeyCode.RightArrow, MoveDirection.Right },
+    };
+
     public static int Main(string[] args)
     {
+        // A gamepad, attached the first time a line names one of its buttons (InControl's names, e.g. Action4).
+        var pad = new InputDevice("Pad");
         string leaderboard = null;
         for (int i = 0; i < args.Length; i++)
         {
@@ -50,17 +64,31 @@ public static class Program
                 continue;
 
             var keys = new List<KeyCode>();
+            var buttons = new List<InputControlType>();
             foreach (var name in line.Split('+'))
             {
                 if (Enum.TryParse(name.Trim(), true, out KeyCode key))
                     keys.Add(key);
+                else if (Enum.TryParse(name.Trim(), true, out InputControlType button))
+                    buttons.Add(button);
                 else
                     Console.Error.WriteLine("unknown key " + name);
             }
 
             Engine.PressKeys(keys.ToArray());
-            if (keys.Contains(KeyCode.Return) && EventSystem.current != null && EventSystem.current.currentSelectedGameObject != null)
-                ExecuteEvents.Execute(EventSystem.current.currentSelectedGameObject, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
+            if (buttons.Count > 0)
+            {
+                InputManager.AttachDevice(pad);
+                pad.Press(buttons.ToArray());
+            }
+            var selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
+            if (keys.Contains(KeyCode.Return) && selected != null)
+                ExecuteEvents.Execute(selected, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
+            foreach (var move in keys.Where(k => Moves.ContainsKey(k)))
+            {
+                if (selected != null)
+                    ExecuteEvents.Execute(selected, new AxisEventData(EventSystem.current) { moveDir = Moves[move] }, ExecuteEvents.moveHandler);
+            }
             Engine.Run(2f);
             Console.WriteLine(scene.Status());
         }

@@ -19,6 +19,7 @@ public class FloorTransition : MonoBehaviour
     {
         MessageController.SendMessage("newFloor");
         DifficultyController.Instance.FloorNumberDifficulty = NextFloorIndex;
+        UpdateStatTracking();
         PrevFloor = NextFloor;
 
         // Spawn new Floor

@@ -76,7 +76,7 @@ public class KeyboardRemapModule : Module, IBlocksNavigationModule
         InputRemapController.Instance.RestoreDefaults();
         UpdateText();
         ClearMessageText();
-        StopCoroutine("StartAssignment");
+        StopCoroutine("WaitForAssignment");
         _PendingRemap = null;
         keysUnbound = false;
         foreach (var anim in GetComponentsInChildren<Animator>())

@@ -767,7 +767,7 @@ public class MasterGameStateController : Singleton<MasterGameStateController>
     {
         if(InputController.GetMenuInput())
         {
-            QueueCurrentState();
+            PopState();
         }
     }
 
@@ -851,9 +851,15 @@ public class MasterGameStateController : Singleton<MasterGameStateController>
         
     }
     
-    private void StreakLeaderboard_Enter()
+    private IEnumerator StreakLeaderboard_Enter()
     {
+        yield return Singleton<ScoreBoardController>.Instance.UpdateFromServer();
         UiStateController.Instance.SetState(UiStateType.STREAKLEADERBOARD);
+    }
+
+    private void StreakLeaderboard_Exit()
+    {
+        _MenuCoolInputCooldownTime = MenuCooldown;
     }
 
     public void OpenStreakLeaderboard()

@@ -1,4 +1,11 @@
 public enum PlayerAvatars
 {
-    BaseFemale
+    BaseFemale,
+    BaseMale,
+    Bellow,
+    Nox,
+    Chant,
+    Mortar,
+    Crook,
+    Warden
 }

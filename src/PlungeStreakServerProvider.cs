@@ -15,7 +15,12 @@ public class PlungeStreakServerProvider : ServerProvider<PlungeStreakServerProvi
         string json = streakEntry.ToJObject().ToString(Formatting.None);
         string address = BuildAddress(ApiControllerName);
 
-        yield return Put(address, "", json, "Failed to PUT player streak high score entry");
+        Action<UnityWebRequest> onSuccess = (request) =>
+        {
+            onCompleted(ServerProviderResult<JObject>.Success(streakEntry.ToJObject()));
+        };
+
+        yield return Put(address, "", json, "Failed to PUT player streak high score entry", onSuccess);
     }
 
     public IEnumerator GetStreakEntries(int start, int count, Action<ServerProviderResult<List<StreakHighScoreEntry>>> onCompleted)

@@ -347,6 +347,7 @@ public class ProgressController : Singleton<ProgressController>
 
         stat.Characters.AddIfUnique(avatar.Id);
         stat.Count += 1;
+        UpdateStreak(true);
 
         SaveProgress();
     }
@@ -362,8 +363,33 @@ public class ProgressController : Singleton<ProgressController>
         }
 
         stat.Count += 1;
+        UpdateStreak(false);
 
         SaveProgress();
+    }
+
+    /// <summary>
+    /// A won run adds one to the current streak, a lost one ends it; either way the streak is queued
+    /// for the leaderboard and the queue is uploaded when the leaderboard is on.
+    /// </summary>
+    private void UpdateStreak(bool won)
+    {
+        var stat = GetStat<StreakStat>();
+        if (stat == null)
+        {
+            stat = new StreakStat();
+            SubmitStat(stat);
+        }
+
+        if (stat.Current == null) stat.Current = new StreakStat.Streak { StreakId = Guid.NewGuid().ToString() };
+        if (won) stat.Current.Count++;
+        else stat.Current.StreakEndTime = DateTime.Now;
+
+        stat.PendingServerUpdates.RemoveAll(s => s.StreakId == stat.Current.StreakId);
+        stat.PendingServerUpdates.Add(stat.Current);
+        if (!won) stat.Current = null;
+
+        if (LeaderBoardEnabled) ScoreBoardController.Instance.UpdatePlayerStreak(stat.PendingServerUpdates.ToList());
     }
 
     public void OnCellBlockCompleted(CellBlockType cellBlockType)
@@ -657,6 +683,7 @@ public class ProgressController : Singleton<ProgressController>
     {
         Singleton<ProgressionController>.Instance.Clear();
         UpdateUninitializedUnlockables();
+        SaveProgress(false);
     }
 
     public void SaveProgress(bool processUnlockables = true)

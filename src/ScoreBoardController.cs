@@ -2,9 +2,10 @@
  * Keeps a local copy of the streak high-score board and uploads new streak entries through
  * PlungeStreakServerProvider. UpdateFromServer fetches one page of entries and replaces
  * StreakHighScoreEntries only when the server answers OK. UpdatePlayerStreak turns each pending
- * Streak into a StreakHighScoreEntry, uploads it and then refetches the board, so the local list
- * follows each upload. UploadMockData pushes a fixed set of sample entries. All server calls run
- * as coroutines on this singleton.
+ * Streak into a StreakHighScoreEntry, uploads it, drops it from the saved pending list once the
+ * server took it, and then refetches the board, so the local list follows each upload.
+ * UploadMockData pushes a fixed set of sample entries. All server calls run as coroutines on this
+ * singleton.
  */
 using System;
 using System.Collections;
@@ -69,6 +70,7 @@ public class ScoreBoardController : Singleton<ScoreBoardController>
         {
             if (res.Status == ServerProviderStatus.OK)
             {
+                ProgressController.Instance.GetStat<_DataPersistance.StreakStat>().PendingServerUpdates.Remove(entry);
             }
         };
         yield return Singleton<PlungeStreakServerProvider>.Instance.PutStreakEntry(streakEntry, act);

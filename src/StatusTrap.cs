@@ -34,6 +34,8 @@ public class StatusTrap : Trap
     private void ApplyStatus() {
         //Spawn effect on myself
         TriggerEffect.Spawn(StandPosition);
+        if (OccupiedActors.Any(a => a is GridPlayerController))
+            Singleton<PerkStore>.Instance.OnPlayerTriggerTrap(this);
         
         switch (GasStatusType) {
             case StatusTrapTypes.Confused:

@@ -156,6 +156,10 @@ public abstract class TileBase : MonoBehaviour, IAttackable, IOccupiable
         {
             ActorFactory.Instance.Spawn(seedInfo.PlacedObjectType, this);
         }
+        else if (seedInfo.PlacedObjectType == PlacedObjectType.GameObject && seedInfo.PlacedGameObject != null)
+        {
+            Instantiate(seedInfo.PlacedGameObject).GetComponent<ActorBase>().Initialize(this, null);
+        }
 
         BaseLocalPosition = Vector3.zero;
 

@@ -44,7 +44,7 @@ public class TurboSlammerTransitionUiFrame : Module
 
 	int EscapeCount()
 	{
-		return Singleton<ProgressController>.Instance.GetStat<_DataPersistance.Plunge.CompletedGameSuccessfullyStat>().Count;
+		return Singleton<ProgressController>.Instance.GetStat<_DataPersistance.Plunge.CompletedGameSuccessfullyStat>()?.Count ?? 0;
 	}
 
 	public IEnumerator ExitSignSequence(int turboSlammerNumber)

@@ -1,6 +1,7 @@
 /*
  * The cellblocks in their linear order (Tutorial, Iron, Mad, Void), each a run of random tier-1
- * floors ending, after the Tutorial, on its boss's floor; and the asset set of every cellblock
+ * floors ending, after the Tutorial, on its boss's floor; Iron Blocks, the one the hub leads into
+ * first, opens with the stockpile floor; and the asset set of every cellblock
  * type, None included (the menus and the hub), with the tile prefabs the floors are built from.
  */
 using System.Collections.Generic;
@@ -12,6 +13,7 @@ public static class CellBlocks
     {
         data.CellBlocks.Add(Block(CellBlockType.Tutorial, 3, null));
         data.CellBlocks.Add(Block(CellBlockType.IronBlocks, 3, Floors.BossFloor(data, "Foundrea")));
+        data.CellBlocks[1].StockPileFloor = Floors.Stockpile(data);
         data.CellBlocks.Add(Block(CellBlockType.MadBlocks, 3, Floors.BossFloor(data, "Panopticon")));
         data.CellBlocks.Add(Block(CellBlockType.VoidBlocks, 3, Floors.BossFloor(data, "Warden")));
 
@@ -62,18 +64,19 @@ public static class CellBlocks
         assets.KeyTexture = new Texture { name = name + " Key" };
         assets.KeySprite = new Sprite { name = name + " Key" };
         assets.KeyPickup = data.PickupItems.Find(p => p.PickupType == PickupItemType.Key);
+        assets.CellBlockNotification = Ui.Notification<CellblockNotificationItemModule>(scene, NotificationController.NotifcationType.Unlockable);
 
         assets.ExitTilePrefab = tiles.Exit;
-        assets.CellBlockEnterancePrefab = tiles.Exit;
+        assets.CellBlockEnterancePrefab = tiles.CellBlockEntrance;
         assets.UnlockableFloorEntrancePrefab = tiles.UnlockableEntrance;
-        assets.CharacterSelectionEntrancePrefab = tiles.Exit;
-        assets.HardModeEntrancePrefab = tiles.Exit;
+        assets.CharacterSelectionEntrancePrefab = tiles.CharacterSelectionEntrance;
+        assets.HardModeEntrancePrefab = tiles.HardModeEntrance;
         assets.HiddenDoorPrefab = tiles.HiddenDoor;
         assets.PressurePlateSwitch = tiles.PressurePlate;
-        assets.BlockerTrap = tiles.Normal;
-        assets.DamageTrap = tiles.Normal;
-        assets.ReverseGasTrap = tiles.Normal;
-        assets.BreakawayTrap = tiles.Normal;
+        assets.BlockerTrap = tiles.BlockerTrap;
+        assets.DamageTrap = tiles.DamageTrap;
+        assets.ReverseGasTrap = tiles.GasTrap;
+        assets.BreakawayTrap = tiles.BreakawayTrap;
         return assets;
     }
 

@@ -1,6 +1,7 @@
 /*
  * The player characters: the shared player properties (every curve the identity from 0 to 1, so a
- * curve-driven duration or ease follows time), and two avatars, the first unlocked by default.
+ * curve-driven duration or ease follows time), and one avatar per character id that the unlocks
+ * name, each with its own PlayerAvatars value; the first is unlocked by default.
  * Each avatar's prefab is the player actor; its selector prefab stands in the character selection.
  */
 using System.Collections.Generic;
@@ -12,8 +13,14 @@ public static class Characters
     public static void Create(BootScene scene, GameData data)
     {
         data.PlayerProperties = Properties(scene, data);
-        data.Avatars.Add(Avatar(scene, data, "billiefemale", true));
-        data.Avatars.Add(Avatar(scene, data, "billiemale", false));
+        data.Avatars.Add(Avatar(scene, data, "billiefemale", PlayerAvatars.BaseFemale, true));
+        data.Avatars.Add(Avatar(scene, data, "billiemale", PlayerAvatars.BaseMale, false));
+        data.Avatars.Add(Avatar(scene, data, "bellow", PlayerAvatars.Bellow, false));
+        data.Avatars.Add(Avatar(scene, data, "nox", PlayerAvatars.Nox, false));
+        data.Avatars.Add(Avatar(scene, data, "chant", PlayerAvatars.Chant, false));
+        data.Avatars.Add(Avatar(scene, data, "mortar", PlayerAvatars.Mortar, false));
+        data.Avatars.Add(Avatar(scene, data, "crook", PlayerAvatars.Crook, false));
+        data.Avatars.Add(Avatar(scene, data, "warden", PlayerAvatars.Warden, false));
     }
 
     static PlayerPropertyData Properties(BootScene scene, GameData data)
@@ -44,12 +51,12 @@ public static class Characters
         return properties;
     }
 
-    static PlayerAvatarData Avatar(BootScene scene, GameData data, string id, bool unlockedByDefault)
+    static PlayerAvatarData Avatar(BootScene scene, GameData data, string id, PlayerAvatars type, bool unlockedByDefault)
     {
         var avatar = BootScene.Asset<PlayerAvatarData>(id);
         avatar.Id = id;
         avatar.UnlockedByDefault = unlockedByDefault;
-        avatar.AvatarType = PlayerAvatars.BaseFemale;
+        avatar.AvatarType = type;
         avatar.PrimaryColor = Color.white;
         avatar.HappyPortrait = new Sprite { name = id };
         avatar.ConfusedPortrait = new Sprite { name = id };
@@ -70,7 +77,7 @@ public static class Characters
         avatar.Prefab = player.gameObject;
 
         var selector = scene.Prefab(id + " Selector");
-        var selectorGraphic = BootScene.Add<SpineAnimationController>(scene.Prefab("Graphic", selector.transform));
+        var selectorGraphic = Actors.Animation(scene, scene.Prefab("Graphic", selector.transform).transform);
         BootScene.Add<CharacterSelector>(selector).Animator = selectorGraphic;
         avatar.CharacterSelectorPrefab = selector;
         return avatar;

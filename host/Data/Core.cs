@@ -41,6 +41,7 @@ public static class Core
         data.PickupItems.Add(Pickup<HealthRecoveryPickup>(scene, PickupItemType.Health, null));
         data.PickupItems.Add(Pickup<ArmorPickup>(scene, PickupItemType.Armor, null));
         data.PickupItems.Add(Pickup<KeyPickup>(scene, PickupItemType.Key, typeof(KeyInventoryItem)));
+        data.PickupItems[data.PickupItems.Count - 1].GridAsset.GetComponent<KeyPickup>().MovingKeyAsset = scene.Prefab("MovingKey");
         data.PickupItems.Add(Pickup<PotionPickup>(scene, PickupItemType.Potion, typeof(PotionInventoryItem)));
         data.PickupItems.Add(Pickup<CheatDeathPickup>(scene, PickupItemType.CheatDeath, null));
     }

@@ -1,7 +1,8 @@
 /*
  * One EnemyTypeData per EnemyType, its prefab carrying the enemy's class (Alpha, which has no class
- * of its own, uses GammaEnemy's), squads that between them field every enemy, and one BlockBossData
- * per boss class.
+ * of its own, uses GammaEnemy's) and the ability parts its class reads, squads that between them
+ * field every enemy, and one BlockBossData per boss class with its abilities, positions and phases;
+ * BossFloor lays out each boss's floor with the tile tags the boss asks for (Floors calls it).
  */
 using System;
 using System.Collections.Generic;
@@ -29,6 +30,7 @@ public static class Enemies
         Add(scene, data, EnemyType.MoltenCasing, typeof(MoltenCasing));
         Add(scene, data, EnemyType.PoisonLobGoo, typeof(PoisonLobGoo));
         Add(scene, data, EnemyType.Shield, typeof(ShieldEnemy));
+        AbilityParts(scene, data);
 
         // Squads of two, in the order of the enum, so every enemy has a floor it stands on.
         var types = new List<EnemyTypeData>(data.EnemyTypes.Values);
@@ -41,10 +43,10 @@ public static class Enemies
             data.Squads.Add(squad);
         }
 
-        data.Bosses.Add(Boss(scene, "Foundrea", typeof(IronBlockBossController)));
-        data.Bosses.Add(Boss(scene, "Panopticon", typeof(PanopticonBossController)));
-        data.Bosses.Add(Boss(scene, "Warden", typeof(WardenBossController)));
-        data.Bosses.Add(Boss(scene, "Lich", typeof(LichBossController)));
+        data.Bosses.Add(Foundrea(scene, data));
+        data.Bosses.Add(Boss(scene, data, "Panopticon", typeof(PanopticonBossController)));
+        data.Bosses.Add(Warden(scene, data));
+        data.Bosses.Add(Lich(scene, data));
     }
 
     static void Add(BootScene scene, GameData data, EnemyType type, Type enemyClass)
@@ -58,14 +60,354 @@ public static class Enemies
         data.EnemyTypes[type] = enemy;
     }
 
-    static BlockBossData Boss(BootScene scene, string name, Type bossClass)
+    /// <summary>
+    /// Each enemy's abilities as components beside it, with the fields its class reads them from.
+    /// </summary>
+    static void AbilityParts(BootScene scene, GameData data)
+    {
+        GameObject Of(EnemyType type) => data.EnemyTypes[type].Prefab;
+
+        BootScene.Add<LungAttack>(Of(EnemyType.Alpha));
+        BootScene.Add<LungAttack>(Of(EnemyType.Gamma));
+        BootScene.Add<LungAttack>(Of(EnemyType.Doggo));
+        Of(EnemyType.Displacer).GetComponent<DisplacerEnemy>().LungAttackAbility = BootScene.Add<LungAttack>(Of(EnemyType.Displacer));
+        Of(EnemyType.Shield).GetComponent<ShieldEnemy>().MeleeAttack = BootScene.Add<Melee>(Of(EnemyType.Shield));
+
+        var mirror = Of(EnemyType.MirrorMaster).GetComponent<MirrorMasterEnemy>();
+        mirror.MeleeAttack = BootScene.Add<Melee>(mirror.gameObject);
+        mirror._ProtectAbility = BootScene.Add<ProtectAllyAbility>(mirror.gameObject);
+        mirror._ProtectAbility.OriginTransform = mirror.transform;
+
+        var fear = Of(EnemyType.Fear).GetComponent<FearEnemy>();
+        fear.FearAbility = BootScene.Add<FearShriek>(fear.gameObject);
+        fear.CleaveAbility = BootScene.Add<Cleave>(fear.gameObject);
+        fear.CleaveAbility.AttackEffect = data.Effect();
+
+        var impaler = Of(EnemyType.Impaler).GetComponent<ImpalerEnemy>();
+        impaler._ThrowSpearAttack = BootScene.Add<ThrowProjectile>(impaler.gameObject);
+        impaler._ThrowSpearAttack.ProjectileAsset = Actors.Prefab(scene, "Spear", typeof(GridProjectile)).transform;
+
+        var luminater = Of(EnemyType.Luminater).GetComponent<LuminaterEnemy>();
+        var scatter = BootScene.Add<DarkFlameScatterAbility>(luminater.gameObject);
+        scatter.ProjectileAsset = Actors.Prefab(scene, "Dark Flame", typeof(DarkFlameProjectile)).transform;
+        luminater.ThrowDarkFlameAbility = scatter;
+
+        var goo = Of(EnemyType.PoisonLobGoo).GetComponent<PoisonLobGoo>();
+        goo.DetonationEffect = data.Effect();
+        goo.DetonationAbility = BootScene.Add<Detonate>(goo.gameObject);
+        goo.DetonationAbility.DetonationEffect = data.Effect();
+
+        var stalk = Of(EnemyType.EyeStalk).GetComponent<EyeStalk>();
+        stalk.MinorGazeAbility = BootScene.Add<MinorGaze>(stalk.gameObject);
+        stalk.MinorGazeAbility.ActiveGaze_NW = data.Effect();
+        stalk.MinorGazeAbility.ActiveGaze_NE = data.Effect();
+        stalk.MinorGazeAbility.ActiveGaze_SW = data.Effect();
+        stalk.MinorGazeAbility.ActiveGaze_SE = data.Effect();
+        stalk.LobAbility = BootScene.Add<Lob>(stalk.gameObject);
+        var blob = (StatusPoisonBlob)Actors.Prefab(scene, "Poison Blob", typeof(StatusPoisonBlob));
+        blob.SpawnedGlob = data.EnemyTypes[EnemyType.PoisonLobGoo];
+        blob.DetonationEffect = data.Effect();
+        stalk.LobAbility.ProjectileAsset = blob.transform;
+        stalk.MoveAbility = BootScene.Add<EyeStalkMove>(stalk.gameObject);
+        stalk.MoveAbility.BaseEffect = data.Effect();
+
+        Of(EnemyType.Doppelganger).GetComponent<DoppelgangerEnemy>().Properties = data.PlayerProperties;
+        Of(EnemyType.LichCrystalStand).GetComponent<LichCrystalStand>().ExplosionEffect = data.Effect();
+
+        var casing = Of(EnemyType.MoltenCasing).GetComponent<MoltenCasing>();
+        casing.DetonationEffect = data.Effect();
+        casing.EnemySpawnTypes.Add(data.EnemyTypes[EnemyType.Gamma]);
+        casing.EnemySpawnTypes.Add(data.EnemyTypes[EnemyType.Doggo]);
+    }
+
+    static BlockBossData Boss(BootScene scene, GameData data, string name, Type bossClass)
     {
         var boss = BootScene.Asset<BlockBossData>(name);
         boss.Name = name;
         var prefab = scene.Prefab(name);
-        BootScene.Add<Health>(prefab);
-        BootScene.Add(prefab, bossClass);
+        var health = BootScene.Add<Health>(prefab);
+        health.HealthPoints.max = BossHealth;
+        health.HealthPoints.value = BossHealth;
+        var controller = (BlockBossController)BootScene.Add(prefab, bossClass);
+        controller.Health = health;
+        controller.GraphicTranform = scene.Prefab("Graphic", prefab.transform).transform;
+        controller.AnimationCtrl = Actors.Animation(scene, controller.GraphicTranform);
+        controller.SkeletonAnimator = controller.AnimationCtrl.Single._SkeletonAnimator;
+        controller.HealthBarPrefab = HealthBar(scene);
+        Fill(scene, data, controller, 0);
         boss.Asset = prefab;
         return boss;
+    }
+
+    public const int BossHealth = 12;
+
+    /// <summary>
+    /// The Warden: lands on its chair in one 2 x 2 corner, jumps between the four corners, zaps,
+    /// throws fireballs and summons squads.
+    /// </summary>
+    static BlockBossData Warden(BootScene scene, GameData data)
+    {
+        var boss = Boss(scene, data, "Warden", typeof(WardenBossController));
+        var warden = boss.Asset.GetComponent<WardenBossController>();
+        warden.StartingPosTag = "warden.pos.1";
+        Actors.Animation(scene, warden.StandingGraphic);
+        warden.MoveAbility.PositionTags.AddRange(new[] { "warden.pos.1", "warden.pos.2", "warden.pos.3", "warden.pos.4" });
+        var fireball = scene.Prefab("Warden Fireball");
+        Fill(scene, data, BootScene.Add<WarenFireballProjectile>(fireball), 1);
+        warden.FireballAbility.ProjectilePrefab = fireball;
+        warden.SummonAbility.EnemySquads.AddRange(data.Squads.GetRange(0, 2));
+        return boss;
+    }
+
+    /// <summary>
+    /// The Iron Block boss, Foundrea: its body on the far row at the left, middle or right, jabbing,
+    /// slamming its arms, spouting a geyser down its column and raining molten globs, in three phases.
+    /// </summary>
+    static BlockBossData Foundrea(BootScene scene, GameData data)
+    {
+        var boss = Boss(scene, data, "Foundrea", typeof(IronBlockBossController));
+        var foundrea = boss.Asset.GetComponent<IronBlockBossController>();
+        var left = Position(scene, boss.Asset, "left");
+        var middle = Position(scene, boss.Asset, "middle");
+        var right = Position(scene, boss.Asset, "right");
+        middle.Left = left;
+        middle.Right = right;
+        left.Right = middle;
+        right.Left = middle;
+        foundrea.BossPositions.AddRange(new[] { left, middle, right });
+        foundrea.CurrentBossPostion = middle;
+
+        foundrea.FirstPhaseData.HealthToTransition = BossHealth * 2 / 3;
+        foundrea.SecondPhaseData.HealthToTransition = BossHealth / 3;
+        foundrea.ThridPhaseData.HealthToTransition = -1;
+        foreach (var phase in new[] { foundrea.FirstPhaseData, foundrea.SecondPhaseData, foundrea.ThridPhaseData })
+        {
+            phase.DebrisSpawnTags.AddRange(new[] { "foundrea.debris.1", "foundrea.debris.2" });
+            phase.ArmSlamSweepEnabled = true;
+            phase.MoltenSpoutEnabled = true;
+            phase.JabEnabled = true;
+        }
+        foundrea.SecondPhaseData.ArmSlamSweepEnabled = true;
+
+        var glob = scene.Prefab("Molten Glob");
+        var falling = BootScene.Add<MoltenFallingGlob>(glob);
+        Fill(scene, data, falling, 1);
+        falling.EnemyTypeToSpawn = data.EnemyTypes[EnemyType.MoltenCasing];
+        foundrea.MoltenVolleyAbility.MoltenGlobPrefab = glob;
+        foundrea.MoltenVolleyAbility.DebrisSpawnTags.AddRange(foundrea.FirstPhaseData.DebrisSpawnTags);
+
+        var spout = (MoltenGeyserProjectile)Actors.Prefab(scene, "Molten Geyser Projectile", typeof(MoltenGeyserProjectile));
+        spout.DetonationEffect = data.Effect();
+        spout.MoltenCasingActorData = data.EnemyTypes[EnemyType.MoltenCasing];
+        foundrea.MoltenGeyserAbility.ProjectilePrefab = spout.gameObject;
+        return boss;
+    }
+
+    /// <summary>
+    /// The Lich: off stage at first, then at the left, centre or right of the far side, with two
+    /// phases before its final one, the grab that takes the player between them, and the bonk
+    /// landing tile in front of each place.
+    /// </summary>
+    static BlockBossData Lich(BootScene scene, GameData data)
+    {
+        var boss = Boss(scene, data, "Lich", typeof(LichBossController));
+        var lich = boss.Asset.GetComponent<LichBossController>();
+        lich.Phases.Add(new LichBossController.LichPhaseData { PhaseStartingHealth = BossHealth, MinHealthToTransitionToNextPhase = BossHealth * 2 / 3, PowerLevel = 1, AdditionalAbilities = 1 });
+        lich.Phases.Add(new LichBossController.LichPhaseData { PhaseStartingHealth = BossHealth * 2 / 3, MinHealthToTransitionToNextPhase = BossHealth / 3, PowerLevel = 2, AdditionalAbilities = 1 });
+        lich.Phases.Add(new LichBossController.LichPhaseData { FinalPhase = true, PhaseStartingHealth = BossHealth / 3, PowerLevel = 3, AdditionalAbilities = 1 });
+        foreach (var (position, name) in new[] { (LichBossController.LichPosition.None, "none"), (LichBossController.LichPosition.Left, "left"), (LichBossController.LichPosition.Center, "center"), (LichBossController.LichPosition.Right, "right") })
+        {
+            lich.Positions.Add(Engine.FillSerializedDefaults(new LichBossController.LichPositionalData
+            {
+                Position = position,
+                FacingDirection = Direction.SouthWest,
+                RootTag = "lich." + name,
+                BodyTag = "lich." + name,
+                BonkLandingTag = "lich." + name + ".bonk",
+                ValidMoveSpace = position != LichBossController.LichPosition.None
+            }));
+        }
+        lich.MoveAbility.BaseLineAbility = true;
+        lich.GrabAbility.Floors.Add(GrabFloor());
+        return boss;
+    }
+
+    /// <summary>
+    /// The floor the Lich's grab throws the player onto: 5 x 5, the player's spawn on the near edge
+    /// and, on the far edge, the portal that drops the player back onto the Lich's head.
+    /// </summary>
+    static FloorPairingData GrabFloor()
+    {
+        var plan = BootScene.Asset<FloorPlan>("Lich Grab Floor");
+        plan.Enabled = true;
+        plan.FloorType = FloorType.Normal;
+        plan.TileData = new TileSeedInfo[25];
+        for (int i = 0; i < plan.TileData.Length; i++)
+            plan.TileData[i] = Engine.FillSerializedDefaults(new TileSeedInfo { Enabled = true, Type = TileSeedType.NORMAL });
+        plan.TileData[4 * 5 + 2].Type = TileSeedType.PLAYER_SPAWN;
+        plan.TileData[0 * 5 + 2].TileStatusArguments.TileStatusType = TileStatusTypes.LichTransitionPortal;
+        var pairing = BootScene.Asset<FloorPairingData>("Lich Grab Floor");
+        pairing.FloorPlan = plan;
+        return pairing;
+    }
+
+    static FoundreaPositionData Position(BootScene scene, GameObject boss, string name)
+    {
+        var position = BootScene.Add<FoundreaPositionData>(scene.Prefab("Position " + name, boss.transform));
+        var tag = "foundrea." + name + ".";
+        position.RootTag = tag + "root";
+        position.BodyTag = tag + "body";
+        position.SpoutAttackTag = tag + "spout";
+        position.JabRoot = tag + "jabroot";
+        position.JabBody = tag + "jabbody";
+        position.JabAttack = tag + "jab";
+        position.LeftArmSlam = tag + "leftslam";
+        position.LeftArmSweep = tag + "leftsweep";
+        position.RightArmSlam = tag + "rightslam";
+        position.RightArmSweep = tag + "rightsweep";
+        return position;
+    }
+
+    /// <summary>
+    /// Lays out a boss's floor: 7 x 7, the player's spawn at the bottom middle, the post-boss
+    /// pickup in the middle, the exit the boss's death reveals in a near corner, and the tiles tagged with the places the boss asks for.
+    /// </summary>
+    public static void BossFloor(FloorPlan plan)
+    {
+        plan.Rows = 7;
+        plan.Columns = 7;
+        plan.TileData = new TileSeedInfo[49];
+        for (int i = 0; i < plan.TileData.Length; i++)
+            plan.TileData[i] = Engine.FillSerializedDefaults(new TileSeedInfo { Enabled = true, Type = TileSeedType.NORMAL });
+        plan.TileData[6 * 7 + 3].Type = TileSeedType.PLAYER_SPAWN;
+        plan.TileData[6 * 7 + 6].Type = TileSeedType.EXIT;
+        plan.TileData[6 * 7 + 6].ExitArguments.ExitType = ExitType.Hidden;
+        Tag(plan, "PostBossPickupSpawn", 3, 3, 1, 1);
+        Tag(plan, "Boss.Spawn", 2, 2, 3, 3);
+        switch (plan.EndBlockBossData.Name)
+        {
+            case "Warden":
+                Tag(plan, "warden.pos.1", 1, 1, 2, 2);
+                Tag(plan, "warden.pos.2", 1, 4, 2, 2);
+                Tag(plan, "warden.pos.3", 4, 1, 2, 2);
+                Tag(plan, "warden.pos.4", 4, 4, 2, 2);
+                break;
+            case "Foundrea":
+                // Foundrea's body on the far row, centred on column 1, 3 or 5; in front of it the
+                // jab, the arm slams and sweeps either side, and the geyser down its column.
+                foreach (var (name, c) in new[] { ("left", 1), ("middle", 3), ("right", 5) })
+                {
+                    var tag = "foundrea." + name + ".";
+                    Tag(plan, tag + "root", 0, c, 1, 1);
+                    Tag(plan, tag + "body", 0, c - 1, 1, 3);
+                    Tag(plan, tag + "jabroot", 1, c, 1, 1);
+                    Tag(plan, tag + "jabbody", 1, c - 1, 1, 3);
+                    Tag(plan, tag + "jab", 2, c - 1, 1, 3);
+                    Tag(plan, tag + "spout", 2, c, 5, 1);
+                    Tag(plan, tag + "leftslam", 2, Math.Max(0, c - 2), 2, c - Math.Max(0, c - 2));
+                    Tag(plan, tag + "leftsweep", 2, 0, 1, c);
+                    Tag(plan, tag + "rightslam", 2, c + 1, 2, Math.Min(6, c + 2) - c);
+                    Tag(plan, tag + "rightsweep", 2, c + 1, 1, 6 - c);
+                }
+                Tag(plan, "foundrea.debris.1", 4, 0, 2, 3);
+                Tag(plan, "foundrea.debris.2", 4, 4, 2, 3);
+                break;
+            case "Lich":
+                Tag(plan, "lich.none", 0, 0, 1, 1);
+                Tag(plan, "lich.none.bonk", 1, 0, 1, 1);
+                foreach (var (name, c) in new[] { ("left", 1), ("center", 3), ("right", 5) })
+                {
+                    Tag(plan, "lich." + name, 1, c, 1, 1);
+                    Tag(plan, "lich." + name + ".bonk", 2, c, 1, 1);
+                }
+                Tag(plan, "boss.finalphase.player.landing", 4, 3, 1, 1);
+                Tag(plan, "boss.finalphase.stage.reduction", 0, 0, 1, 7);
+                Tag(plan, "boss.Pos.1.finalphase.breaktiles", 5, 0, 1, 3);
+                break;
+        }
+    }
+
+    static void Tag(FloorPlan plan, string tag, int row, int column, int rows, int columns)
+    {
+        for (int r = row; r < row + rows; r++)
+            for (int c = column; c < column + columns; c++)
+                plan.TileData[r * plan.Columns + c].Tags.Add(tag);
+    }
+
+    /// <summary>
+    /// The boss health bar the playing HUD clones: a tweened frame around the bar module.
+    /// </summary>
+    static GameObject HealthBar(BootScene scene)
+    {
+        var bar = scene.UiPrefab("Boss Health Bar");
+        BootScene.Add<DG.Tweening.DOTweenAnimation>(bar);
+        var module = BootScene.Add<BossHealthBarModule>(bar);
+        module.HealthSlider = BootScene.Add<UnityEngine.UI.Slider>(scene.UiPrefab("Slider", bar.transform));
+        module.HealthNumberText = BootScene.Add<UnityEngine.UI.Text>(scene.UiPrefab("Number", bar.transform));
+        module.ShakeRectTransform = (RectTransform)bar.transform;
+        module.BloodSplaterGameObject = scene.UiPrefab("Blood", bar.transform);
+        module.PortraitImage = BootScene.Add<UnityEngine.UI.Image>(scene.UiPrefab("Portrait", bar.transform));
+        module.PortraitSprites = new[] { new Sprite { name = "Portrait 1" }, new Sprite { name = "Portrait 2" }, new Sprite { name = "Portrait 3" }, new Sprite { name = "Portrait 4" } };
+        return bar;
+    }
+
+    /// <summary>
+    /// Gives the inspector fields of a boss part that are still empty their plainest working value:
+    /// ability parts beside it, blank children for its anchors and graphics, blank assets and effects.
+    /// </summary>
+    static void Fill(BootScene scene, GameData data, Component part, int depth)
+    {
+        var root = part.gameObject;
+        const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+            | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+        for (var type = part.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+        {
+            foreach (var field in type.GetFields(flags))
+            {
+                if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true))
+                    continue;
+                var fieldType = field.FieldType;
+                var value = field.GetValue(part);
+                if (fieldType == typeof(EffectFactory.Effect))
+                {
+                    if (value == null || ((EffectFactory.Effect)value).Prefab == null)
+                        field.SetValue(part, data.Effect());
+                    continue;
+                }
+                if (!typeof(UnityEngine.Object).IsAssignableFrom(fieldType) || (value as UnityEngine.Object) != null || fieldType.IsAbstract)
+                    continue;
+
+                object made = null;
+                if (fieldType == typeof(Transform))
+                    made = scene.Prefab(field.Name, root.transform).transform;
+                else if (fieldType == typeof(GameObject))
+                    made = field.Name.EndsWith("Prefab") ? scene.Prefab(part.name + " " + field.Name) : scene.Prefab(field.Name, root.transform);
+                else if (fieldType == typeof(Health))
+                    made = root.GetComponent<Health>();
+                else if (fieldType == typeof(SpineAnimationController))
+                    made = Actors.Animation(scene, scene.Prefab(field.Name, root.transform).transform);
+                else if (fieldType == typeof(PlayerPropertyData))
+                    made = data.PlayerProperties;
+                else if (typeof(ScriptableObject).IsAssignableFrom(fieldType) && fieldType != typeof(EnemyTypeData) && fieldType != typeof(FloorPairingData))
+                    made = ScriptableObject.CreateInstance(fieldType);
+                else if (fieldType == typeof(AnimationClip) || fieldType == typeof(AudioClip) || fieldType == typeof(Texture) || fieldType == typeof(Sprite))
+                    made = Activator.CreateInstance(fieldType);
+                else if ((typeof(Ability).IsAssignableFrom(fieldType) || typeof(BossAbility).IsAssignableFrom(fieldType)) && !field.Name.EndsWith("Prefab"))
+                {
+                    var ability = BootScene.Add(root, fieldType);
+                    made = ability;
+                    Fill(scene, data, ability, depth + 1);
+                }
+                else if (typeof(Component).IsAssignableFrom(fieldType) && depth < 3)
+                {
+                    var holder = field.Name.EndsWith("Prefab") ? scene.Prefab(part.name + " " + field.Name) : scene.Prefab(field.Name, root.transform);
+                    var component = BootScene.Add(holder, fieldType);
+                    made = component;
+                    Fill(scene, data, component, depth + 1);
+                }
+                if (made != null)
+                    field.SetValue(part, made);
+            }
+        }
     }
 }

@@ -1,19 +1,39 @@
 /*
- * Floor plans and their pairings with enemy squads: plain 5 x 5 rooms of normal tiles where the
- * seed places the player, a random exit and a random key; one room per squad, allowed in every
- * cellblock at difficulty tier 1; a boss room per boss; and the hub floor.
+ * Floor plans and their pairings with enemy squads. A few room layouts, each a grid of normal
+ * tiles with gaps, the player's spawn and two enemy spawns, where the seed adds the random exit and
+ * key the plan asks for; every layout is reachable by sliding (FloorPlan.IsValid). One pairing per
+ * squad, the layouts taken in turn, allowed in every cellblock at difficulty tier 1; a boss room per
+ * boss; the stockpile floor of pickups; and the hub floor with its exits and placed objects.
  */
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class Floors
 {
     public const int Tier = 1;
 
+    /// <summary>
+    /// The room layouts, a string per row: '.' a normal tile, '#' a gap, 'P' the player's spawn,
+    /// 'E' an enemy spawn; 'h', 'a' and 'p' a health, armour and potion pickup.
+    /// </summary>
+    static readonly string[][] Layouts =
+    {
+        new[] { "P....", ".....", "..E.#", "#....", "#E..." },
+        new[] { "..P..", ".....", "#..##", "..#..", "E...E" },
+        new[] { "#P...#", "......", "..##..", "..##..", "E.....", "#....E" },
+        new[] { "P..#...", ".......", ".E#..E.", "#......", "....#.." },
+        new[] { "#.P.#", "#...#", ".#...", "..E..", "...#.", "#...#", "#.E.#" },
+    };
+
     public static void Create(BootScene scene, GameData data)
     {
+        var plans = new List<FloorPlan>();
+        for (int i = 0; i < Layouts.Length; i++)
+            plans.Add(Plan("Room " + (i + 1), FloorType.Normal, null, Layouts[i]));
+
         for (int i = 0; i < data.Squads.Count; i++)
         {
-            var pairing = Pairing("Room " + (i + 1), Plan("Room " + (i + 1), FloorType.Normal, null), data.Squads[i]);
+            var pairing = Pairing("Floor " + (i + 1), plans[i % plans.Count], data.Squads[i]);
             pairing.AllowedInTutorialBlocks = true;
             pairing.AllowedInIronBlocks = true;
             pairing.AllowedInMadBlocks = true;
@@ -22,14 +42,21 @@ public static class Floors
         }
 
         foreach (var boss in data.Bosses)
-            Pairing(boss.Name + " Floor", Plan(boss.Name + " Floor", FloorType.EndBlockBoss, boss), null);
+            Pairing(boss.Name + " Floor", Plan(boss.Name + " Floor", FloorType.EndBlockBoss, boss, BossRoom), null);
+        foreach (var boss in data.Bosses)
+            Enemies.BossFloor(BossFloor(data, boss.Name).FloorPlan);
 
         // The Warden leaves a portal to the Lich's floor.
         var warden = data.Bosses.Find(b => b.Name == "Warden").Asset.GetComponent<WardenBossController>();
         warden.LichFloorPlan = BossFloor(data, "Lich");
 
-        data.HubFloor = Pairing("Holding Blocks", Plan("Holding Blocks", FloorType.Normal, null), null);
+        s_Stockpile = Pairing("Stockpile", Plan("Stockpile", FloorType.Normal, null, StockpileRoom), null);
+        s_Stockpile.FloorPlan.SpawnRandomKey = false;
+
+        data.HubFloor = Pairing("Holding Blocks", Plan("Holding Blocks", FloorType.Normal, null, Hub), null);
+        data.HubFloor.FloorPlan.SpawnRandomExit = false;
         data.HubFloor.FloorPlan.SpawnRandomKey = false;
+        HubExits(data.HubFloor.FloorPlan);
     }
 
     /// <summary>
@@ -40,9 +67,84 @@ public static class Floors
         return s_BossFloors[boss];
     }
 
-    static readonly System.Collections.Generic.Dictionary<string, FloorPairingData> s_BossFloors = new System.Collections.Generic.Dictionary<string, FloorPairingData>();
+    /// <summary>
+    /// The hub's tile where the perk vendor stands (PlacedObjectType.GameObject): its
+    /// PlacedGameObject is the vendor's prefab.
+    /// </summary>
+    public static TileSeedInfo HubVendorTile(GameData data)
+    {
+        return data.HubFloor.FloorPlan.TileData[1 * 7 + 3];
+    }
 
-    static FloorPlan Plan(string name, FloorType type, BlockBossData boss)
+    /// <summary>
+    /// A boss's room: 5 x 5 with its corners and middle open, the player's spawn in the middle of
+    /// the near edge.
+    /// </summary>
+    static readonly string[] BossRoom = { "#...#", ".....", "..#..", ".....", "#.P.#" };
+
+    /// <summary>
+    /// The stockpile floor that the cellblock entered from the hub may open with: a health, an
+    /// armour and a potion pickup, and the random exit.
+    /// </summary>
+    public static FloorPairingData Stockpile(GameData data)
+    {
+        return s_Stockpile;
+    }
+
+    static FloorPairingData s_Stockpile;
+
+    static readonly string[] StockpileRoom = { "#.h.#", ".....", "a.#.p", ".....", "#.P.#" };
+
+    static readonly Dictionary<string, FloorPairingData> s_BossFloors = new Dictionary<string, FloorPairingData>();
+
+    /// <summary>
+    /// The Holding Blocks: 7 x 7, the player's spawn in the middle; 'X' marks the exits and 'O'
+    /// the placed objects, both set by HubExits, '#' the gaps.
+    /// </summary>
+    static readonly string[] Hub = { "X.....X", "...O...", ".O...O.", "X..P..X", ".O...O.", "..O.O..", "...X..X" };
+
+    /// <summary>
+    /// The hub's exits and placed objects. From the spawn in the middle one straight slide leads to
+    /// the Iron Blocks entrance, the hard-mode entrance and the character selection; the credits
+    /// sit in the corner past the hard-mode entrance, the Mad and Void Blocks entrances in the far
+    /// corners. The perk vendor stands in the way to the far side, the other objects off those
+    /// lanes: the two books (each also on the tile above it), the deposit and withdraw stations, the
+    /// leaderboard statue and the caged prisoner. The hub is not flipped, so the lanes stay clear.
+    /// </summary>
+    static void HubExits(FloorPlan plan)
+    {
+        HubExit(plan, 3, 0, ExitType.CellBlockEntrance, CellBlockType.IronBlocks);
+        HubExit(plan, 3, 6, ExitType.HardModeCellBlockEntrance, CellBlockType.IronBlocks);
+        HubExit(plan, 6, 3, ExitType.CharacterSelection, CellBlockType.None);
+        HubExit(plan, 6, 6, ExitType.Credits, CellBlockType.None);
+        HubExit(plan, 0, 0, ExitType.CellBlockEntrance, CellBlockType.MadBlocks);
+        HubExit(plan, 0, 6, ExitType.CellBlockEntrance, CellBlockType.VoidBlocks);
+        HubObject(plan, 1, 3, PlacedObjectType.GameObject);
+        HubObject(plan, 2, 1, PlacedObjectType.PerkLookup);
+        HubObject(plan, 2, 5, PlacedObjectType.PotionLookup);
+        HubObject(plan, 4, 1, PlacedObjectType.PerkDeposit);
+        HubObject(plan, 4, 5, PlacedObjectType.PerkWithdrawl);
+        HubObject(plan, 5, 2, PlacedObjectType.StreakLeaderboard);
+        HubObject(plan, 5, 4, PlacedObjectType.CagedPrisoner);
+        plan.CanFlipRows = false;
+        plan.CanFlipColumns = false;
+        plan.CanSwapRowsAndColumns = false;
+    }
+
+    static void HubExit(FloorPlan plan, int row, int column, ExitType type, CellBlockType target)
+    {
+        var tile = plan.TileData[row * plan.Columns + column];
+        tile.Type = TileSeedType.EXIT;
+        tile.ExitArguments.ExitType = type;
+        tile.ExitArguments.CellBlockTarget = target;
+    }
+
+    static void HubObject(FloorPlan plan, int row, int column, PlacedObjectType type)
+    {
+        plan.TileData[row * plan.Columns + column].PlacedObjectType = type;
+    }
+
+    static FloorPlan Plan(string name, FloorType type, BlockBossData boss, string[] layout)
     {
         var plan = BootScene.Asset<FloorPlan>(name);
         plan.Enabled = true;
@@ -50,10 +152,40 @@ public static class Floors
         plan.EndBlockBossData = boss;
         plan.SpawnRandomExit = type == FloorType.Normal;
         plan.SpawnRandomKey = type == FloorType.Normal;
-        foreach (var tile in plan.TileData)
+        plan.Rows = layout.Length;
+        plan.Columns = layout[0].Length;
+        plan.TileData = new TileSeedInfo[plan.Rows * plan.Columns];
+        for (int i = 0; i < plan.TileData.Length; i++)
         {
+            var tile = plan.TileData[i] = Engine.FillSerializedDefaults(new TileSeedInfo());
             tile.Enabled = true;
-            tile.Type = TileSeedType.NORMAL;
+            switch (layout[i / plan.Columns][i % plan.Columns])
+            {
+                case '#':
+                    tile.Type = TileSeedType.EMPTY;
+                    break;
+                case 'P':
+                    tile.Type = TileSeedType.PLAYER_SPAWN;
+                    break;
+                case 'E':
+                    tile.Type = TileSeedType.ENEMY_SPAWN;
+                    break;
+                case 'h':
+                    tile.Type = TileSeedType.NORMAL;
+                    tile.PlacedObjectType = PlacedObjectType.HealthRecovery_Pickup;
+                    break;
+                case 'a':
+                    tile.Type = TileSeedType.NORMAL;
+                    tile.PlacedObjectType = PlacedObjectType.Armor_Pickup;
+                    break;
+                case 'p':
+                    tile.Type = TileSeedType.NORMAL;
+                    tile.PlacedObjectType = PlacedObjectType.Potion_Pickup;
+                    break;
+                default:
+                    tile.Type = TileSeedType.NORMAL;
+                    break;
+            }
         }
         return plan;
     }

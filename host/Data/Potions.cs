@@ -1,11 +1,13 @@
 /*
  * One PotionData per PotionStatus class, keyed by the ids of the localization file, plus the
  * Hidden entry whose name labels an unrevealed potion. Every potion is unlocked by default and
- * lasts a few turns unless its effect is instant.
+ * lasts a few turns unless its effect is instant. Also the bottle images of the potion pickup and
+ * inventory item, the moving bottles, the HUD's held-potion slot and its number masks.
  */
 using System;
 using Scripts.Model;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Potions
 {
@@ -43,10 +45,75 @@ public static class Potions
         Add(data, PotionType.WateredDownHealing, "pot_watereddown", typeof(WateredDownHealingPotionStatus), PotionCategory.Recovery, StatusDurationType.Instant, 1);
         Add(data, PotionType.WhirlWindAttack, "pot_whirlwind", typeof(WhirlWindAttackStatus), PotionCategory.Offensive, StatusDurationType.Turns, 5);
 
+        // Arithmaphobia's active effect is animated; the spear potion's shows the spear count.
+        var arithmaphobia = data.Potions.Find(p => p.Type == PotionType.Arithmaphobia);
+        arithmaphobia.PlayGenericCategoryEffect_OnPersist = false;
+        arithmaphobia.PotionActiveParticleEffect = new EffectFactory.Effect { Prefab = scene.Prefab("Arithmaphobia Effect") };
+        BootScene.Add<Animator>(arithmaphobia.PotionActiveParticleEffect.Prefab);
+        var spear = data.Potions.Find(p => p.Type == PotionType.Spear);
+        spear.PotionActiveParticleEffect = new EffectFactory.Effect { Prefab = scene.Prefab("Spear Counter") };
+        BootScene.Add<SpearCounterUi>(spear.PotionActiveParticleEffect.Prefab).CountText = BootScene.Add<Text>(spear.PotionActiveParticleEffect.Prefab);
+
         // Only read for its name; never handed out.
         var hidden = Add(data, PotionType.Hidden, "pot_hidden", null, PotionCategory.Utility, StatusDurationType.Instant, 0);
         hidden.Enabled = false;
         hidden.UnlockedByDefault = false;
+
+        var pickup = data.PickupItems.Find(p => p.PickupType == PickupItemType.Potion);
+        var potionPickup = pickup.GridAsset.GetComponent<PotionPickup>();
+        // A placed or dropped potion is drawn from the session's pool when it appears.
+        potionPickup.Type = PotionType.Random;
+        potionPickup.Setter = Bottle(scene, pickup.GridAsset.transform);
+        potionPickup.FreeRefillUiSetter = FreeRefills(scene, pickup.GridAsset.transform);
+        var item = pickup.InventoryAsset.GetComponent<PotionInventoryItem>();
+        item.Setter = Bottle(scene, item.transform);
+        item.FreeRefillUiSetter = FreeRefills(scene, item.transform);
+    }
+
+    /// <summary>
+    /// The HUD's held-potion slot (a PotionModule on the playing canvas) and the store's moving bottles.
+    /// </summary>
+    public static void Hud(BootScene scene, Transform hud, Canvas canvas)
+    {
+        var go = scene.UiObject("PotionModule", hud);
+        var module = BootScene.Add<PotionModule>(go);
+        module.ParentCanvas = canvas;
+        module.CanvasGroup = BootScene.Add<CanvasGroup>(go);
+        module.AnimationCtrl = BootScene.Add<Animator>(go);
+        module.PotionButton = BootScene.Add<Button>(go);
+        module.InventoryAnchorRectTransform = (RectTransform)scene.UiObject("InventoryAnchor", go.transform).transform;
+        module.PotionTransform = scene.UiObject("Potion", go.transform).transform;
+        module.Setter = Bottle(scene, module.PotionTransform);
+        module.FreeRefillUiSetter = FreeRefills(scene, go.transform);
+        module.LabelContainer = scene.UiObject("Label", go.transform);
+        module.PotionLabelText = BootScene.Add<Text>(module.LabelContainer);
+        module.DrinkCountText = BootScene.Add<Text>(scene.UiObject("DrinkCount", go.transform));
+
+        // Arithmaphobia masks the HUD's numbers: the floor counter and the health number.
+        var playingCanvas = hud.GetComponent<PlayingUiCanvas>();
+        BootScene.Add<ArithmaphobiaTextChanger>(playingCanvas.FloorCounter.CountText.gameObject);
+        BootScene.Add<ArithmaphobiaTextChanger>(playingCanvas.PlayerHeathBarModulePrefab.HealthNumberText.gameObject);
+
+        var store = scene.Root.GetComponentInChildren<PotionStore>(true);
+        var movingUi = store.MovingPotionUiPrefab.gameObject;
+        BootScene.Add<JumpingItemUi>(movingUi);
+        Bottle(scene, movingUi.transform);
+        FreeRefills(scene, movingUi.transform);
+        Bottle(scene, store.MovingPotionWorldPrefab);
+    }
+
+    static PotionUiSetter Bottle(BootScene scene, Transform parent)
+    {
+        var go = scene.UiObject("Bottle", parent);
+        var setter = BootScene.Add<PotionUiSetter>(go);
+        setter.Inner = BootScene.Add<Image>(scene.UiObject("Inner", go.transform));
+        setter.Outer = BootScene.Add<Image>(scene.UiObject("Outer", go.transform));
+        return setter;
+    }
+
+    static FreeRefillsUiPotionSetter FreeRefills(BootScene scene, Transform parent)
+    {
+        return BootScene.Add<FreeRefillsUiPotionSetter>(scene.UiObject("FreeRefills", parent));
     }
 
     static PotionData Add(GameData data, PotionType type, string id, Type statusType, PotionCategory category, StatusDurationType durationType, int duration)

@@ -1,7 +1,8 @@
 /*
  * Prefabs of grid actors, pickups and other things that stand on tiles: the actor's script on the
  * root, a Health for those that can be hurt, an Inventory, and a "Graphic" child holding a blank
- * sprite.
+ * sprite. Grid actors leave slide-attack traces open (so the lane's first actor can be hit) and the
+ * hub's interactable actors are interactable.
  */
 using System;
 using UnityEngine;
@@ -28,6 +29,13 @@ public static class Actors
         var actor = BootScene.Add(go, type);
         if (actor is ActorBase actorBase)
             actorBase.Graphic = graphic.transform;
+        if (actor is GridActorController gridActor)
+        {
+            gridActor.BlocksTrace = false;
+            gridActor.DeathData = BootScene.Asset<ActorDeathData>(name + " Death");
+        }
+        if (actor is InteractableActor interactable)
+            interactable.Interactable = true;
         go.tag = actor is GridEnemyController ? "Enemy" : actor is PickupBase ? "Pickup" : "Untagged";
         return actor;
     }

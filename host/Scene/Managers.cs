@@ -37,8 +37,13 @@ public static class Managers
         master.DemoTransition = BootScene.Add<DemoTransition>(game);
         scene.Master = master;
 
-        BootScene.Add<ProgressController>(scene.Object("ProgressController"));
-        BootScene.Add<DebugController>(scene.Object("DebugController"));
+        // The hub is reached at the start of every run once Iron Blocks is open; the debug hotkeys are
+        // on, as their Awake turns them off outside a development build.
+        var progress = BootScene.Add<ProgressController>(scene.Object("ProgressController"));
+        progress.ShouldSkipHub = false;
+        // The streak leaderboard is on; ProgressController.Awake turns it off outside a development build.
+        progress.LeaderBoardEnabled = true;
+        BootScene.Add<DebugController>(scene.Object("DebugController")).DebugControls = true;
         BootScene.Add<SessionController>(scene.Object("SessionController"));
         BootScene.Add<ScoreBoardController>(scene.Object("ScoreBoardController"));
         var server = BootScene.Add<PlungeStreakServerProvider>(scene.Object("PlungeStreakServerProvider"));

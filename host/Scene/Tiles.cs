@@ -1,6 +1,7 @@
 /*
  * The tile prefabs: the normal tile, the floor exit (a trap door with its cover and light), the
- * hidden door, the unlockable floor entrance and the pressure plate. Each has a blank sprite.
+ * hidden door, the unlockable floor entrance, the pressure plate, the four traps and the hub's exits (cellblock,
+ * hard-mode and character-selection entrances, credits). Each has a blank sprite.
  */
 using UnityEngine;
 
@@ -11,6 +12,14 @@ public class Tiles
     public GameObject HiddenDoor;
     public GameObject UnlockableEntrance;
     public GameObject PressurePlate;
+    public GameObject DamageTrap;
+    public GameObject BlockerTrap;
+    public GameObject GasTrap;
+    public GameObject BreakawayTrap;
+    public GameObject CellBlockEntrance;
+    public GameObject HardModeEntrance;
+    public GameObject CharacterSelectionEntrance;
+    public GameObject Credits;
 
     public Tiles(BootScene scene, GameData data)
     {
@@ -24,6 +33,17 @@ public class Tiles
         HiddenDoor = hidden.gameObject;
         UnlockableEntrance = TrapDoor<UnlockableFloorEntranceTile>(scene, data, "Unlockable Floor Entrance").gameObject;
         PressurePlate = Tile<PressurePlateTile>(scene, "Pressure Plate Tile").gameObject;
+        DamageTrap = Tile<DamageTrap>(scene, "Spike Trap").gameObject;
+        BlockerTrap = Tile<BlockerTrap>(scene, "Blocker Trap").gameObject;
+        var gas = Tile<StatusTrap>(scene, "Gas Trap");
+        gas.GasStatusType = StatusTrapTypes.Confused;
+        gas.TriggerEffect = data.Effect();
+        GasTrap = gas.gameObject;
+        BreakawayTrap = Tile<BreakawayTrap>(scene, "Breakaway Trap").gameObject;
+        CellBlockEntrance = TrapDoor<CellBlockEntranceTile>(scene, data, "Cellblock Entrance").gameObject;
+        HardModeEntrance = TrapDoor<HardModeEntranceTile>(scene, data, "Hard Mode Entrance").gameObject;
+        CharacterSelectionEntrance = TrapDoor<CharacterSelectionEntranceTile>(scene, data, "Character Selection Entrance").gameObject;
+        Credits = TrapDoor<CreditsTile>(scene, data, "Credits Tile").gameObject;
     }
 
     public static T Tile<T>(BootScene scene, string name) where T : TileBase

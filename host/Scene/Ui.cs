@@ -32,6 +32,7 @@ public static class Ui
         hud.BossHealthBarContainer = scene.UiObject("BossHealthBars", hud.transform).transform;
         hud.PlayerHealthBarContainer = scene.UiObject("PlayerHealthBar", hud.transform).transform;
         hud.PlayerHeathBarModulePrefab = HealthBar(scene);
+        Potions.Hud(scene, hud.transform, playing.LandScapeCanvas.GetComponent<Canvas>());
 
         var comic = Panel<ComicUiController>(scene, root.transform);
         var comicModule = BootScene.Add<ComicUiModule>(scene.UiObject("ComicUiModule", comic.LandScapeCanvas.transform));
@@ -47,30 +48,309 @@ public static class Ui
         var settings = Panel<SettingsUiController>(scene, root.transform);
         settings.LandScapeCanvasPC = settings.LandScapeCanvas;
         settings.LandScapeCanvasConsole = Canvas(scene, settings.transform, "LandscapeConsole");
+        // The PC canvas on Windows and OSX, the console canvas elsewhere: both carry the same frame.
+        Settings(scene, settings.LandScapeCanvasPC);
+        Settings(scene, settings.LandScapeCanvasConsole);
 
-        Panel<JournalUiController>(scene, root.transform);
+        Journal(scene, Panel<JournalUiController>(scene, root.transform));
         Panel<PerkSelectionUiController>(scene, root.transform);
         Panel<DepositPerkUiController>(scene, root.transform);
         Panel<WithdrawlPerkUiController>(scene, root.transform);
         Panel<PerkUnlockablesUiController>(scene, root.transform);
         Panel<PotionUnlockablesUiController>(scene, root.transform);
-        Panel<CharacterSelectionUIController>(scene, root.transform);
-        Panel<StreakLeaderBoardUiController>(scene, root.transform);
-        Panel<CreditsUiController>(scene, root.transform);
-        Panel<TurboSlammerTransitionUiController>(scene, root.transform);
-        Panel<CheckpointSelectionUiController>(scene, root.transform);
-        Panel<NotificationUiController>(scene, root.transform);
+        CharacterSelectionFrame(scene, Panel<CharacterSelectionUIController>(scene, root.transform));
+        StreakLeaderboard(scene, Panel<StreakLeaderBoardUiController>(scene, root.transform));
+        var credits = Panel<CreditsUiController>(scene, root.transform);
+        var turboSlammer = Panel<TurboSlammerTransitionUiController>(scene, root.transform);
+        var checkpoints = Panel<CheckpointSelectionUiController>(scene, root.transform);
+        RunFrames(scene, credits, turboSlammer, checkpoints);
+        var notifications = Panel<NotificationUiController>(scene, root.transform);
+        // NotificationUiController finds the manager on its active canvas.
+        var notificationManager = BootScene.Add<NotificationManagerModule>(notifications.LandScapeCanvas.gameObject);
+        notificationManager.NotificationContainer = scene.UiObject("Notifications", notificationManager.transform).transform;
         Panel<EndDemoUiController>(scene, root.transform);
         Panel<DebugUiController>(scene, root.transform);
         Panel<CellBlockTranstionUiController>(scene, root.transform);
 
-        BootScene.Add<NotificationController>(scene.Object("NotificationController"));
+        var notificationController = BootScene.Add<NotificationController>(scene.Object("NotificationController"));
+        notificationController.UnlockableNotificationPrefab = Notification<UnlockableNotificationItemModule>(scene, NotificationController.NotifcationType.Unlockable);
+        notificationController.CharacterUnlockNotificationPrefab = Notification<UnlockedCharacterNotificationItemModule>(scene, NotificationController.NotifcationType.CharacterUnlock);
+        notificationController.FirstPotionNotificationPrefab = Notification<UnlockableNotificationItemModule>(scene, NotificationController.NotifcationType.FirstPotion);
+        notificationController.RevealedPotionNotificationPrefab = Notification<PotionNotificationModule>(scene, NotificationController.NotifcationType.RevealedPotion);
+        notificationController.UnlockedPotionNotificationPrefab = Notification<PotionNotificationModule>(scene, NotificationController.NotifcationType.Unlockable);
+        notificationController.PerkUnlockNoticiationPrefab = Notification<PerkNotificationModule>(scene, NotificationController.NotifcationType.Unlockable);
 
         var screenEffects = scene.UiObject("EffectsController", root.transform);
         var effects = BootScene.Add<EffectsController>(screenEffects);
         effects.Fade = Overlay(scene, screenEffects.transform, "Fade", out effects.FadeImage);
         effects.BackgroundFlash = Overlay(scene, screenEffects.transform, "BackgroundFlash", out effects.BackgroundFlashImage);
         effects.ForegroundFlash = Overlay(scene, screenEffects.transform, "ForegroundFlash", out effects.ForegroundFlashImage);
+    }
+
+    /// <summary>
+    /// The character selection: the frame with the header, the starting perk card, the confirm
+    /// prompt and the bar of all avatars.
+    /// </summary>
+    static void CharacterSelectionFrame(BootScene scene, CharacterSelectionUIController panel)
+    {
+        var frame = BootScene.Add<CharacterSelectionFrameModule>(scene.UiObject("CharacterSelectionFrame", panel.LandScapeCanvas.transform));
+        frame.Container = frame.transform;
+        frame.OffscreenAnchor = scene.UiObject("Offscreen", frame.transform).transform;
+        frame.OffscreenAnchor.localPosition = new Vector3(1920, 0, 0);
+        frame.CenterAnchor = scene.UiObject("Center", frame.transform).transform;
+
+        var header = BootScene.Add<CharacterSelectionHeaderModule>(scene.UiObject("Header", frame.transform));
+        header.NameText = BootScene.Add<Text>(scene.UiObject("Name", header.transform));
+        header.PrisonerNumberText = BootScene.Add<Text>(scene.UiObject("PrisonerNumber", header.transform));
+        header.PortraitImage = BootScene.Add<Image>(scene.UiObject("Portrait", header.transform));
+        frame.CharacterHeader = header;
+
+        var perk = scene.UiPrefab("StartingPerkCard");
+        BootScene.Add<Button>(perk);
+        frame.PerkPrefab = BootScene.Add<PerkSelectionNavigationItem>(perk);
+        frame.PerkPrefab.Setter = BootScene.Add<PerkUiSetter>(perk);
+        frame.PerkPrefab.Setter.Image = BootScene.Add<Image>(perk);
+        frame.PerkPrefab.Setter.Name = BootScene.Add<Text>(scene.UiPrefab("Name", perk.transform));
+        frame.PerkPrefab.Setter.Description = BootScene.Add<Text>(scene.UiPrefab("Description", perk.transform));
+
+        InputPrompts(scene, frame.transform, InputKeyEntryData.InputType.Select);
+
+        var bar = BootScene.Add<CharacterNavigationBarModule>(scene.UiObject("CharacterBar", frame.transform));
+        bar.ItemContainer = bar.transform;
+        var item = scene.UiPrefab("CharacterBarItem");
+        BootScene.Add<Button>(item);
+        var barItem = BootScene.Add<CharacterNavigationBarItemModule>(item);
+        barItem.Thumbnail = BootScene.Add<Image>(scene.UiPrefab("Thumbnail", item.transform));
+        barItem.MissingImage = new Sprite { name = "Missing" };
+        bar.ItemPrefab = barItem;
+    }
+
+    /// <summary>
+    /// The frames at the start and end of a run: the credits roll with their entry container, the
+    /// exit and enter signs between runs, and the checkpoint buttons with their entry prefab.
+    /// </summary>
+    static void RunFrames(BootScene scene, CreditsUiController credits, TurboSlammerTransitionUiController turboSlammer, CheckpointSelectionUiController checkpoints)
+    {
+        var creditsFrame = BootScene.Add<CreditsUiFrame>(scene.UiObject("CreditsUiFrame", credits.LandScapeCanvas.transform));
+        creditsFrame.Credits = scene.Data.Credits;
+        creditsFrame.EntryContainer = (RectTransform)scene.UiObject("Entries", creditsFrame.transform).transform;
+
+        var signs = BootScene.Add<TurboSlammerTransitionUiFrame>(scene.UiObject("TurboSlammerTransitionUiFrame", turboSlammer.LandScapeCanvas.transform));
+        signs.ExitSign = Sign(scene, signs.transform, "ExitSign");
+        signs.EnterSign = Sign(scene, signs.transform, "EnterSign");
+
+        var checkpointModule = BootScene.Add<CheckpointSelectionModule>(scene.UiObject("CheckpointSelectionModule", checkpoints.LandScapeCanvas.transform));
+        checkpointModule.SelectionEntryContainer = checkpointModule.transform;
+        var entry = scene.UiPrefab("CheckpointEntry");
+        var item = BootScene.Add<CheckpointSelectionItemModule>(entry);
+        item.Button = BootScene.Add<Button>(entry);
+        item.TextField = BootScene.Add<Text>(scene.UiPrefab("Label", entry.transform));
+        item.Icon = BootScene.Add<Image>(entry);
+        checkpointModule.EntryPrefab = entry;
+    }
+
+    static TurboSlammerSignModule Sign(BootScene scene, Transform parent, string name)
+    {
+        var sign = BootScene.Add<TurboSlammerSignModule>(scene.UiObject(name, parent));
+        sign.AnimationCtrl = BootScene.Add<Animator>(sign.gameObject);
+        sign.NumberText = BootScene.Add<Text>(scene.UiObject("Number", sign.transform));
+        return sign;
+    }
+
+    /// <summary>
+    /// The streak leaderboard frame: a scrolled container of entry rows (placement, tag, streak) and
+    /// a cancel prompt that leaves it.
+    /// </summary>
+    static void StreakLeaderboard(BootScene scene, StreakLeaderBoardUiController panel)
+    {
+        var frame = BootScene.Add<StreakLeaderboardUiFrame>(scene.UiObject("StreakLeaderboardUiFrame", panel.LandScapeCanvas.transform));
+        frame.Container = (RectTransform)scene.UiObject("Entries", frame.transform).transform;
+        frame.ScrollRect = BootScene.Add<ScrollRect>(frame.gameObject);
+        var entry = BootScene.Add<StreakHighScoreEntryModule>(scene.UiPrefab("StreakEntry"));
+        entry.Placement = BootScene.Add<Text>(scene.UiPrefab("Placement", entry.transform));
+        entry.PlayerTag = BootScene.Add<Text>(scene.UiPrefab("PlayerTag", entry.transform));
+        entry.StreakCount = BootScene.Add<Text>(scene.UiPrefab("StreakCount", entry.transform));
+        frame.EntryModulePrefab = entry;
+        InputPrompts(scene, frame.transform, InputKeyEntryData.InputType.Cancel);
+    }
+
+    /// <summary>
+    /// The journal: profile, health, attack, perks, revealed potions and buffs, a detail pane and a
+    /// cancel prompt that leaves it.
+    /// </summary>
+    static void Journal(BootScene scene, JournalUiController panel)
+    {
+        var frame = BootScene.Add<JournalFrameModule>(scene.UiObject("JournalFrameModule", panel.LandScapeCanvas.transform));
+        var details = BootScene.Add<JournalUIElementDetailModule>(scene.UiObject("Details", frame.transform));
+        details.Title = Typer(scene, details.transform, "Title");
+        details.Description = Typer(scene, details.transform, "Description");
+        frame.DetailsModule = details;
+
+        var profile = BootScene.Add<JournalUIProfileModule>(scene.UiObject("Profile", frame.transform));
+        profile.PortraitImage = BootScene.Add<Image>(scene.UiObject("Portrait", profile.transform));
+        profile.Name = Label(scene, profile.transform, "Name");
+        var health = BootScene.Add<JournalUIHealthModule>(scene.UiObject("Health", frame.transform));
+        health.ValueText = Label(scene, health.transform, "Value");
+        health.TotalText = Label(scene, health.transform, "Total");
+        BootScene.Add<JournalUIAttackPowerModule>(scene.UiObject("AttackPower", frame.transform)).ValueText = Label(scene, frame.transform, "AttackValue");
+
+        var perks = BootScene.Add<AcquiredPerksModule>(scene.UiObject("AcquiredPerks", frame.transform));
+        perks.AcquiredPerksContainer = scene.UiObject("Perks", perks.transform).transform;
+        perks.AcquiredPerkPrefab = PerkElement(scene, scene.UiPrefab("AcquiredPerk"));
+        perks.StartingPerk = PerkElement(scene, scene.UiObject("StartingPerk", perks.transform));
+        frame.DefaultSelected = perks.StartingPerk.GetComponent<Selectable>();
+
+        var potions = BootScene.Add<RevealedPotionsModule>(scene.UiObject("RevealedPotions", frame.transform));
+        potions.Container = scene.UiObject("Potions", potions.transform).transform;
+        var potion = scene.UiPrefab("RevealedPotion");
+        BootScene.Add<Button>(potion);
+        var potionElement = BootScene.Add<RevealedPotionElement>(potion);
+        potionElement.Inner = BootScene.Add<Image>(scene.UiPrefab("Inner", potion.transform));
+        potionElement.Outer = BootScene.Add<Image>(scene.UiPrefab("Outer", potion.transform));
+        potions.Prefab = potionElement;
+
+        var buffs = BootScene.Add<JournalUIBuffModule>(scene.UiObject("Buffs", frame.transform));
+        buffs.IconContainer = scene.UiObject("Icons", buffs.transform).transform;
+        var buffIcon = scene.UiPrefab("BuffIcon");
+        BootScene.Add<Button>(buffIcon);
+        buffs.BuffIconPrefab = BootScene.Add<JournalUiBuffIconModule>(buffIcon);
+        buffs.BuffIconPrefab.IconImage = BootScene.Add<Image>(buffIcon);
+
+        InputPrompts(scene, frame.transform, InputKeyEntryData.InputType.Cancel);
+    }
+
+    static AcquiredPerkElement PerkElement(BootScene scene, GameObject go)
+    {
+        BootScene.Add<Button>(go);
+        var element = BootScene.Add<AcquiredPerkElement>(go);
+        element.Image = BootScene.Add<Image>(go);
+        return element;
+    }
+
+    static UITextTyper Typer(BootScene scene, Transform parent, string name)
+    {
+        var typer = BootScene.Add<UITextTyper>(scene.UiObject(name, parent));
+        typer.Text = BootScene.Add<Text>(typer.gameObject);
+        return typer;
+    }
+
+    static Text Label(BootScene scene, Transform parent, string name)
+    {
+        return BootScene.Add<Text>(scene.UiObject(name, parent));
+    }
+
+    /// <summary>
+    /// The settings frame on a canvas: the two volume sliders and the buttons one under another
+    /// (the d-pad moves between them), the exit and erase-data confirmations, the controls sub-menu
+    /// with the keyboard remapping, and the select and cancel prompts.
+    /// </summary>
+    static void Settings(BootScene scene, CanvasGroup canvas)
+    {
+        var go = scene.UiObject("SettingsCanvas", canvas.transform);
+        BootScene.Add<CanvasGroup>(go);
+        var frame = BootScene.Add<SettingsCanvas>(go);
+        float y = 0;
+        frame.MusicVolumeSlider = BootScene.Add<Slider>(Element(scene, go.transform, "MusicVolume", y -= 50));
+        frame.SfxVolumeSlider = BootScene.Add<Slider>(Element(scene, go.transform, "SfxVolume", y -= 50));
+        frame.CameraStyleButton = ButtonWithText(scene, go.transform, "CameraStyle", y -= 50);
+        frame.ControlsButton = Choice(scene, go.transform, "Controls", y -= 50);
+        frame.ChangeLanguageButton = Choice(scene, go.transform, "Language", y -= 50);
+        frame.PromptEraseDataButton = ButtonWithText(scene, go.transform, "EraseData", y -= 50);
+        frame.ReturnToHubworldButton = Choice(scene, go.transform, "ReturnToHub", y -= 50);
+        frame.ExitGameButton = Choice(scene, go.transform, "ExitGame", y -= 50);
+        frame.CloseButton = Choice(scene, go.transform, "Close", y -= 50);
+
+        var exit = scene.UiObject("ExitGameConfirmation", go.transform);
+        frame.ExitGameConfirmationPopup = BootScene.Add<CanvasGroup>(exit);
+        frame.ExitGameConfirmation_ProccedButton = Choice(scene, exit.transform, "Proceed", y -= 50);
+        frame.ExitGameConfirmation_CancelButton = Choice(scene, exit.transform, "Cancel", y -= 50);
+
+        frame.EraseDataConfirmationPopup = scene.UiObject("EraseDataConfirmation", go.transform);
+        frame.ConfirmEraseDataButton = ButtonWithText(scene, frame.EraseDataConfirmationPopup.transform, "Confirm", y -= 50);
+        frame.CancelEraseDataButton = ButtonWithText(scene, frame.EraseDataConfirmationPopup.transform, "Cancel", y -= 50);
+        frame.EraseDataConfirmationPopup.SetActive(false);
+
+        // The sub-menu stays usable while the root frame above it is made non-interactable.
+        var controls = scene.UiObject("Controls", go.transform);
+        BootScene.Add<CanvasGroup>(controls).ignoreParentGroups = true;
+        var remap = BootScene.Add<KeyboardRemapModule>(scene.UiObject("KeyboardRemapModule", controls.transform));
+        y = 0;
+        remap.UpLeftButton = RemapButton(scene, remap.transform, "UpLeft", y -= 50);
+        remap.UpRightButton = RemapButton(scene, remap.transform, "UpRight", y -= 50);
+        remap.DownRightButton = RemapButton(scene, remap.transform, "DownRight", y -= 50);
+        remap.DownLeftButton = RemapButton(scene, remap.transform, "DownLeft", y -= 50);
+        remap.DefaultsButton = ButtonWithText(scene, remap.transform, "Defaults", y -= 50);
+        remap.MessageText = Label(scene, remap.transform, "Message");
+        remap.CannotBindTextId = "remap.cannotbind";
+        remap.UpLeftKeyUnboundTextId = "remap.upleft.unbound";
+        remap.UpRightKeyUnboundTextId = "remap.upright.unbound";
+        remap.DownLeftKeyUnboundTextId = "remap.downleft.unbound";
+        remap.DownRightKeyUnboundTextId = "remap.downright.unbound";
+        var subMenu = BootScene.Add<SettingSubMenuModule>(controls);
+        subMenu.InputPrompts = InputPrompts(scene, controls.transform, InputKeyEntryData.InputType.Back);
+        frame.ControlsSubMenu = subMenu;
+        controls.SetActive(false);
+
+        frame.InputPrompt = InputPrompts(scene, go.transform, InputKeyEntryData.InputType.Select, InputKeyEntryData.InputType.Cancel);
+    }
+
+    /// <summary>
+    /// A UI object at height y under parent, in the column the d-pad walks.
+    /// </summary>
+    static GameObject Element(BootScene scene, Transform parent, string name, float y)
+    {
+        var go = scene.UiObject(name, parent);
+        go.transform.localPosition = new Vector3(0, y, 0);
+        return go;
+    }
+
+    static Button ButtonWithText(BootScene scene, Transform parent, string name, float y)
+    {
+        var button = BootScene.Add<Button>(Element(scene, parent, name, y));
+        Label(scene, button.transform, "Text");
+        return button;
+    }
+
+    /// <summary>
+    /// A button that the frame confirms through its selectable element.
+    /// </summary>
+    static SelectableElement Choice(BootScene scene, Transform parent, string name, float y)
+    {
+        return BootScene.Add<SelectableElement>(ButtonWithText(scene, parent, name, y).gameObject);
+    }
+
+    static Button RemapButton(BootScene scene, Transform parent, string name, float y)
+    {
+        var button = ButtonWithText(scene, parent, name, y);
+        BootScene.Add<Animator>(button.gameObject);
+        return button;
+    }
+
+    /// <summary>
+    /// A notification item prefab of the given type: its layout element gives the height it grows
+    /// to, and each Text, Image and potion bottle field gets an object of its own.
+    /// </summary>
+    public static T Notification<T>(BootScene scene, NotificationController.NotifcationType type) where T : NotificationItemModule
+    {
+        var go = scene.UiPrefab(typeof(T).Name + " " + type);
+        BootScene.Add<LayoutElement>(go).minHeight = 100;
+        var item = BootScene.Add<T>(go);
+        item.Type = type;
+        foreach (var field in typeof(T).GetFields())
+        {
+            if (field.FieldType == typeof(Text) || field.FieldType == typeof(Image))
+            {
+                field.SetValue(item, BootScene.Add(scene.UiPrefab(field.Name, go.transform), field.FieldType));
+            }
+            else if (field.FieldType == typeof(PotionUiSetter))
+            {
+                var setter = BootScene.Add<PotionUiSetter>(scene.UiPrefab(field.Name, go.transform));
+                setter.Inner = BootScene.Add<Image>(scene.UiPrefab("Inner", setter.transform));
+                setter.Outer = BootScene.Add<Image>(scene.UiPrefab("Outer", setter.transform));
+                field.SetValue(item, setter);
+            }
+        }
+        return item;
     }
 
     /// <summary>

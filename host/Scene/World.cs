@@ -24,7 +24,7 @@ public static class World
 
         var tileFactory = BootScene.Add<TileFactory>(scene.Object("TileFactory"));
         tileFactory.NormalTilePrefab = data.Tiles.Normal;
-        tileFactory.CreditsTilePrefab = data.Tiles.Exit;
+        tileFactory.CreditsTilePrefab = data.Tiles.Credits;
         tileFactory.TelegraphPrefab = Blank(scene, "Telegraph", typeof(Telegraph));
 
         BootScene.Add<TileEffectFactory>(scene.Object("TileEffectFactory")).PlungeShockwavePrefab = Blank(scene, "PlungeShockwave", typeof(ShockwaveEffect));
@@ -41,9 +41,18 @@ public static class World
         actors.PotionPickupPrefab = data.PickupItems.Find(p => p.PickupType == PickupItemType.Potion).GridAsset;
         actors.PerkLookupActorPrefab = Actors.Prefab(scene, "PerkLookup", typeof(PerkUnlockableActor)).gameObject;
         actors.PotionLookupActorPrefab = Actors.Prefab(scene, "PotionLookup", typeof(PotionUnlockableLookupActor)).gameObject;
+        // Each book stands on two tiles: its own and the one to the left of its spawn direction,
+        // NorthWest, which the grid has built before it.
+        var perkBook = actors.PerkLookupActorPrefab.GetComponent<PerkUnlockableActor>();
+        perkBook.SpawnDirection = Direction.NorthEast;
+        perkBook.BookGameObject = perkBook.Graphic.gameObject;
+        var potionBook = actors.PotionLookupActorPrefab.GetComponent<PotionUnlockableLookupActor>();
+        potionBook.SpawnDirection = Direction.NorthEast;
+        potionBook.BookGameObject = potionBook.Graphic.gameObject;
         actors.PerkDepositActorPrefab = Actors.Prefab(scene, "PerkDeposit", typeof(PerkDepositActor)).gameObject;
         actors.PerkWithdrawlActorPrefab = Actors.Prefab(scene, "PerkWithdrawl", typeof(PerkWithdrawlActor)).gameObject;
         actors.StreakLearderboardActorPrefab = Actors.Prefab(scene, "StreakLeaderboard", typeof(StreakLeaderBoardInvocationActor)).gameObject;
+        actors.CagedPrisonerActorPrefab = Actors.Prefab(scene, "CagedPrisoner", typeof(CagedPrisonerActor)).gameObject;
         actors.ThrowingSpearPrefab = scene.Prefab("ThrowingSpear").transform;
 
         var effects = BootScene.Add<EffectFactory>(scene.Object("EffectFactory"));
@@ -54,6 +63,8 @@ public static class World
             else if (field.FieldType == typeof(GameObject))
                 field.SetValue(effects, scene.Prefab(field.Name));
         }
+        BootScene.Add<UnityEngine.UI.Text>(effects.ScrollingCombatTextAsset);
+        BootScene.Add<ScrollingCombatText>(effects.ScrollingCombatTextAsset).canvasGroup = BootScene.Add<CanvasGroup>(effects.ScrollingCombatTextAsset);
 
         BootScene.Add<EnemySpawnData>(scene.Object("EnemySpawnData")).EnemySquads = data.Squads.ToArray();
         var loot = BootScene.Add<LootTableController>(scene.Object("LootTableController"));
@@ -77,6 +88,8 @@ public static class World
         var perks = BootScene.Add<PerkStore>(scene.Object("PerkStore"));
         perks.PerkPool.AddRange(data.Perks);
         perks.PerkSelectionCount = 3;
+        perks.PerkGainedNotificationPrefab = Ui.Notification<PerkNotificationModule>(scene, NotificationController.NotifcationType.Unlockable);
+        perks.PerkLostNotificationPrefab = Ui.Notification<PerkNotificationModule>(scene, NotificationController.NotifcationType.Unlockable);
 
         var potions = BootScene.Add<PotionStore>(scene.Object("PotionStore"));
         potions.PotionAssets.AddRange(data.Potions);
@@ -105,7 +118,9 @@ public static class World
     {
         var floor = scene.Prefab("Floor");
         floor.tag = "Floor";
-        BootScene.Add<Grid>(floor);
+        // The angle between the two lanes (rows and columns) as drawn: isometric, lanes about 22.5
+        // degrees off the horizontal, as Datatypes' direction vectors and GridMarker draw them.
+        typeof(Grid).GetField("angle", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(BootScene.Add<Grid>(floor), 135f);
         BootScene.Add<FloorSwitchController>(floor);
         BootScene.Add<FloorInfo>(floor);
         return floor;

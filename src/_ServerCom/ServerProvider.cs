@@ -2,7 +2,7 @@
  * Base for the singletons that talk to a game server over HTTP. ServerAddress is the server's base
  * URL, set in the inspector (or by the host); BuildAddress appends an API controller name to it.
  * Get and Put are coroutines that send one request, wait for the answer and log errorMessage with
- * the request's error when it fails. Get hands a successful request to onSuccess.
+ * the request's error when it fails. Both hand a successful request to onSuccess.
  */
 using System;
 using System.Collections;
@@ -36,7 +36,7 @@ namespace _ServerCom
             }
         }
 
-        protected IEnumerator Put(string address, string parameters, string json, string errorMessage)
+        protected IEnumerator Put(string address, string parameters, string json, string errorMessage, Action<UnityWebRequest> onSuccess)
         {
             using (var request = UnityWebRequest.Put(address + parameters, json))
             {
@@ -46,7 +46,10 @@ namespace _ServerCom
                 if (request.isNetworkError || request.isHttpError)
                 {
                     Debug.LogError($"{errorMessage}: {request.error}");
+                    yield break;
                 }
+
+                onSuccess(request);
             }
         }
     }

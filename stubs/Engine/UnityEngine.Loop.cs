@@ -89,6 +89,8 @@ namespace UnityEngine
         {
             CoroutineScheduler.Reset();
             DG.Tweening.DOTween.KillAll();
+            foreach (var device in new List<InControl.InputDevice>(InControl.InputManager.Devices))
+                InControl.InputManager.DetachDevice(device);
             Lifecycle.Reset();
             CoroutineScheduler.Reset();
             Time.Reset();

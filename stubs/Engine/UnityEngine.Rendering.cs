@@ -199,6 +199,8 @@ namespace UnityEngine
         public float alpha = 1;
         public bool interactable = true;
         public bool blocksRaycasts = true;
+        // A group that ignores its parents: the groups above it no longer decide its interactability.
+        public bool ignoreParentGroups;
     }
 
     public class Camera : Behaviour

@@ -91,6 +91,8 @@ namespace UnityEngine.UI
                 {
                     if (group.enabled && !group.interactable)
                         return false;
+                    if (group.enabled && group.ignoreParentGroups)
+                        return true;
                 }
             }
             return true;

@@ -1,0 +1,141 @@
+using System.Linq;
+using InControl;
+using input.remapping;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+public class MenuTests
+{
+    static void Submit(Component element)
+    {
+        ExecuteEvents.Execute(element.gameObject, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
+        Engine.Run(0.5f);
+    }
+
+    static SettingsCanvas Settings => Object.FindObjectsOfType<SettingsCanvas>().First();
+
+    [Fact]
+    public void PadMenuButtonOpensTheJournalWithThePlayersHealthAndCancelReturnsToPlay()
+    {
+        Scene.BootToPlaying();
+        var pad = new InputDevice("Pad");
+        InputManager.AttachDevice(pad);
+        try
+        {
+            Engine.Run(1f);
+            InputController.GetInputDevice(0).Press(InputControlType.Action4);
+            Engine.Run(1f);
+            Assert.Equal(MasterGameStateController.GameStates.Menu, Scene.State);
+            Assert.Equal(UiStateType.MENU, UiStateController.Instance.Current);
+            var health = Object.FindObjectOfType<JournalUIHealthModule>();
+            Assert.Equal(GameInfo.Player.HealthCtrl.HealthPoints.value.ToString(), health.ValueText.text);
+            Assert.Equal(GameInfo.Player.AttackPower.ToString(), Object.FindObjectOfType<JournalUIAttackPowerModule>().ValueText.text);
+
+            Scene.Press(KeyCode.Escape);
+            Assert.Equal(MasterGameStateController.GameStates.Playing, Scene.State);
+        }
+        finally
+        {
+            InputManager.DetachDevice(pad);
+        }
+    }
+
+    [Fact]
+    public void SettingsSlidersSetTheMasterVolumesCameraStyleCyclesAndCancelResumesPlay()
+    {
+        Scene.BootToPlaying();
+        Scene.Press(KeyCode.Escape);
+        Assert.Equal(MasterGameStateController.GameStates.Settings, Scene.State);
+
+        Settings.MusicVolumeSlider.value = 0.25f;
+        Settings.SfxVolumeSlider.value = 0.5f;
+        Assert.Equal(0.25f, AudioController.Instance.MasterMusicVolume);
+        Assert.Equal(0.5f, AudioController.Instance.MasterSfxVolume);
+
+        var style = CameraStateController.Instance.CurrerntPlayingCameraStyle;
+        Submit(Settings.CameraStyleButton);
+        Assert.NotEqual(style, CameraStateController.Instance.CurrerntPlayingCameraStyle);
+        Assert.Equal(CameraStateController.Instance.CurrerntPlayingCameraStyle.ToString(), Settings.CameraStyleButton.GetComponentInChildren<Text>().text);
+
+        Scene.Press(KeyCode.Escape);
+        Assert.Equal(MasterGameStateController.GameStates.Playing, Scene.State);
+    }
+
+    /// <summary>Settings, then Controls, then the remapping module.</summary>
+    static KeyboardRemapModule OpenRemapping()
+    {
+        Scene.Press(KeyCode.Escape);
+        Settings.ControlsButton.Select();
+        Scene.Press(KeyCode.Return, 0.5f);
+        Assert.True(Settings.ControlsSubMenu.gameObject.activeInHierarchy);
+        return Object.FindObjectOfType<KeyboardRemapModule>();
+    }
+
+    [Fact]
+    public void ARemappedMoveKeyIsSavedAndMovesThePlayerAfterARestart()
+    {
+        var save = Scene.NewSaveFolder();
+        Scene.BootToPlaying(save);
+        var remap = OpenRemapping();
+
+        Submit(remap.UpLeftButton);
+        Scene.Press(KeyCode.W, 0.5f);
+        Assert.Equal(KeyCode.W, InputRemapController.Instance.UpLeft.KeyCode);
+        Assert.Equal("W", remap.UpLeftButton.GetComponentInChildren<Text>().text);
+
+        Scene.Boot(save);
+        Assert.Equal(KeyCode.W, InputRemapController.Instance.UpLeft.KeyCode);
+        for (int i = 0; i < 6 && Scene.State != MasterGameStateController.GameStates.Playing; i++)
+            Scene.Press(KeyCode.Return);
+        Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && !GameInfo.Player.IsPlunging()));
+        var start = GameInfo.Player.DominateSpace;
+        Scene.Press(KeyCode.Q);
+        Assert.Same(start, GameInfo.Player.DominateSpace);
+        foreach (var key in new[] { KeyCode.W, KeyCode.E, KeyCode.D, KeyCode.A })
+        {
+            Scene.Press(key);
+            if (GameInfo.Player.DominateSpace != start)
+                return;
+        }
+        Assert.Fail("no move key moved the player");
+    }
+
+    [Fact]
+    public void RemappingRefusesABlacklistedKeyUnbindsAClashingKeyAndRestoresDefaults()
+    {
+        Scene.BootToPlaying();
+        var remap = OpenRemapping();
+
+        Submit(remap.UpLeftButton);
+        Scene.Press(KeyCode.LeftControl, 0.5f);
+        Assert.Equal(KeyCode.Q, InputRemapController.Instance.UpLeft.KeyCode);
+        Assert.Contains("LeftControl", remap.MessageText.text);
+
+        Submit(remap.UpLeftButton);
+        Scene.Press(KeyCode.E, 0.5f);
+        Assert.Equal(KeyCode.E, InputRemapController.Instance.UpLeft.KeyCode);
+        Assert.Equal(KeyCode.None, InputRemapController.Instance.UpRight.KeyCode);
+        Assert.NotEqual("", remap.MessageText.text);
+
+        Submit(remap.DefaultsButton);
+        Assert.Equal(KeyCode.Q, InputRemapController.Instance.UpLeft.KeyCode);
+        Assert.Equal(KeyCode.E, InputRemapController.Instance.UpRight.KeyCode);
+    }
+
+    [Fact]
+    public void HudShowsHealthAndARevealedPotionRaisesANotification()
+    {
+        Scene.BootToPlaying();
+        var hud = Object.FindObjectOfType<PlayingUiCanvas>();
+        var bar = Object.FindObjectOfType<PlayerHeathBarModule>();
+        Assert.Equal(GameInfo.Player.HealthCtrl.HealthPoints.value.ToString(), bar.HealthNumberText.text);
+
+        var potion = Singleton<PotionStore>.Instance.PotionAssets.First(p => !p.Type.IsRevealed() && p.Type != PotionType.Hidden);
+        Singleton<PotionStore>.Instance.RevealPotion(potion.Type);
+        Engine.Run(0.5f);
+        var item = Object.FindObjectsOfType<PotionNotificationModule>().Single();
+        Assert.Equal(potion.UiOuter, item.Setting.Outer.sprite);
+    }
+}

@@ -1,0 +1,119 @@
+/*
+ * Potions: a picked-up potion drunk with Space, the status duration rules and the session's potion pool.
+ */
+using System.Linq;
+using Scripts.Model;
+using UnityEngine;
+using Xunit;
+
+public class PotionTests
+{
+    static readonly (KeyCode key, Direction direction)[] Moves =
+    {
+        (KeyCode.Q, Direction.NorthWest), (KeyCode.E, Direction.NorthEast),
+        (KeyCode.D, Direction.SouthEast), (KeyCode.A, Direction.SouthWest),
+    };
+
+    [Fact]
+    public void PickedUpPotionIsDrunkWithSpaceRevealedAndItsStatusEndsAfterItsTurns()
+    {
+        Scene.BootToPlaying();
+        var store = Singleton<PotionStore>.Instance;
+        var player = GameInfo.Player;
+        var start = (TileBase)player.DominateSpace;
+        var move = Moves.First(m => start.GetTileInLane(m.direction) != null && start.GetTileInLane(m.direction).CanMoveInto(m.direction, false));
+        var back = Moves.First(m => m.direction == move.direction.Back());
+        Singleton<ActorFactory>.Instance.SpawnPotionPickup(PotionType.Strength, start.GetTileInLane(move.direction));
+        Engine.Run(0.5f);
+
+        Scene.Press(move.key);
+        Assert.Equal(PotionType.Strength, store.HeldPotion.Type);
+        Assert.False(PotionType.Strength.IsRevealed());
+        Assert.Equal("UNKNOWN", Object.FindObjectOfType<PotionModule>().PotionLabelText.text);
+
+        Scene.Press(KeyCode.Space);
+        Assert.Null(store.HeldPotion);
+        Assert.True(PotionType.Strength.IsRevealed());
+        Assert.True(player.HasActorStatus<StrengthPotionStatus>());
+
+        // Strength lasts five turns; each move is a turn.
+        for (int i = 0; i < 5; i++)
+            Scene.Press(i % 2 == 0 ? back.key : move.key, 1f);
+        Assert.False(player.HasActorStatus<StrengthPotionStatus>());
+    }
+
+    [Fact]
+    public void TurnStatusesEndWithTheirTurnsFloorStatusesAtTheNextFloorAndForeverOnesStay()
+    {
+        Scene.BootToPlaying();
+        var store = Singleton<PotionStore>.Instance;
+        var player = GameInfo.Player;
+        var turns = PotionType.Strength.GetAsset();
+        turns.DurationAmount = 2;
+        var floor = PotionType.Blind.GetAsset();
+        Assert.Equal(StatusDurationType.Floor, floor.DurationType);
+        var forever = PotionType.LongRange.GetAsset();
+        forever.DurationType = StatusDurationType.Forever;
+        foreach (var potion in new[] { turns, floor, forever })
+            store.ApplyPotionEffect(potion);
+        Engine.Run(0.2f);
+
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.True(player.HasActorStatus<StrengthPotionStatus>());
+            var turnController = Singleton<TurnController>.Instance;
+            turnController.StartCoroutine(turnController.NewTurn());
+            Engine.Run(0.2f);
+        }
+        Assert.False(player.HasActorStatus<StrengthPotionStatus>());
+        Assert.True(player.HasActorStatus<BlindPotionStatus>());
+
+        var firstFloor = Singleton<FloorController>.Instance.CurrentFloor;
+        // The development build's Shift+1 (next floor).
+        Singleton<DebugController>.Instance.NextFloor();
+        Assert.True(Scene.RunUntil(() => Singleton<FloorController>.Instance.CurrentFloor != firstFloor
+            && Scene.State == MasterGameStateController.GameStates.Playing && !player.IsPlunging()));
+        Assert.False(player.HasActorStatus<BlindPotionStatus>());
+        Assert.True(player.HasActorStatus<LongRangePotionStatus>());
+    }
+
+    [Fact]
+    public void SessionPoolTakesOneUnlockedPotionPerCategoryAndRandomPickupsComeFromIt()
+    {
+        Scene.Boot();
+        var store = Singleton<PotionStore>.Instance;
+        var kept = new[] { PotionType.Strength, PotionType.Armor, PotionType.Healing, PotionType.Float, PotionType.Poison };
+        foreach (var potion in store.PotionAssets)
+            potion.UnlockedByDefault = kept.Contains(potion.Type);
+        // Erasing the save leaves only the default unlocks.
+        Singleton<ProgressController>.Instance.ResetProgress();
+        for (int i = 0; i < 6 && Scene.State != MasterGameStateController.GameStates.Playing; i++)
+            Scene.Press(KeyCode.Return);
+        Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && !GameInfo.Player.IsPlunging()));
+
+        Assert.Equal(kept.OrderBy(t => t), store.SessionPotionPool.Select(p => p.Type).OrderBy(t => t));
+
+        var tile = Singleton<FloorController>.Instance.CurrentFloor.Tiles.First(t => t.CanMoveInto(Direction.None, true));
+        var pickup = (PotionPickup)Singleton<ActorFactory>.Instance.Spawn(PlacedObjectType.Potion_Pickup, tile);
+        Assert.Contains(pickup.Type, kept);
+    }
+
+    [Fact]
+    public void PoisonGasHurtsTheDrinkerUnlessRasputinsRemedyIgnoresNegativePotions()
+    {
+        foreach (var remedy in new[] { false, true })
+        {
+            var scene = Scene.BootToPlaying();
+            if (remedy)
+                Singleton<PerkStore>.Instance.Add(scene.Data.Perks.First(p => p.Id == "rasputins_remedy"));
+            var health = GameInfo.Player.HealthCtrl.HealthPoints;
+            var before = health.value;
+
+            Singleton<PotionStore>.Instance.GivePotion(PotionType.Poison.GetAsset());
+            Scene.Press(KeyCode.Space);
+
+            Assert.True(((TileBase)GameInfo.Player.DominateSpace).HasTileStatus<PoisonGasTileStatus>());
+            Assert.Equal(remedy ? before : before - 1, health.value);
+        }
+    }
+}
