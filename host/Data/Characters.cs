@@ -73,6 +73,7 @@ public static class Characters
         player.Properties = data.PlayerProperties;
         player.BonkCameraAnimation = new AnimationClip { name = "Bonk" };
         player.DangerIndicator = scene.Prefab("DangerIndicator", player.transform);
+        BootScene.Add<CharacterShadow>(scene.Prefab("Shadow", player.transform));
         player.gameObject.tag = "Player";
         avatar.Prefab = player.gameObject;
 

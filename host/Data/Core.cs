@@ -38,8 +38,8 @@ public static class Core
 
         data.Credits = Credits(scene);
 
-        data.PickupItems.Add(Pickup<HealthRecoveryPickup>(scene, PickupItemType.Health, null));
-        data.PickupItems.Add(Pickup<ArmorPickup>(scene, PickupItemType.Armor, null));
+        data.PickupItems.Add(Pickup<HealthRecoveryPickup>(scene, PickupItemType.Health, typeof(InventoryItem)));
+        data.PickupItems.Add(Pickup<ArmorPickup>(scene, PickupItemType.Armor, typeof(InventoryItem)));
         data.PickupItems.Add(Pickup<KeyPickup>(scene, PickupItemType.Key, typeof(KeyInventoryItem)));
         data.PickupItems[data.PickupItems.Count - 1].GridAsset.GetComponent<KeyPickup>().MovingKeyAsset = scene.Prefab("MovingKey");
         data.PickupItems.Add(Pickup<PotionPickup>(scene, PickupItemType.Potion, typeof(PotionInventoryItem)));
@@ -134,7 +134,10 @@ public static class Core
         if (inventoryType != null)
         {
             var item = scene.Prefab(type + " Item");
-            BootScene.Add(item, inventoryType);
+            // A dropped item places the pickup of its PickupType.
+            ((InventoryItem)BootScene.Add(item, inventoryType)).PickupType = type == PickupItemType.Health ? PlacedObjectType.HealthRecovery_Pickup
+                : type == PickupItemType.Armor ? PlacedObjectType.Armor_Pickup
+                : type == PickupItemType.Key ? PlacedObjectType.FloorKey_Pickup : PlacedObjectType.Potion_Pickup;
             Actors.Sprite(scene, item.transform);
             pickup.InventoryAsset = item;
         }

@@ -227,7 +227,10 @@ public static class Enemies
                 ValidMoveSpace = position != LichBossController.LichPosition.None
             }));
         }
+        lich.NormalBonkDamage = 2;
         lich.MoveAbility.BaseLineAbility = true;
+        lich.GrabAbility.BaseLineAbility = true;
+        lich.FailedGrabAbility.BaseLineAbility = true;
         lich.GrabAbility.Floors.Add(GrabFloor());
         return boss;
     }
@@ -241,6 +244,9 @@ public static class Enemies
         var plan = BootScene.Asset<FloorPlan>("Lich Grab Floor");
         plan.Enabled = true;
         plan.FloorType = FloorType.Normal;
+        plan.CanFlipRows = false;
+        plan.CanFlipColumns = false;
+        plan.CanSwapRowsAndColumns = false;
         plan.TileData = new TileSeedInfo[25];
         for (int i = 0; i < plan.TileData.Length; i++)
             plan.TileData[i] = Engine.FillSerializedDefaults(new TileSeedInfo { Enabled = true, Type = TileSeedType.NORMAL });
@@ -270,7 +276,7 @@ public static class Enemies
 
     /// <summary>
     /// Lays out a boss's floor: 7 x 7, the player's spawn at the bottom middle, the post-boss
-    /// pickup in the middle, the exit the boss's death reveals in a near corner, and the tiles tagged with the places the boss asks for.
+    /// pickup off the player's lane up the middle, the exit the boss's death reveals in a near corner, and the tiles tagged with the places the boss asks for.
     /// </summary>
     public static void BossFloor(FloorPlan plan)
     {
@@ -282,7 +288,7 @@ public static class Enemies
         plan.TileData[6 * 7 + 3].Type = TileSeedType.PLAYER_SPAWN;
         plan.TileData[6 * 7 + 6].Type = TileSeedType.EXIT;
         plan.TileData[6 * 7 + 6].ExitArguments.ExitType = ExitType.Hidden;
-        Tag(plan, "PostBossPickupSpawn", 3, 3, 1, 1);
+        Tag(plan, "PostBossPickupSpawn", 3, 1, 1, 1);
         Tag(plan, "Boss.Spawn", 2, 2, 3, 3);
         switch (plan.EndBlockBossData.Name)
         {

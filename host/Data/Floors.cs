@@ -108,8 +108,9 @@ public static class Floors
     /// the Iron Blocks entrance, the hard-mode entrance and the character selection; the credits
     /// sit in the corner past the hard-mode entrance, the Mad and Void Blocks entrances in the far
     /// corners. The perk vendor stands in the way to the far side, the other objects off those
-    /// lanes: the two books (each also on the tile above it), the deposit and withdraw stations, the
-    /// leaderboard statue and the caged prisoner. The hub is not flipped, so the lanes stay clear.
+    /// lanes: the two books (the perk book also on the tile above it), the deposit and withdraw
+    /// stations, the leaderboard statue and the caged prisoner. The hub is not flipped, so the lanes
+    /// stay clear.
     /// </summary>
     static void HubExits(FloorPlan plan)
     {

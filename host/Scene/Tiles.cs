@@ -1,7 +1,8 @@
 /*
  * The tile prefabs: the normal tile, the floor exit (a trap door with its cover and light), the
  * hidden door, the unlockable floor entrance, the pressure plate, the four traps and the hub's exits (cellblock,
- * hard-mode and character-selection entrances, credits). Each has a blank sprite.
+ * hard-mode and character-selection entrances, credits). Each has a blank sprite; the trap doors and the pressure
+ * plate have a sprite animator with the clips they play (the trap door's swing-open clip fires "DoorOpened").
  */
 using UnityEngine;
 
@@ -32,7 +33,11 @@ public class Tiles
         hidden.ShakeGameObject = hidden.Visual;
         HiddenDoor = hidden.gameObject;
         UnlockableEntrance = TrapDoor<UnlockableFloorEntranceTile>(scene, data, "Unlockable Floor Entrance").gameObject;
-        PressurePlate = Tile<PressurePlateTile>(scene, "Pressure Plate Tile").gameObject;
+        var plate = Tile<PressurePlateTile>(scene, "Pressure Plate Tile");
+        plate.PressurePlateUpAnimationName = "Up";
+        plate.PressurePlateDownAnimationName = "Down";
+        Animator(plate, new tk2dSpriteAnimationClip { name = "Up" }, new tk2dSpriteAnimationClip { name = "Down" });
+        PressurePlate = plate.gameObject;
         DamageTrap = Tile<DamageTrap>(scene, "Spike Trap").gameObject;
         BlockerTrap = Tile<BlockerTrap>(scene, "Blocker Trap").gameObject;
         var gas = Tile<StatusTrap>(scene, "Gas Trap");
@@ -62,6 +67,23 @@ public class Tiles
         BootScene.Add<Rigidbody>(cover);
         BootScene.Add<PopOffEffect>(cover).SmokeTrailEffect = data.Effect();
         tile.TrapDoorCover = cover;
+        tile.SwingOpenClipName = "SwingOpen";
+        Animator(tile, new tk2dSpriteAnimationClip
+        {
+            name = tile.SwingOpenClipName,
+            frames = new[] { new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame { eventInfo = "DoorOpened" } },
+        });
         return tile;
+    }
+
+    /// <summary>
+    /// A tk2d sprite animator beside the tile's sprite, playing the given clips.
+    /// </summary>
+    static void Animator(TileBase tile, params tk2dSpriteAnimationClip[] clips)
+    {
+        var sprite = tile.SpriteCtrl;
+        sprite.spriteAnimator = BootScene.Add<tk2dSpriteAnimator>(sprite.gameObject);
+        sprite.spriteAnimator.Library = BootScene.Add<tk2dSpriteAnimation>(sprite.gameObject);
+        sprite.spriteAnimator.Library.clips = clips;
     }
 }

@@ -1,12 +1,13 @@
 /*
  * The UI: the UI state controller with the root canvas group, and every panel controller with its
  * landscape and portrait canvases (the camera's aspect picks landscape). The panels the way into
- * play goes through carry their modules: the start menu frame, the HUD with its floor counter and
- * health bar, the comic pages with their input prompts, and the notifications.
+ * play goes through carry their modules: the start menu frame, the HUD with its floor counter,
+ * health bar and buff icons, the comic pages with their input prompts, and the notifications.
  */
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Ui
@@ -32,6 +33,13 @@ public static class Ui
         hud.BossHealthBarContainer = scene.UiObject("BossHealthBars", hud.transform).transform;
         hud.PlayerHealthBarContainer = scene.UiObject("PlayerHealthBar", hud.transform).transform;
         hud.PlayerHeathBarModulePrefab = HealthBar(scene);
+        var buffs = BootScene.Add<BuffIconModule>(scene.UiObject("BuffIcons", hud.transform));
+        buffs.BuffIconEntryContainer = buffs.transform;
+        var buffIcon = scene.UiPrefab("BuffIconEntry");
+        buffs.BuffIconEntryPrefab = BootScene.Add<BuffIconEntryModule>(buffIcon);
+        buffs.BuffIconEntryPrefab.Animator = BootScene.Add<Animator>(buffIcon);
+        buffs.BuffIconEntryPrefab.Icon = BootScene.Add<Image>(buffIcon);
+        buffs.BuffIconEntryPrefab.NumberText = BootScene.Add<Text>(scene.UiPrefab("Number", buffIcon.transform));
         Potions.Hud(scene, hud.transform, playing.LandScapeCanvas.GetComponent<Canvas>());
 
         var comic = Panel<ComicUiController>(scene, root.transform);
@@ -56,8 +64,8 @@ public static class Ui
         Panel<PerkSelectionUiController>(scene, root.transform);
         Panel<DepositPerkUiController>(scene, root.transform);
         Panel<WithdrawlPerkUiController>(scene, root.transform);
-        Panel<PerkUnlockablesUiController>(scene, root.transform);
-        Panel<PotionUnlockablesUiController>(scene, root.transform);
+        PerkUnlockables(scene, Panel<PerkUnlockablesUiController>(scene, root.transform));
+        PotionUnlockables(scene, Panel<PotionUnlockablesUiController>(scene, root.transform));
         CharacterSelectionFrame(scene, Panel<CharacterSelectionUIController>(scene, root.transform));
         StreakLeaderboard(scene, Panel<StreakLeaderBoardUiController>(scene, root.transform));
         var credits = Panel<CreditsUiController>(scene, root.transform);
@@ -141,12 +149,32 @@ public static class Ui
 
         var checkpointModule = BootScene.Add<CheckpointSelectionModule>(scene.UiObject("CheckpointSelectionModule", checkpoints.LandScapeCanvas.transform));
         checkpointModule.SelectionEntryContainer = checkpointModule.transform;
+        BootScene.Add<EntryColumn>(checkpointModule.gameObject);
         var entry = scene.UiPrefab("CheckpointEntry");
         var item = BootScene.Add<CheckpointSelectionItemModule>(entry);
         item.Button = BootScene.Add<Button>(entry);
         item.TextField = BootScene.Add<Text>(scene.UiPrefab("Label", entry.transform));
         item.Icon = BootScene.Add<Image>(entry);
         checkpointModule.EntryPrefab = entry;
+    }
+
+    /// <summary>
+    /// Stands in for the scene's layout group on a container of buttons made at run time: lays its
+    /// children out one under another, and, as a pointer would, gives the first of them the
+    /// selection while no active object has it, so Return submits it and the arrows move it.
+    /// </summary>
+    public class EntryColumn : MonoBehaviour
+    {
+        void LateUpdate()
+        {
+            var entries = GetComponentsInChildren<Selectable>();
+            for (int i = 0; i < entries.Length; i++)
+                entries[i].transform.localPosition = new Vector3(0, -50 * i, 0);
+            var selected = EventSystem.current.currentSelectedGameObject;
+            var first = System.Array.Find(entries, e => e.enabled && e.IsInteractable());
+            if (first != null && (selected == null || !selected.activeInHierarchy))
+                first.Select();
+        }
     }
 
     static TurboSlammerSignModule Sign(BootScene scene, Transform parent, string name)
@@ -217,6 +245,73 @@ public static class Ui
         buffs.BuffIconPrefab.IconImage = BootScene.Add<Image>(buffIcon);
 
         InputPrompts(scene, frame.transform, InputKeyEntryData.InputType.Cancel);
+    }
+
+    /// <summary>
+    /// The perk book: a bar of every enabled perk (a placeholder image for those never received)
+    /// and the card of the selected one, which slides in from offscreen; a cancel prompt leaves it.
+    /// </summary>
+    static void PerkUnlockables(BootScene scene, PerkUnlockablesUiController panel)
+    {
+        var frame = BootScene.Add<PerkUnlockablesFrameModule>(scene.UiObject("PerkUnlockablesFrame", panel.LandScapeCanvas.transform));
+        UnlockableAnchors(scene, frame.transform, out frame.Container, out frame.OffscreenAnchor, out frame.CenterAnchor);
+        var card = scene.UiPrefab("PerkUnlockableCard");
+        frame.Prefab = BootScene.Add<PerkSelectionNavigationItem>(card);
+        frame.Prefab.Setter = BootScene.Add<PerkUiSetter>(card);
+        frame.Prefab.Setter.Image = BootScene.Add<Image>(card);
+        frame.Prefab.Setter.Name = BootScene.Add<Text>(scene.UiPrefab("Name", card.transform));
+        frame.Prefab.Setter.Description = BootScene.Add<Text>(scene.UiPrefab("Description", card.transform));
+
+        var bar = BootScene.Add<PerkNavigationBarModule>(scene.UiObject("PerkBar", frame.transform));
+        bar.ItemContainer = scene.UiObject("Items", bar.transform).transform;
+        BootScene.Add<EntryColumn>(bar.ItemContainer.gameObject);
+        bar.MissingPerkImage = new Sprite { name = "Missing" };
+        var item = scene.UiPrefab("PerkBarItem");
+        BootScene.Add<Button>(item);
+        bar.ItemPrefab = BootScene.Add<PerkNavigationBarItemModule>(item);
+        bar.ItemPrefab.Thumbnail = BootScene.Add<Image>(scene.UiPrefab("Thumbnail", item.transform));
+
+        InputPrompts(scene, frame.transform, InputKeyEntryData.InputType.Cancel);
+    }
+
+    /// <summary>
+    /// The potion book: a bar of every enabled potion (hidden for those never drunk) and the card
+    /// of the selected one with its description; a cancel prompt leaves it.
+    /// </summary>
+    static void PotionUnlockables(BootScene scene, PotionUnlockablesUiController panel)
+    {
+        var frame = BootScene.Add<PotionUnlockableFrameModule>(scene.UiObject("PotionUnlockableFrame", panel.LandScapeCanvas.transform));
+        UnlockableAnchors(scene, frame.transform, out frame.Container, out frame.OffscreenAnchor, out frame.CenterAnchor);
+        var card = scene.UiPrefab("PotionUnlockableCard");
+        frame.Prefab = BootScene.Add<PotionUnlockableDetailsModule>(card);
+        frame.Prefab.Description = BootScene.Add<Text>(scene.UiPrefab("Description", card.transform));
+        frame.Prefab.Setter = PotionSetter(scene, card.transform);
+
+        var bar = BootScene.Add<PotionUnlockableNavigationBarModule>(scene.UiObject("PotionBar", frame.transform));
+        bar.ItemContainer = scene.UiObject("Items", bar.transform).transform;
+        BootScene.Add<EntryColumn>(bar.ItemContainer.gameObject);
+        var item = scene.UiPrefab("PotionBarItem");
+        BootScene.Add<Button>(item);
+        bar.ItemPrefab = BootScene.Add<PotionUnlockableNavigationBarItemModule>(item);
+        bar.ItemPrefab.Setter = PotionSetter(scene, item.transform);
+
+        InputPrompts(scene, frame.transform, InputKeyEntryData.InputType.Cancel);
+    }
+
+    static void UnlockableAnchors(BootScene scene, Transform frame, out Transform container, out Transform offscreen, out Transform center)
+    {
+        container = scene.UiObject("Card", frame).transform;
+        offscreen = scene.UiObject("Offscreen", frame).transform;
+        offscreen.localPosition = new Vector3(1920, 0, 0);
+        center = scene.UiObject("Center", frame).transform;
+    }
+
+    static PotionUiSetter PotionSetter(BootScene scene, Transform parent)
+    {
+        var setter = BootScene.Add<PotionUiSetter>(scene.UiPrefab("Potion", parent));
+        setter.Inner = BootScene.Add<Image>(scene.UiPrefab("Inner", setter.transform));
+        setter.Outer = BootScene.Add<Image>(scene.UiPrefab("Outer", setter.transform));
+        return setter;
     }
 
     static AcquiredPerkElement PerkElement(BootScene scene, GameObject go)

@@ -41,13 +41,12 @@ public static class World
         actors.PotionPickupPrefab = data.PickupItems.Find(p => p.PickupType == PickupItemType.Potion).GridAsset;
         actors.PerkLookupActorPrefab = Actors.Prefab(scene, "PerkLookup", typeof(PerkUnlockableActor)).gameObject;
         actors.PotionLookupActorPrefab = Actors.Prefab(scene, "PotionLookup", typeof(PotionUnlockableLookupActor)).gameObject;
-        // Each book stands on two tiles: its own and the one to the left of its spawn direction,
+        // The perk book stands on two tiles: its own and the one to the left of its spawn direction,
         // NorthWest, which the grid has built before it.
         var perkBook = actors.PerkLookupActorPrefab.GetComponent<PerkUnlockableActor>();
         perkBook.SpawnDirection = Direction.NorthEast;
         perkBook.BookGameObject = perkBook.Graphic.gameObject;
         var potionBook = actors.PotionLookupActorPrefab.GetComponent<PotionUnlockableLookupActor>();
-        potionBook.SpawnDirection = Direction.NorthEast;
         potionBook.BookGameObject = potionBook.Graphic.gameObject;
         actors.PerkDepositActorPrefab = Actors.Prefab(scene, "PerkDeposit", typeof(PerkDepositActor)).gameObject;
         actors.PerkWithdrawlActorPrefab = Actors.Prefab(scene, "PerkWithdrawl", typeof(PerkWithdrawlActor)).gameObject;

@@ -1,5 +1,6 @@
 // Stand-in for 2D Toolkit (tk2d*): sprites and sprite animators hold their values (colour, flip,
-// sorting order, sprite collection and name, clip and playing flag) and draw nothing.
+// sorting order, sprite collection and name, clip and playing flag) and draw nothing. An animator steps through
+// the played clip's frames, one a frame, and raises AnimationEventTriggered on each frame that names an event.
 // Written from the game's callers.
 using System;
 using UnityEngine;
@@ -79,9 +80,21 @@ public class tk2dSpriteAnimator : MonoBehaviour
         return null;
     }
 
+    int _Frame;
+
     public void Play(tk2dSpriteAnimationClip clip)
     {
         CurrentClip = clip;
         Playing = clip != null;
+        _Frame = 0;
+    }
+
+    void Update()
+    {
+        if (!Playing || _Frame >= CurrentClip.frames.Length)
+            return;
+        var frame = _Frame++;
+        if (!string.IsNullOrEmpty(CurrentClip.frames[frame].eventInfo) && AnimationEventTriggered != null)
+            AnimationEventTriggered(this, CurrentClip, frame);
     }
 }

@@ -98,8 +98,17 @@ public class FlowTests
             : target.Row > from.Row ? KeyCode.D
             : target.Column < from.Column ? KeyCode.E
             : KeyCode.A;
-        for (int i = 0; i < 2 && target != null && !target.OccupiedActors.Contains(GameInfo.Player); i++)
+        for (int i = 0; i < 2 && !target.OccupiedActors.Contains(GameInfo.Player); i++)
             Scene.Press(key, 0.5f);
+    }
+
+    /// <summary>Opens Settings with Escape and confirms the given button with Return.</summary>
+    static void SettingsButton(System.Func<SettingsCanvas, SelectableElement> button)
+    {
+        Scene.Press(KeyCode.Escape, 0.5f);
+        Assert.Equal(GameStates.Settings, State);
+        button(Object.FindObjectsOfType<SettingsCanvas>().First()).Select();
+        Scene.Press(KeyCode.Return, 0.5f);
     }
 
     static CellBlockEntranceTile IronBlocksEntrance() =>
@@ -125,7 +134,7 @@ public class FlowTests
     }
 
     [Fact]
-    public void LanguageScreenPicksTheSecondLanguageAndCtrlLReopensIt()
+    public void LanguageScreenPicksTheSecondLanguageAndCtrlLAndSettingsReopenIt()
     {
         Engine.DevelopmentBuild = true;
         try
@@ -145,10 +154,7 @@ public class FlowTests
             Assert.Equal(GameStates.Playing, State);
             Assert.Equal("en", Singleton<localization.PlungeTextController>.Instance.Current.Language);
 
-            // The Settings "Change language" button.
-            Master.OpenSettings();
-            Master.StartLanguageSelection();
-            Engine.Run(0.5f);
+            SettingsButton(settings => settings.ChangeLanguageButton);
             Assert.Equal(GameStates.LanguageSelect, State);
             Scene.Press(KeyCode.Return);
             Assert.Equal(GameStates.Settings, State);
@@ -262,8 +268,7 @@ public class FlowTests
         SlideTo(IronBlocksEntrance());
         Until(() => Landed(GameStates.Playing), 30);
 
-        Master.OpenSettings();
-        Master.ReturnToHoldingBlocks();
+        SettingsButton(settings => settings.ReturnToHubworldButton);
         Until(() => Landed(GameStates.HubWorld), 30);
     }
 
@@ -273,8 +278,8 @@ public class FlowTests
         var save = Scene.NewSaveFolder();
         Scene.BootToPlaying(save);
         File.Delete(Directory.GetFiles(save).Single());
-        Master.OpenSettings();
-        Master.ExitGame();
+        SettingsButton(settings => settings.ExitGameButton);
+        Scene.Press(KeyCode.Return, 0.1f);
         Until(() => Engine.QuitRequested, 5);
         Assert.Single(Directory.GetFiles(save));
     }

@@ -125,6 +125,87 @@ public class MenuTests
     }
 
     [Fact]
+    public void DevelopmentBuildCheckpointPickerTakesTheArrowAndReturnToTheBossFloor()
+    {
+        Engine.DevelopmentBuild = true;
+        try
+        {
+            Scene.Boot();
+            for (int i = 0; i < 6 && Scene.State != MasterGameStateController.GameStates.CellBlockTransitionIn; i++)
+                Scene.Press(KeyCode.Return);
+            Assert.True(Scene.RunUntil(() => EventSystem.current.currentSelectedGameObject != null, 2f));
+            ExecuteEvents.Execute(EventSystem.current.currentSelectedGameObject, new AxisEventData(EventSystem.current) { moveDir = MoveDirection.Down }, ExecuteEvents.moveHandler);
+            var selected = EventSystem.current.currentSelectedGameObject.GetComponent<CheckpointSelectionItemModule>();
+            Assert.Equal("Boss", selected.TextField.text);
+            Submit(selected);
+            Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing, 10f));
+            Assert.Equal(Singleton<CellBlockController>.Instance.CalculatedFloors.Length, Singleton<FloorController>.Instance.CurrentFloor.Number);
+        }
+        finally
+        {
+            Engine.DevelopmentBuild = false;
+        }
+    }
+
+    [Fact]
+    public void PerkAndPotionBooksShowWhatWasReceivedOrDrunkAndCancelReturnsToPlay()
+    {
+        Scene.BootToPlaying();
+        // The pad's cancel: Escape also opens the settings once the book has closed in the same frame.
+        var pad = new InputDevice("Pad");
+        InputManager.AttachDevice(pad);
+        try
+        {
+            var master = Singleton<MasterGameStateController>.Instance;
+            var perk = Singleton<PerkStore>.Instance.EnabledPerkPool.Last();
+            Singleton<ProgressController>.Instance.OnPerkRecieved(perk);
+            master.OpenPerkUnlockablesLookup();
+            Engine.Run(1f);
+            Assert.Equal(UiStateType.UNLOCKABLEPERKSMENU, UiStateController.Instance.Current);
+            var perkItems = Object.FindObjectsOfType<PerkNavigationBarItemModule>();
+            Assert.Equal(Singleton<PerkStore>.Instance.EnabledPerkPool.Count, perkItems.Length);
+            Assert.All(perkItems.Where(i => i.Data != perk), i => Assert.Equal("Missing", i.Thumbnail.sprite.name));
+            Assert.Equal(perk.PerkName, Object.FindObjectOfType<PerkUnlockablesFrameModule>().Container.GetComponentInChildren<PerkUiSetter>().Name.text);
+            pad.Press(InputControlType.Action2);
+            Engine.Run(1f);
+            Assert.Equal(MasterGameStateController.GameStates.Playing, Scene.State);
+
+            var potion = Singleton<PotionStore>.Instance.GetEnabledPotions().Last();
+            Singleton<ProgressController>.Instance.OnPotionUsed(potion);
+            master.OpenPotionUnlockablesLookup();
+            Engine.Run(1f);
+            Assert.Equal(UiStateType.UNLOCKABLEPOTIONSMENU, UiStateController.Instance.Current);
+            var potionItems = Object.FindObjectsOfType<PotionUnlockableNavigationBarItemModule>();
+            Assert.All(potionItems.Where(i => i.Data != potion), i => Assert.Equal(PotionType.Hidden, i.Setter.PotionType));
+            var card = Object.FindObjectOfType<PotionUnlockableFrameModule>().Container.GetComponentInChildren<PotionUnlockableDetailsModule>();
+            Assert.Equal(potion.Description, card.Description.text);
+            pad.Press(InputControlType.Action2);
+            Engine.Run(1f);
+            Assert.Equal(MasterGameStateController.GameStates.Playing, Scene.State);
+        }
+        finally
+        {
+            InputManager.DetachDevice(pad);
+        }
+    }
+
+    [Fact]
+    public void HudCountsTheFloorAndShowsAnIconForADrunkPotionsBuff()
+    {
+        Scene.BootToPlaying();
+        Singleton<MasterGameStateController>.Instance.ResetFloor();
+        Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && !GameInfo.Player.IsPlunging(), 10f));
+        Assert.Equal("2", Object.FindObjectOfType<FloorCounterUi>().CountText.text);
+        Assert.Equal(2, Singleton<FloorController>.Instance.CurrentFloor.Number);
+
+        var strength = PotionType.Strength.GetAsset();
+        Singleton<PotionStore>.Instance.ApplyPotionEffect(strength);
+        Engine.Run(0.2f);
+        var icon = Object.FindObjectOfType<BuffIconModule>().IconEntries.Single();
+        Assert.Same(strength.BuffMetadata.IconData.BuffIconSprite, icon.Icon.sprite);
+    }
+
+    [Fact]
     public void HudShowsHealthAndARevealedPotionRaisesANotification()
     {
         Scene.BootToPlaying();

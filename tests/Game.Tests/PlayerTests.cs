@@ -127,6 +127,21 @@ public class PlayerTests
     static BootScene _scene;
 
     [Fact]
+    public void AKilledEnemyDropsTheItemItCarries()
+    {
+        BootToEmptyFloor();
+        var (key, direction, tile) = OpenDiagonal();
+        var enemy = ActorFactory.SpawnActor(_scene.Data.EnemyTypes[EnemyType.Alpha], tile);
+        var item = Object.Instantiate(Singleton<ActorFactory>.Instance.GetPickupData(PickupItemType.Health).InventoryAsset);
+        enemy.Inventory.Add(item.GetComponent<InventoryItem>());
+        Engine.Run(0.5f);
+        Assert.Empty(Object.FindObjectsOfType<HealthRecoveryPickup>());
+        Scene.Press(key, 3f);
+        var pickup = Assert.Single(Object.FindObjectsOfType<HealthRecoveryPickup>());
+        Assert.NotNull(pickup.DominateSpace);
+    }
+
+    [Fact]
     public void ArmourTakesTheHitFirstThenHealthAndAnExtraLifeRevivesOnce()
     {
         BootToEmptyFloor();
@@ -214,7 +229,7 @@ public class PlayerTests
         key.DominateSpace.Leave(key, false);
         key.Enter(t);
         Scene.Press(k);
-        Assert.True(Scene.RunUntil(() => exit.IsUnlocked(), 10f));
+        Assert.True(Scene.RunUntil(() => exit.IsUnlocked() && exit.OpenTrapDownGlowEffect.isPlaying, 10f));
 
         var (toExit, beside) = Diagonals.Select(x => (x, exit.GetTileInLane(x.direction.Back())))
             .First(x => x.Item2 != null && x.Item2.CanMoveInto(Direction.None, false));
@@ -279,6 +294,40 @@ public class PlayerTests
         Scene.Press(key);
         Assert.Null(progress.GetPendingUnlock(UnlockableType.Character, "billiemale"));
         Assert.Contains(progress.GetFullUnlocks(UnlockableType.Character), s => s.Id == "billiemale");
+    }
+
+    [Fact]
+    public void HittingTheBooksAndTheStatueOpensTheirMenusAndEscapeClosesThem()
+    {
+        BootToEmptyFloor();
+        var progress = Singleton<ProgressController>.Instance;
+        foreach (var potion in _scene.Data.Potions.Take(3))
+            progress.OnPotionUsed(potion);
+        foreach (var perk in Singleton<PerkStore>.Instance.PerkPool.Take(3))
+            progress.OnPerkRecieved(perk);
+        progress.LeaderBoardEnabled = true;
+
+        foreach (var (type, state) in new[]
+        {
+            (PlacedObjectType.PotionLookup, MasterGameStateController.GameStates.PotionUnlockableMenu),
+            (PlacedObjectType.PerkLookup, MasterGameStateController.GameStates.PerkUnlockablesMenu),
+            (PlacedObjectType.StreakLeaderboard, MasterGameStateController.GameStates.StreakLeaderboard),
+        })
+        {
+            var (key, direction, tile) = OpenDiagonal();
+            var actor = Place(type, tile);
+            Scene.Press(key);
+            Assert.Equal(state, Scene.State);
+            Scene.Press(KeyCode.Escape);
+            Assert.NotEqual(state, Scene.State);
+            // Escape leaving a book also reaches the play state's settings check in the same frame.
+            for (int i = 0; i < 3 && Scene.State != MasterGameStateController.GameStates.Playing; i++)
+                Scene.Press(KeyCode.Escape);
+            Assert.Equal(MasterGameStateController.GameStates.Playing, Scene.State);
+            actor.LeaveAll(false);
+            Object.Destroy(actor.gameObject);
+            Engine.Run(0.2f);
+        }
     }
 
     static string PState() => ((MonsterLove.StateMachine.StateMachine<GridPlayerController.PlayerStates>)typeof(GridPlayerController).GetField("_StateCtrl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Player)).State.ToString();
