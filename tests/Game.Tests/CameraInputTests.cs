@@ -1,4 +1,5 @@
 using System.Linq;
+using InControl;
 using localization;
 using UnityEngine;
 using Xunit;
@@ -86,5 +87,101 @@ public class CameraInputTests
         Assert.Equal(0.8f, Time.timeScale);
         controller.RemoveTimeScale(window);
         controller.RemoveTimeScale(speed);
+    }
+
+    [Fact]
+    public void APadsDPadMovesThePlayerDiagonally()
+    {
+        Scene.BootToPlaying();
+        var pad = new InputDevice("Pad");
+        InputManager.AttachDevice(pad);
+        try
+        {
+            var start = (TileBase)GameInfo.Player.DominateSpace;
+            var moves = new[]
+            {
+                (InputControlType.DPadUp, Direction.NorthWest), (InputControlType.DPadRight, Direction.NorthEast),
+                (InputControlType.DPadDown, Direction.SouthEast), (InputControlType.DPadLeft, Direction.SouthWest),
+            };
+            var move = moves.First(m => start.GetTileInLane(m.Item2) != null && start.GetTileInLane(m.Item2).CanMoveInto(m.Item2, false));
+            Engine.Run(0.5f);
+            pad.Press(move.Item1);
+            Engine.Run(1f);
+            // The player slides along the pressed lane.
+            var lane = new System.Collections.Generic.List<TileBase>();
+            for (var tile = start.GetTileInLane(move.Item2); tile != null && !lane.Contains(tile); tile = tile.GetTileInLane(move.Item2))
+                lane.Add(tile);
+            Assert.Contains((TileBase)GameInfo.Player.DominateSpace, lane);
+        }
+        finally
+        {
+            InputManager.DetachDevice(pad);
+        }
+    }
+
+    [Fact]
+    public void ADiagonalTouchSwipeMovesThePlayer()
+    {
+        Scene.BootToPlaying();
+        var start = GameInfo.Player.DominateSpace;
+        try
+        {
+            foreach (var delta in new[] { new Vector2(100, 100), new Vector2(-100, 100), new Vector2(100, -100), new Vector2(-100, -100) })
+            {
+                Input.SimulatedTouches.Add(new Touch { position = new Vector2(500, 500), phase = TouchPhase.Began });
+                Engine.Step();
+                Input.SimulatedTouches[0] = new Touch { position = new Vector2(500, 500) + delta, phase = TouchPhase.Ended };
+                Engine.Step();
+                Input.SimulatedTouches.Clear();
+                Engine.Run(1f);
+                if (GameInfo.Player.DominateSpace != start)
+                    return;
+            }
+            Assert.Fail("no swipe moved the player");
+        }
+        finally
+        {
+            Input.SimulatedTouches.Clear();
+        }
+    }
+
+    [Fact]
+    public void AHitOnThePlayerSlowsTimeAndZoomsInThenBothComeBack()
+    {
+        Scene.BootToPlaying();
+        var properties = GameInfo.Player.Properties;
+        var slow = properties.PlayerHitSlowdown;
+        slow.Amount = 0.25f;
+        slow.InDuration = slow.holdDuration = slow.OutDuration = 0.2f;
+        var zoom = properties.PlayerHitZoom;
+        zoom.Amount = 2;
+        zoom.minZoomAmount = 0;
+        zoom.InDuration = zoom.HoldDuration = zoom.OutDuration = 0.2f;
+        var size = Camera.main.orthographicSize;
+
+        GameInfo.StartChildCoroutine(GameInfo.Player.ApplyDamage(1, null));
+        Engine.Run(0.1f);
+        Assert.True(Time.timeScale < 1f);
+        Assert.True(Camera.main.orthographicSize < size);
+        Engine.Run(2f);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.InRange(Camera.main.orthographicSize, size - 0.2f, size + 0.2f);
+    }
+
+    [Fact]
+    public void TheBlindPotionDarkensTheLightsUntilItEndsOnTheNextFloor()
+    {
+        Scene.BootToPlaying();
+        var lights = Singleton<LightController>.Instance;
+        Singleton<PotionStore>.Instance.ApplyPotionEffect(PotionType.Blind.GetAsset());
+        Engine.Run(lights.FadeDuration + 0.2f);
+        Assert.True(lights.Active);
+        Assert.Equal(0f, lights.Dark);
+
+        Singleton<MasterGameStateController>.Instance.ResetFloor();
+        Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && !GameInfo.Player.IsPlunging(), 10f));
+        Engine.Run(lights.FadeDuration + 0.2f);
+        Assert.False(lights.Active);
+        Assert.Equal(1f, lights.Dark);
     }
 }

@@ -37,12 +37,12 @@ public class PlayerTests
     }
 
     /// <summary>A diagonal whose next tile the player can move into.</summary>
-    static (KeyCode key, Direction direction, TileBase tile) OpenDiagonal()
+    static (KeyCode key, Direction direction, TileBase tile) OpenDiagonal(System.Func<TileBase, bool> fits = null)
     {
         foreach (var (key, direction) in Diagonals)
         {
             var tile = PlayerTile.GetTileInLane(direction);
-            if (tile != null && tile.CanMoveInto(direction, false))
+            if (tile != null && tile.CanMoveInto(direction, false) && (fits == null || fits(tile)))
                 return (key, direction, tile);
         }
         Assert.Fail("the player has no open diagonal");
@@ -87,16 +87,23 @@ public class PlayerTests
 
         var pad = new InControl.InputDevice("Pad");
         InControl.InputManager.AttachDevice(pad);
-        var from = PlayerTile;
-        var (padKey, padDirection) = Diagonals.First(d => from.GetTileInLane(d.direction) is TileBase t && t.CanMoveInto(d.direction, false));
-        var dpad = new Dictionary<Direction, InControl.InputControlType>
+        try
         {
-            { Direction.NorthWest, InControl.InputControlType.DPadUp }, { Direction.SouthEast, InControl.InputControlType.DPadDown },
-            { Direction.SouthWest, InControl.InputControlType.DPadLeft }, { Direction.NorthEast, InControl.InputControlType.DPadRight },
-        };
-        pad.Press(dpad[padDirection]);
-        Engine.Run(2f);
-        Assert.NotEqual(from, PlayerTile);
+            var from = PlayerTile;
+            var (padKey, padDirection) = Diagonals.First(d => from.GetTileInLane(d.direction) is TileBase t && t.CanMoveInto(d.direction, false));
+            var dpad = new Dictionary<Direction, InControl.InputControlType>
+            {
+                { Direction.NorthWest, InControl.InputControlType.DPadUp }, { Direction.SouthEast, InControl.InputControlType.DPadDown },
+                { Direction.SouthWest, InControl.InputControlType.DPadLeft }, { Direction.NorthEast, InControl.InputControlType.DPadRight },
+            };
+            pad.Press(dpad[padDirection]);
+            Engine.Run(2f);
+            Assert.NotEqual(from, PlayerTile);
+        }
+        finally
+        {
+            InControl.InputManager.DetachDevice(pad);
+        }
     }
 
     [Fact]
@@ -306,6 +313,7 @@ public class PlayerTests
         foreach (var perk in Singleton<PerkStore>.Instance.PerkPool.Take(3))
             progress.OnPerkRecieved(perk);
         progress.LeaderBoardEnabled = true;
+        var bookSide = Singleton<ActorFactory>.Instance.PerkLookupActorPrefab.GetComponent<PerkUnlockableActor>().SpawnDirection.Left();
 
         foreach (var (type, state) in new[]
         {
@@ -314,7 +322,14 @@ public class PlayerTests
             (PlacedObjectType.StreakLeaderboard, MasterGameStateController.GameStates.StreakLeaderboard),
         })
         {
-            var (key, direction, tile) = OpenDiagonal();
+            // The perk book also stands on the tile to the left of its spawn direction: stand where that tile is free.
+            System.Func<TileBase, TileBase, bool> fits = (t, from) => type != PlacedObjectType.PerkLookup
+                || t.GetTileInLane(bookSide) is TileBase side && side != from && side.CanMoveInto(Direction.None, false);
+            var stand = Object.FindObjectsOfType<TileBase>().First(t => t.CanMoveInto(Direction.None, false)
+                && Diagonals.Any(d => t.GetTileInLane(d.direction) is TileBase n && n.CanMoveInto(d.direction, false) && fits(n, t)));
+            Player.StartCoroutine(Player.TeleportMove(stand, Direction.SouthEast, true));
+            Engine.Run(4f);
+            var (key, direction, tile) = OpenDiagonal(t => fits(t, PlayerTile));
             var actor = Place(type, tile);
             Scene.Press(key);
             Assert.Equal(state, Scene.State);

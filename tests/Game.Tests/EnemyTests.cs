@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.BehaviorNodes;
+using UnityEngine;
+using Xunit;
+
+public class EnemyTests
+{
+    static int Distance(IOccupiable a, IOccupiable b)
+    {
+        var x = (TileBase)a;
+        var y = (TileBase)b;
+        return Math.Max(Math.Abs(x.Row - y.Row), Math.Abs(x.Column - y.Column));
+    }
+
+    [Fact]
+    public void AGammaSpawnedFromItsDataClosesInOnThePlayerOrHitsIt()
+    {
+        var scene = Scene.BootToPlaying();
+        var player = GameInfo.Player;
+        foreach (var other in UnityEngine.Object.FindObjectsOfType<GridEnemyController>())
+            other.Death(null);
+        Engine.Run(1f);
+        player.HealthCtrl.HealthPoints.max = 99;
+        player.HealthCtrl.HealthPoints.value = 99;
+        var floor = Singleton<FloorController>.Instance.CurrentFloor;
+        var far = floor.EnemySpawnableTiles.OrderByDescending(t => Distance(t, player.DominateSpace)).First();
+        var gamma = ActorFactory.SpawnActor(scene.Data.EnemyTypes[EnemyType.Gamma], far);
+        int start = Distance(gamma.DominateSpace, player.DominateSpace);
+
+        foreach (var key in new[] { KeyCode.Q, KeyCode.D, KeyCode.Q, KeyCode.D })
+            Scene.Press(key, 1.5f);
+
+        Assert.True(Distance(gamma.DominateSpace, player.DominateSpace) < start || player.HealthCtrl.HealthPoints.value < 99);
+    }
+}
+
+public class BehaviorTaskTests
+{
+    class Leaf : Task
+    {
+        public TaskResult Result;
+        public int Runs;
+        public Leaf(TaskResult result) { Result = result; }
+        public override TaskResult Execute() { Runs++; return Result; }
+    }
+
+    static TaskResult RunToEnd(Task task, int limit = 20)
+    {
+        for (int i = 0; i < limit; i++)
+        {
+            var result = task.Update();
+            if (result != TaskResult.executing)
+                return result;
+        }
+        return TaskResult.executing;
+    }
+
+    [Fact]
+    public void SequencerStopsOnAFailureOnlyWhenToldAndSucceedsAfterItsLastChild()
+    {
+        var after = new Leaf(TaskResult.success);
+        Assert.Equal(TaskResult.fail, RunToEnd(new Sequencer(new Leaf(TaskResult.fail), after) { continueOnFail = false }));
+        Assert.Equal(0, after.Runs);
+
+        Assert.Equal(TaskResult.success, RunToEnd(new Sequencer(new Leaf(TaskResult.fail), after)));
+        Assert.Equal(1, after.Runs);
+
+        Assert.Equal(TaskResult.fail, RunToEnd(new Sequencer(new Task[] { null })));
+    }
+
+    [Fact]
+    public void RepeaterRunsItsChildrenTheGivenTimesAndEndsOnFailureWhenAsked()
+    {
+        var a = new Leaf(TaskResult.success);
+        var b = new Leaf(TaskResult.success);
+        Assert.Equal(TaskResult.success, RunToEnd(new Repeater(a, b) { staticRepeatCount = 2 }));
+        Assert.Equal(2, a.Runs);
+        Assert.Equal(2, b.Runs);
+
+        var failing = new Leaf(TaskResult.fail);
+        Assert.Equal(TaskResult.fail, RunToEnd(new Repeater(failing) { staticRepeatCount = 3, endOnFailure = true }));
+        Assert.Equal(1, failing.Runs);
+
+        var forever = new Repeater(new Leaf(TaskResult.success)) { repeatForever = true };
+        var looped = new Leaf(TaskResult.success);
+        forever = new Repeater(looped) { repeatForever = true };
+        for (int i = 0; i < 30; i++)
+            Assert.DoesNotContain(forever.Update(), new[] { TaskResult.success, TaskResult.fail });
+        Assert.True(looped.Runs > 5);
+    }
+
+    [Fact]
+    public void RunFirstSuccessStopsAtTheFirstSuccessAndFailsWhenAllFail()
+    {
+        var first = new Leaf(TaskResult.fail);
+        var second = new Leaf(TaskResult.success);
+        var third = new Leaf(TaskResult.success);
+        Assert.Equal(TaskResult.success, RunToEnd(new RunFirstSuccess(first, second, third)));
+        Assert.Equal(0, third.Runs);
+
+        Assert.Equal(TaskResult.fail, RunToEnd(new RunFirstSuccess(new Leaf(TaskResult.fail), new Leaf(TaskResult.fail))));
+    }
+
+    [Fact]
+    public void IfTrueChoosesItsBranchOnceAtStartAndFailsWithoutOne()
+    {
+        bool flag = true;
+        var yes = new Leaf(TaskResult.executing);
+        var no = new Leaf(TaskResult.success);
+        var node = new IfTrue(() => flag) { TrueTask = yes, FalseTask = no };
+        Assert.Equal(TaskResult.executing, node.Update());
+        flag = false;
+        Assert.Equal(TaskResult.executing, node.Update());
+        Assert.Equal(2, yes.Runs);
+        Assert.Equal(0, no.Runs);
+
+        Assert.Equal(TaskResult.fail, RunToEnd(new IfTrue(() => false) { TrueTask = yes }));
+        Assert.Equal(TaskResult.fail, RunToEnd(new IfTrue(() => true)));
+    }
+
+    [Fact]
+    public void WhileTrueRepeatsItsTaskUntilTheConditionTurnsFalse()
+    {
+        int count = 0;
+        var body = new PerformAction(() => count++);
+        Assert.Equal(TaskResult.success, RunToEnd(new WhileTrue(() => count < 3) { TrueTask = body }));
+        Assert.Equal(3, count);
+    }
+
+    [Fact]
+    public void EndTurnHoldsASequenceOnItsChildAndAThrowingActionFails()
+    {
+        var after = new Leaf(TaskResult.success);
+        var sequence = new Sequencer(new EndTurn(), after);
+        Assert.Equal(TaskResult.executing, sequence.Update());
+        Assert.Equal(TaskResult.executing, sequence.Update());
+        Assert.Equal(0, after.Runs);
+
+        Assert.Equal(TaskResult.fail, new PerformAction(() => throw new InvalidOperationException()).Update());
+    }
+}
+
+public class BossTests
+{
+    /// <summary>
+    /// Makes the given cellblock the current one and takes the debug next-floor step (Shift+1) onto
+    /// its last floor, the boss's; the player is given health enough to outlast the fight.
+    /// </summary>
+    static BlockBossController ReachBossFloor(CellBlockType type)
+    {
+        Scene.BootToPlaying();
+        var cells = Singleton<CellBlockController>.Instance;
+        cells.InitializeCellBlock(cells.GetFirstCellBlockByType(type), false);
+        MasterGameStateController.Instance.FloorTransition.NextFloorIndex = cells.CalculatedFloors.Length - 2;
+        Singleton<DebugController>.Instance.NextFloor();
+        Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing
+            && !GameInfo.Player.IsPlunging() && BlockBossController.CurrentBoss != null, 20));
+        GameInfo.Player.HealthCtrl.HealthPoints.max = 999;
+        GameInfo.Player.HealthCtrl.HealthPoints.value = 999;
+        return BlockBossController.CurrentBoss;
+    }
+
+    /// <summary>
+    /// Turn after turn the player moves and the boss takes 2 damage through its own damage path,
+    /// until the condition holds.
+    /// </summary>
+    static void FightUntil(BlockBossController boss, Func<bool> condition, int turns = 30)
+    {
+        for (int i = 0; i < turns && !condition(); i++)
+        {
+            if (boss != null && boss.Health.HealthPoints.value > 0)
+                boss.StartCoroutine(boss.ApplyDamage(2, GameInfo.Player.gameObject));
+            Scene.Press(i % 2 == 0 ? KeyCode.Q : KeyCode.D, 2f);
+        }
+    }
+
+    [Fact]
+    public void TheWardenFallsAndEscapesLeavingAPortalToTheLichsFloor()
+    {
+        var warden = (WardenBossController)ReachBossFloor(CellBlockType.VoidBlocks);
+        var floor = warden.Floor;
+        FightUntil(warden, () => warden == null);
+        Assert.True(warden == null);
+        var portals = floor.Tiles.Select(t => t.GetComponent<FloorPortalTileStatus>()).Where(p => p != null).ToList();
+        Assert.NotEmpty(portals);
+        Assert.All(portals, p => Assert.Equal("Lich Floor", p.FloorPairing.name));
+    }
+
+    [Fact]
+    public void FoundreaIsFoughtToTheEndOfItsDeathSequence()
+    {
+        var foundrea = ReachBossFloor(CellBlockType.IronBlocks);
+        FightUntil(foundrea, () => foundrea == null);
+        Assert.True(foundrea == null);
+    }
+
+    [Fact]
+    public void ThePanopticonIsFoughtToTheEndOfItsDeathSequence()
+    {
+        var panopticon = ReachBossFloor(CellBlockType.MadBlocks);
+        FightUntil(panopticon, () => panopticon == null);
+        Assert.True(panopticon == null);
+    }
+}
