@@ -97,7 +97,10 @@ public static class Potions
         var store = scene.Root.GetComponentInChildren<PotionStore>(true);
         var movingUi = store.MovingPotionUiPrefab.gameObject;
         BootScene.Add<JumpingItemUi>(movingUi);
-        Bottle(scene, movingUi.transform);
+        // The store reads the moving bottle's setter off the prefab's root.
+        var movingSetter = BootScene.Add<PotionUiSetter>(movingUi);
+        movingSetter.Inner = BootScene.Add<Image>(scene.UiObject("Inner", movingUi.transform));
+        movingSetter.Outer = BootScene.Add<Image>(scene.UiObject("Outer", movingUi.transform));
         FreeRefills(scene, movingUi.transform);
         Bottle(scene, store.MovingPotionWorldPrefab);
     }
