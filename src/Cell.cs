@@ -12,6 +12,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Assets.Scripts.Utilites;
 
 public class Cell : MonoBehaviour, IOccupiable, IAttackable
 {
@@ -89,33 +90,11 @@ public class Cell : MonoBehaviour, IOccupiable, IAttackable
     }
 
     /// <summary>
-    /// The cell spacesAway steps along a lane; null off the grid and for any direction that is not
-    /// one of the four lanes.
+    /// The cell spacesAway steps along a lane; null off the grid.
     /// </summary>
     public Cell GetCellInlane(Direction direction, int spacesAway = 1)
     {
-        var row = Row;
-        var column = Column;
-
-        switch (direction)
-        {
-            case Direction.NorthEast:
-                column -= spacesAway;
-                break;
-            case Direction.SouthEast:
-                row += spacesAway;
-                break;
-            case Direction.SouthWest:
-                column += spacesAway;
-                break;
-            case Direction.NorthWest:
-                row -= spacesAway;
-                break;
-            default:
-                return null;
-        }
-
-        return _Grid[row, column];
+        return (Cell)this.GetSpaceInlane(direction, spacesAway);
     }
 
     /// <summary>
