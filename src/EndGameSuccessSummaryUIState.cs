@@ -1,7 +1,8 @@
 /*
- * The summary after a won run. It holds until the player confirms, then returns the UI to no
- * state, which is what the won-run flow waits for. The wait runs on the UI state controller and
- * ends by itself once the UI has left this state.
+ * The summary after a won run. It shows the summary panel with the run's kills and floors and
+ * holds until the player confirms, then returns the UI to no state, which is what the won-run
+ * flow waits for. The wait runs on the UI state controller and ends by itself once the UI has left
+ * this state.
  */
 using System.Collections;
 using UnityEngine;
@@ -10,11 +11,13 @@ public class EndGameSuccessSummaryUIState : IUiState
 {
     public void OnStateEnter(UiStateType prevState)
     {
+        Singleton<EndGameSummaryUiController>.Instance.ShowSummary();
         UiStateController.Instance.StartCoroutine(WaitForConfirm());
     }
 
     public void OnStateExit(UiStateType nextState)
     {
+        Singleton<EndGameSummaryUiController>.Instance.SetVisable(false);
     }
 
     IEnumerator WaitForConfirm()

@@ -454,17 +454,6 @@ public class GridPlayerController : GridActorController
         _PendingAttacks--;
     }
 
-    public override void KilledActor(IGridActor actor)
-    {
-        if (actor is GridEnemyController enemy)
-        {
-            Singleton<SessionController>.Instance.CurrentSession.AddStat(new EnemyKilledSessionStat
-            {
-                EnemyType = enemy.Metadata.EnemyType
-            });
-        }
-    }
-
     #endregion
 
     #region States

@@ -68,6 +68,8 @@ public static class Ui
         PotionUnlockables(scene, Panel<PotionUnlockablesUiController>(scene, root.transform));
         CharacterSelectionFrame(scene, Panel<CharacterSelectionUIController>(scene, root.transform));
         StreakLeaderboard(scene, Panel<StreakLeaderBoardUiController>(scene, root.transform));
+        var summary = Panel<EndGameSummaryUiController>(scene, root.transform);
+        summary.SummaryText = Label(scene, summary.LandScapeCanvas.transform, "SummaryText");
         var credits = Panel<CreditsUiController>(scene, root.transform);
         var turboSlammer = Panel<TurboSlammerTransitionUiController>(scene, root.transform);
         var checkpoints = Panel<CheckpointSelectionUiController>(scene, root.transform);

@@ -195,6 +195,17 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(clamped);
             }
         }
+
+        // Left and right step the value by a tenth of its range; up and down move the selection.
+        public override void OnMove(AxisEventData eventData)
+        {
+            if (eventData.moveDir == MoveDirection.Left && IsInteractable())
+                value -= (maxValue - minValue) * 0.1f;
+            else if (eventData.moveDir == MoveDirection.Right && IsInteractable())
+                value += (maxValue - minValue) * 0.1f;
+            else
+                base.OnMove(eventData);
+        }
     }
 }
 

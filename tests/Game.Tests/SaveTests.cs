@@ -171,4 +171,30 @@ public class SaveTests
         Assert.Equal(end.Type, copy.Type);
         Assert.Equal(end.TimeStamp, copy.TimeStamp);
     }
+
+    [Fact]
+    public void TheFailureSummaryShowsTheRunsKillsAndFloor()
+    {
+        var scene = Scene.BootToPlaying();
+        foreach (var e in FloorInfo.Current.Enemies)
+        {
+            ((TileBase)e.DominateSpace)?.Leave(e, false);
+            UnityEngine.Object.Destroy(e.gameObject);
+        }
+        Engine.Run(0.5f);
+        var player = GameInfo.Player;
+        var (key, tile) = new[] { (KeyCode.Q, Direction.NorthWest), (KeyCode.E, Direction.NorthEast), (KeyCode.D, Direction.SouthEast), (KeyCode.A, Direction.SouthWest) }
+            .Select(d => (d.Item1, ((TileBase)player.DominateSpace).GetTileInLane(d.Item2), d.Item2))
+            .Where(d => d.Item2 != null && d.Item2.CanMoveInto(d.Item3, false)).Select(d => (d.Item1, d.Item2)).First();
+        ActorFactory.SpawnActor(scene.Data.EnemyTypes[EnemyType.Alpha], tile);
+        Engine.Run(0.5f);
+        Scene.Press(key);
+        player.CheatDeathChances = 0;
+        player.StartCoroutine(player.ApplyDamage(100, null));
+        Assert.True(Scene.RunUntil(() => UiStateController.Instance.Current == UiStateType.ENDGAMESUMMARY_FAILED, 10));
+
+        var text = EndGameSummaryUiController.Instance.SummaryText.text;
+        Assert.Contains("Kills: 1", text);
+        Assert.Contains("Floor reached: Tutorial - 1", text);
+    }
 }
