@@ -232,6 +232,13 @@ public static class Enemies
         lich.GrabAbility.BaseLineAbility = true;
         lich.FailedGrabAbility.BaseLineAbility = true;
         lich.GrabAbility.Floors.Add(GrabFloor());
+        for (int i = 0; i < 3; i++)
+        {
+            var socket = BootScene.Add<GemSocket>(scene.Prefab("Gem Socket " + i, lich.GemCtrl.SpinTransform));
+            socket.OffsetTransform = scene.Prefab("Offset", socket.transform).transform;
+            lich.GemCtrl.GemHomeSockets.Add(socket);
+        }
+        lich.GemCtrl.StartingGemColors = new[] { Color.red, Color.green, Color.blue };
         return boss;
     }
 
