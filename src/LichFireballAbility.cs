@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Assets.Scripts.Utilites;
-using Assets.Scripts.Actors.Projctiles;
 
 public class LichFireballAbility : LichBossAbility
 {

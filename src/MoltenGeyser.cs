@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.Utilites;
 using UnityEngine;
-using Assets.Scripts.Actors.Projctiles;
 
 public class MoltenGeyser : BossAbility
 {
