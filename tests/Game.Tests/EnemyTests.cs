@@ -17,8 +17,6 @@ public class EnemyTests
     [Fact]
     public void AGammaSpawnedFromItsDataClosesInOnThePlayerOrHitsIt()
     {
-        // One fixed floor and one fixed run of the enemy's choices.
-        UnityEngine.Random.InitState(1);
         var scene = Scene.BootToPlaying();
         var player = GameInfo.Player;
         foreach (var other in UnityEngine.Object.FindObjectsOfType<GridEnemyController>())

@@ -14,6 +14,8 @@ public static class Scene
     public static BootScene Boot(string saveFolder = null, string leaderboard = null)
     {
         Engine.Reset();
+        // A fixed seed: the floors and the enemies' choices are the same on every run.
+        UnityEngine.Random.InitState(1);
         Engine.PersistentDataPath = saveFolder ?? NewSaveFolder();
         var scene = BootScene.Build(leaderboard);
         Engine.Step();
