@@ -1,12 +1,13 @@
 /*
  * The start: does Unity's part and no more. Builds the boot scene, then for each line typed on
  * standard input presses the named keys (KeyCode names, "+" between keys held together) for one
- * frame, runs two seconds of simulated frames and prints the status line. Return also submits the
- * selected UI element and the arrow keys move the selection, as Unity's input module would; a name of
+ * frame, runs two seconds of simulated frames and prints the status line. Return (or a pad's Action1)
+ * also submits the selected UI element and the arrow keys move the selection, as Unity's input module would; a name of
  * a gamepad button (InControl's InputControlType, e.g. Action4) presses it on a pad. End of input or Application.Quit ends it.
  *   --development     a development build (Debug.isDebugBuild)
  *   --data DIR        the save folder (Application.persistentDataPath)
  *   --leaderboard URL the streak server's address
+ *   --floor-feedback  the scene's DebugController.FloorFeedback is on (the feedback form at each exit)
  */
 using System;
 using System.Collections.Generic;
@@ -15,6 +16,7 @@ using System.Linq;
 using InControl;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -32,6 +34,7 @@ public static class Program
         // A gamepad, attached the first time a line names one of its buttons (InControl's names, e.g. Action4).
         var pad = new InputDevice("Pad");
         string leaderboard = null;
+        var floorFeedback = false;
         for (int i = 0; i < args.Length; i++)
         {
             switch (args[i])
@@ -45,6 +48,9 @@ public static class Program
                 case "--leaderboard":
                     leaderboard = args[++i];
                     break;
+                case "--floor-feedback":
+                    floorFeedback = true;
+                    break;
                 default:
                     Console.Error.WriteLine("unknown option " + args[i]);
                     return 2;
@@ -53,8 +59,10 @@ public static class Program
         Directory.CreateDirectory(Engine.PersistentDataPath);
 
         var scene = BootScene.Build(leaderboard);
+        Singleton<DebugController>.Instance.FloorFeedback = floorFeedback;
         Engine.Step();
         Console.WriteLine(scene.Status());
+        PrintShownChanges();
 
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
@@ -82,7 +90,7 @@ public static class Program
                 pad.Press(buttons.ToArray());
             }
             var selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
-            if (keys.Contains(KeyCode.Return) && selected != null)
+            if ((keys.Contains(KeyCode.Return) || buttons.Contains(InputControlType.Action1)) && selected != null)
                 ExecuteEvents.Execute(selected, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
             foreach (var move in keys.Where(k => Moves.ContainsKey(k)))
             {
@@ -91,7 +99,40 @@ public static class Program
             }
             Engine.Run(2f);
             Console.WriteLine(scene.Status());
+            PrintShownChanges();
         }
         return 0;
+    }
+
+    // What the active UI shows (a text, an image's sprite, a slider's value, the selection), kept to print what changed.
+    static Dictionary<UnityEngine.Object, string> Shown = new Dictionary<UnityEngine.Object, string>();
+
+    /// <summary>Prints, under the status line, each shown text, sprite, slider value or selection that changed since the last line.</summary>
+    static void PrintShownChanges()
+    {
+        var now = new Dictionary<UnityEngine.Object, string>();
+        foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
+            now[text] = text.text;
+        foreach (var image in UnityEngine.Object.FindObjectsOfType<Image>())
+            now[image] = image.sprite != null ? image.sprite.name : null;
+        foreach (var slider in UnityEngine.Object.FindObjectsOfType<Slider>())
+            now[slider] = slider.value.ToString();
+        if (EventSystem.current != null && EventSystem.current.currentSelectedGameObject != null)
+            now[EventSystem.current] = "selected " + EventSystem.current.currentSelectedGameObject.name;
+        // The camera's state and the music track playing (the last one faded in).
+        if (CameraStateController.Instance != null)
+            now[CameraStateController.Instance] = "camera " + CameraStateController.Instance.Current;
+        var music = UnityEngine.Object.FindObjectsOfType<AudioSource>().LastOrDefault(s => s.name == "Music" && s.isPlaying && s.volume > 0);
+        if (music != null && Singleton<MusicController>.Instance != null)
+            now[Singleton<MusicController>.Instance] = "music " + music.clip.name;
+        foreach (var pair in now)
+        {
+            if (!string.IsNullOrEmpty(pair.Value) && (!Shown.TryGetValue(pair.Key, out var old) || old != pair.Value))
+            {
+                var shown = ((Component)pair.Key).transform;
+                Console.WriteLine("  " + (shown.parent != null ? shown.parent.name + "/" : "") + shown.name + ": " + pair.Value);
+            }
+        }
+        Shown = now;
     }
 }

@@ -34,8 +34,19 @@ public static class Characters
 
         properties.OnTakingDamageScreenEffectData = BootScene.Asset<ScreenEffectData>("PlayerHitScreenEffect");
         properties.OnTakingDamageShockWaveData = BootScene.Asset<ShockwaveData>("PlayerHitShockwave");
-        properties.PlayerHitSlowdown = BootScene.Asset<SlowDownEffectData>("PlayerHitSlowdown");
-        properties.PlayerHitZoom = BootScene.Asset<ZoomEffectData>("PlayerHitZoom");
+        // A hit slows time to a third and zooms the camera in a little, for a moment.
+        var slowdown = BootScene.Asset<SlowDownEffectData>("PlayerHitSlowdown");
+        slowdown.Amount = 0.3f;
+        slowdown.InDuration = 0.05f;
+        slowdown.holdDuration = 0.2f;
+        slowdown.OutDuration = 0.3f;
+        properties.PlayerHitSlowdown = slowdown;
+        var zoom = BootScene.Asset<ZoomEffectData>("PlayerHitZoom");
+        zoom.Amount = 2f;
+        zoom.InDuration = 0.05f;
+        zoom.HoldDuration = 0.2f;
+        zoom.OutDuration = 0.3f;
+        properties.PlayerHitZoom = zoom;
         properties.OnPlungeScreenEffectData = BootScene.Asset<ScreenEffectData>("PlungeScreenEffect");
         properties.OnPlungeShockWaveData = BootScene.Asset<ShockwaveData>("PlungeShockwave");
         properties.Death_Effect = data.Effect();

@@ -56,6 +56,9 @@ public static class Core
             else if (field.GetValue(library) is IList list && field.FieldType.GetGenericArguments()[0] == typeof(SoundEffectData))
                 list.Add(Sound(field.Name));
         }
+        // The spell charge's second stage (the Lich's failed grab, the Panopticon's gaze).
+        library.SpellChargeLoop.Add(Sound("SpellChargeLoop 2"));
+        library.SpellChargeTrigger.Add(Sound("SpellChargeTrigger 2"));
         return library;
     }
 

@@ -232,14 +232,41 @@ public static class Enemies
         lich.GrabAbility.BaseLineAbility = true;
         lich.FailedGrabAbility.BaseLineAbility = true;
         lich.GrabAbility.Floors.Add(GrabFloor());
+        Gems(scene, data, lich.GemCtrl);
+
+        // The final phase: the grab backfires, the stage shakes in three stages and the staff's
+        // tip lands as the crystal enemy, with gems of its own that take over the Lich's.
+        var tipData = data.EnemyTypes[EnemyType.LichBrokenStaffTipCrystal];
+        lich.FailedGrabAbility.ShardEnemyData = tipData;
+        for (int i = 0; i < 3; i++)
+            lich.FailedGrabAbility.Instablity_Stages.Add(ScriptableObject.CreateInstance<ScreenEffectData>());
+        var tip = tipData.Prefab.GetComponent<LichBrokenStaffTipCrystal>();
+        tip.SummonAbility = (LichSummonAbility)BootScene.Add(tip.gameObject, typeof(LichSummonAbility));
+        Fill(scene, data, tip.SummonAbility, 1);
+        tip.FireballAbility = (LichFireballAbility)BootScene.Add(tip.gameObject, typeof(LichFireballAbility));
+        Fill(scene, data, tip.FireballAbility, 1);
+        tip.LightningCtrl = BootScene.Add<CrystalLightingController>(scene.Prefab("Lightning", tip.transform));
+        Fill(scene, data, tip.LightningCtrl, 1);
+        tip.GemCtrl = BootScene.Add<LichGemController>(scene.Prefab("Gems", tip.transform));
+        Fill(scene, data, tip.GemCtrl, 1);
+        Gems(scene, data, tip.GemCtrl);
+        return boss;
+    }
+
+    /// <summary>
+    /// A gem controller's three gem sockets and colours, and the parts of its gem and crystal.
+    /// </summary>
+    static void Gems(BootScene scene, GameData data, LichGemController gems)
+    {
         for (int i = 0; i < 3; i++)
         {
-            var socket = BootScene.Add<GemSocket>(scene.Prefab("Gem Socket " + i, lich.GemCtrl.SpinTransform));
+            var socket = BootScene.Add<GemSocket>(scene.Prefab("Gem Socket " + i, gems.SpinTransform));
             socket.OffsetTransform = scene.Prefab("Offset", socket.transform).transform;
-            lich.GemCtrl.GemHomeSockets.Add(socket);
+            gems.GemHomeSockets.Add(socket);
         }
-        lich.GemCtrl.StartingGemColors = new[] { Color.red, Color.green, Color.blue };
-        return boss;
+        gems.StartingGemColors = new[] { Color.red, Color.green, Color.blue };
+        Fill(scene, data, gems.GemPrefab, 1);
+        Fill(scene, data, gems.LichCrystalPrefab, 1);
     }
 
     /// <summary>
@@ -388,6 +415,11 @@ public static class Enemies
                     continue;
                 }
                 if (!typeof(UnityEngine.Object).IsAssignableFrom(fieldType) || (value as UnityEngine.Object) != null || fieldType.IsAbstract)
+                    continue;
+                // Set in play: actors the fight spawns, the health bar the HUD spawns, and a Lich
+                // ability's gems, given by its caster.
+                if (typeof(GridActorController).IsAssignableFrom(fieldType) || fieldType == typeof(BossHealthBarModule)
+                    || (part is LichBossAbility && fieldType == typeof(LichGemController)))
                     continue;
 
                 object made = null;

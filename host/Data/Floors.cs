@@ -14,7 +14,8 @@ public static class Floors
 
     /// <summary>
     /// The room layouts, a string per row: '.' a normal tile, '#' a gap, 'P' the player's spawn,
-    /// 'E' an enemy spawn; 'h', 'a' and 'p' a health, armour and potion pickup.
+    /// 'E' an enemy spawn; 'h', 'a' and 'p' a health, armour and potion pickup; 'o' one of a pair of portals;
+    /// 'd' the perk deposit station.
     /// </summary>
     static readonly string[][] Layouts =
     {
@@ -22,7 +23,7 @@ public static class Floors
         new[] { "..P..", ".....", "#..##", "..#..", "E...E" },
         new[] { "#P...#", "......", "..##..", "..##..", "E.....", "#....E" },
         new[] { "P..#...", ".......", ".E#..E.", "#......", "....#.." },
-        new[] { "#.P.#", "#...#", ".#...", "..E..", "...#.", "#...#", "#.E.#" },
+        new[] { "#.P.#", "#...#", "o#...", "..E..", "...#o", "#...#", "#.E.#" },
     };
 
     public static void Create(BootScene scene, GameData data)
@@ -52,6 +53,10 @@ public static class Floors
 
         s_Stockpile = Pairing("Stockpile", Plan("Stockpile", FloorType.Normal, null, StockpileRoom), null);
         s_Stockpile.FloorPlan.SpawnRandomKey = false;
+        // Not flipped, so the deposit station stays where the layout puts it.
+        s_Stockpile.FloorPlan.CanFlipRows = false;
+        s_Stockpile.FloorPlan.CanFlipColumns = false;
+        s_Stockpile.FloorPlan.CanSwapRowsAndColumns = false;
 
         data.HubFloor = Pairing("Holding Blocks", Plan("Holding Blocks", FloorType.Normal, null, Hub), null);
         data.HubFloor.FloorPlan.SpawnRandomExit = false;
@@ -84,7 +89,8 @@ public static class Floors
 
     /// <summary>
     /// The stockpile floor that the cellblock entered from the hub may open with: a health, an
-    /// armour and a potion pickup, and the random exit.
+    /// armour and a potion pickup, the perk deposit station off the spawn's lanes (the hub's is gone
+    /// before a perk can be held: every way into the hub clears the run's perks), and the random exit.
     /// </summary>
     public static FloorPairingData Stockpile(GameData data)
     {
@@ -93,7 +99,7 @@ public static class Floors
 
     static FloorPairingData s_Stockpile;
 
-    static readonly string[] StockpileRoom = { "#.h.#", ".....", "a.#.p", ".....", "#.P.#" };
+    static readonly string[] StockpileRoom = { "#.h.#", ".....", "a.#.p", "...d.", "#.P.#" };
 
     static readonly Dictionary<string, FloorPairingData> s_BossFloors = new Dictionary<string, FloorPairingData>();
 
@@ -182,6 +188,14 @@ public static class Floors
                 case 'p':
                     tile.Type = TileSeedType.NORMAL;
                     tile.PlacedObjectType = PlacedObjectType.Potion_Pickup;
+                    break;
+                case 'd':
+                    tile.Type = TileSeedType.NORMAL;
+                    tile.PlacedObjectType = PlacedObjectType.PerkDeposit;
+                    break;
+                case 'o':
+                    tile.Type = TileSeedType.NORMAL;
+                    tile.TileStatusArguments = new TileStatusSeedInfo { TileStatusType = TileStatusTypes.Portal, StatusId = "portal" };
                     break;
                 default:
                     tile.Type = TileSeedType.NORMAL;

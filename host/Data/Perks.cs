@@ -161,12 +161,12 @@ public static class Perks
         VendorPrefab = (PerkVendor)Actors.Prefab(scene, "PerkVendor", typeof(PerkVendor));
         VendorPrefab.Interactable = true;
         VendorPrefab.Animator = Actors.Animation(scene, VendorPrefab.Graphic);
-        VendorPrefab.QuipNotificationPrefab = BootScene.Add<NotificationItemModule>(scene.UiPrefab("QuipNotification"));
+        VendorPrefab.QuipNotificationPrefab = Ui.Notification<QuipNotificationModule>(scene, NotificationController.NotifcationType.Quip);
         Floors.HubVendorTile(scene.Data).PlacedGameObject = VendorPrefab.gameObject;
     }
 
     /// <summary>
-    /// A frame on the panel's landscape canvas, with the list of perks under it.
+    /// A frame on the panel's landscape canvas, with its Cancel prompt and the list of perks under it.
     /// </summary>
     static TFrame Frame<TPanel, TFrame, TList>(BootScene scene)
         where TPanel : UiController<TPanel> where TFrame : Module where TList : Module
@@ -174,6 +174,7 @@ public static class Perks
         var panel = scene.Root.GetComponentInChildren<TPanel>(true);
         var frame = BootScene.Add<TFrame>(scene.UiObject(typeof(TFrame).Name, panel.LandScapeCanvas.transform));
         BootScene.Add<Animator>(frame.gameObject);
+        Ui.InputPrompts(scene, frame.transform, InputKeyEntryData.InputType.Cancel);
 
         var list = scene.UiObject(typeof(TList).Name, frame.transform);
         var navigation = (NavigationBarModule<PerkSelectionNavigationItem, PerkData>)(Module)BootScene.Add<TList>(list);

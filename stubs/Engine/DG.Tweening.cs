@@ -538,7 +538,19 @@ namespace DG.Tweening
             foreach (var t in _tweens.ToArray())
             {
                 if (t.parent == null)
-                    t.Advance(dt);
+                {
+                    // Safe mode: a tween whose getter or setter throws (a null target) is killed
+                    // and the others run on.
+                    try
+                    {
+                        t.Advance(dt);
+                    }
+                    catch (Exception e)
+                    {
+                        t.KillNow();
+                        Debug.LogWarning("A tween was killed: " + e.Message);
+                    }
+                }
             }
             _tweens.RemoveAll(t => !t.active || t.parent != null);
         }

@@ -169,14 +169,12 @@ namespace UnityEngine
             s_Time += deltaTime;
         }
 
+        // A scene reload: the clock runs on, as the game's own static time stamps expect.
         internal static void Reset()
         {
-            s_Time = 0;
-            s_UnscaledTime = 0;
             deltaTime = 0f;
             unscaledDeltaTime = 0f;
             timeScale = 1f;
-            frameCount = 0;
         }
     }
 }

@@ -66,6 +66,73 @@ public class CameraInputTests
     }
 
     [Fact]
+    public void DevelopmentBuildHotkeysGiveArmourAndAPotionToggleTrapsZoomChangeFloorsAndRollCredits()
+    {
+        Engine.DevelopmentBuild = true;
+        try
+        {
+            Scene.Boot();
+            Singleton<ProgressController>.Instance.EnableCheckpoints = false;
+            for (int i = 0; i < 6 && Scene.State != MasterGameStateController.GameStates.Playing; i++)
+                Scene.Press(KeyCode.Return);
+            Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && !GameInfo.Player.IsPlunging()));
+            var health = GameInfo.Player.HealthCtrl;
+
+            Engine.PressKeys(KeyCode.LeftControl, KeyCode.A);
+            Engine.Run(0.5f);
+            Assert.Equal(1, health.ArmorPoints.value);
+
+            Engine.PressKeys(KeyCode.P);
+            Engine.Run(0.5f);
+            Assert.Single(Object.FindObjectsOfType<PotionPickup>());
+
+            // The Tutorial's floors hold no trap, so one is laid on a free tile.
+            var cell = FloorInfo.Current.Tiles.First(t => t.CanMoveInto(Direction.None, true)).Cell;
+            Object.Destroy(cell.Tile.gameObject);
+            cell.SetTile(Engine.FillSerializedDefaults(new TileSeedInfo
+            {
+                Type = TileSeedType.TRAP,
+                TrapArguments = new TrapSeedInfo { TrapType = TrapTileType.SpikeToggle, StartingState = true },
+            }));
+            Engine.Run(0.2f);
+            var trap = (Trap)cell.Tile;
+            Engine.PressKeys(KeyCode.LeftControl, KeyCode.T);
+            Engine.Run(0.5f);
+            Assert.False(trap.IsActive());
+
+            var size = Camera.main.orthographicSize;
+            Engine.PressKeys(KeyCode.Equals);
+            Engine.Run(0.5f);
+            Assert.Equal(size - 0.5f, Camera.main.orthographicSize, 3);
+            Engine.PressKeys(KeyCode.Minus);
+            Engine.Run(0.5f);
+            Engine.PressKeys(KeyCode.Minus);
+            Engine.Run(0.5f);
+            Assert.Equal(size + 0.5f, Camera.main.orthographicSize, 3);
+            Engine.PressKeys(KeyCode.Alpha0);
+            Engine.Run(0.5f);
+            Assert.False(CameraStateController.Instance.OverrideZoom);
+
+            // On a cellblock's first floor the next floor's index is already set, so the next floor is 3.
+            Engine.PressKeys(KeyCode.LeftShift, KeyCode.Alpha1);
+            Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && FloorInfo.Current.Number == 3 && !GameInfo.Player.IsPlunging()));
+            Engine.PressKeys(KeyCode.LeftShift, KeyCode.Alpha3);
+            Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && FloorInfo.Current.Number == 2 && !GameInfo.Player.IsPlunging()));
+            Engine.PressKeys(KeyCode.LeftShift, KeyCode.Alpha2);
+            Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.FloorTransition, 1f));
+            Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && FloorInfo.Current.Number == 2 && !GameInfo.Player.IsPlunging()));
+
+            Engine.PressKeys(KeyCode.C);
+            Engine.Run(0.5f);
+            Assert.Equal(MasterGameStateController.GameStates.Credits, Scene.State);
+        }
+        finally
+        {
+            Engine.DevelopmentBuild = false;
+        }
+    }
+
+    [Fact]
     public void TimeScaleIsTheLowestRequestedUntilEveryRequestIsRemoved()
     {
         Scene.Boot();
@@ -149,14 +216,6 @@ public class CameraInputTests
     public void AHitOnThePlayerSlowsTimeAndZoomsInThenBothComeBack()
     {
         Scene.BootToPlaying();
-        var properties = GameInfo.Player.Properties;
-        var slow = properties.PlayerHitSlowdown;
-        slow.Amount = 0.25f;
-        slow.InDuration = slow.holdDuration = slow.OutDuration = 0.2f;
-        var zoom = properties.PlayerHitZoom;
-        zoom.Amount = 2;
-        zoom.minZoomAmount = 0;
-        zoom.InDuration = zoom.HoldDuration = zoom.OutDuration = 0.2f;
         var size = Camera.main.orthographicSize;
 
         GameInfo.StartChildCoroutine(GameInfo.Player.ApplyDamage(1, null));

@@ -188,6 +188,64 @@ public class BossTests
         Assert.All(portals, p => Assert.Equal("Lich Floor", p.FloorPairing.name));
     }
 
+    static readonly (Direction direction, KeyCode key)[] Moves =
+        { (Direction.NorthWest, KeyCode.Q), (Direction.NorthEast, KeyCode.E), (Direction.SouthEast, KeyCode.D), (Direction.SouthWest, KeyCode.A) };
+
+    /// <summary>The key that slides the player straight onto the target tile, if one lane leads there.</summary>
+    static KeyCode? KeyToward(TileBase target)
+    {
+        if (target == null || !(GameInfo.Player.DominateSpace is TileBase here))
+            return null;
+        foreach (var (direction, key) in Moves)
+            for (var k = 1; here.GetTileInLane(direction, k) != null; k++)
+                if (here.GetTileInLane(direction, k) == target)
+                    return key;
+        return null;
+    }
+
+    static TileBase TileWith<T>() where T : TileStatus
+    {
+        return Singleton<FloorController>.Instance.CurrentFloor?.Tiles.FirstOrDefault(t => t.GetComponent<T>() != null);
+    }
+
+    [Fact]
+    public void TheLichIsBonkedFromItsGrabFloorAndFallsToTheFinalBonk()
+    {
+        var warden = ReachBossFloor(CellBlockType.VoidBlocks);
+        FightUntil(warden, () => warden == null);
+        MasterGameStateController.Instance.TeleportToFloor(TileWith<FloorPortalTileStatus>().GetComponent<FloorPortalTileStatus>().FloorPairing);
+        Assert.True(Scene.RunUntil(() => BlockBossController.CurrentBoss is LichBossController, 20));
+        var lich = (LichBossController)BlockBossController.CurrentBoss;
+
+        // Each turn: on the grab floor the player makes for its portal back onto the Lich's head;
+        // in the final phase the staff's crystal is struck down and the player takes its portal to
+        // the final bonk; otherwise the Lich, when it stands on the stage, takes 2 damage.
+        bool grabbed = false, finalPortal = false;
+        for (int i = 0; i < 80 && lich != null; i++)
+        {
+            TileBase target = null;
+            if (Singleton<FloorController>.Instance.CurrentFloor?.SeedInfo.FloorParingData.name == "Lich Grab Floor")
+            {
+                grabbed = true;
+                target = TileWith<LichPortalTileStatis>();
+            }
+            else if (lich.CurrentPhase.FinalPhase)
+            {
+                var crystal = lich.FinalPhaseCrystal;
+                if (crystal != null && crystal.HealthCtrl.HealthPoints.value > 0)
+                    crystal.StartCoroutine(crystal.ApplyDamage(99, GameInfo.Player.gameObject));
+                target = TileWith<FinalLichBonkPortalTileStatus>();
+                finalPortal |= target != null;
+            }
+            else if (lich.CurrentPosition.Value?.Position > LichBossController.LichPosition.None && lich.Attackable && lich.Health.HealthPoints.value > 0)
+                lich.StartCoroutine(lich.ApplyDamage(2, GameInfo.Player.gameObject));
+            Scene.Press(KeyToward(target) ?? Moves[i % 4].key, 2f);
+        }
+        Assert.True(grabbed);
+        Assert.True(finalPortal);
+        Assert.True(lich == null);
+    }
+
     [Fact]
     public void FoundreaIsFoughtToTheEndOfItsDeathSequence()
     {

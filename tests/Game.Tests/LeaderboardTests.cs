@@ -232,6 +232,15 @@ public class LeaderboardTests : IClassFixture<LeaderboardServerFixture>
             Assert.Equal(4, (int)entry["OverallChallengeAverage"]);
             Assert.Equal(2, (int)entry["LayoutImpressionAverage"]);
             Assert.Equal(1, (int)entry["ClearCount"]);
+
+            // A second rating of the same floor: the export averages the two, in whole numbers.
+            ProgressController.Instance.SubmitStat(new FloorFeedbackStat { PairingName = pairing, OverallChallenge = 1, LayoutImpression = 5 });
+            Engine.Step();
+            Engine.PressKeys(KeyCode.LeftControl, KeyCode.F);
+            Engine.Step();
+            entry = JArray.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "feedback.dat"))).Single(e => (string)e["PairingName"] == pairing);
+            Assert.Equal(2, (int)entry["OverallChallengeAverage"]);
+            Assert.Equal(3, (int)entry["LayoutImpressionAverage"]);
             Assert.Equal(MasterGameStateController.GameStates.Playing, Scene.State);
         }
         finally

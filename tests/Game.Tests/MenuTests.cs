@@ -42,17 +42,28 @@ public class MenuTests
         }
     }
 
+    /// <summary>An arrow key on the selected UI element, as the host's input module sends it.</summary>
+    static void Move(MoveDirection direction)
+    {
+        ExecuteEvents.Execute(EventSystem.current.currentSelectedGameObject, new AxisEventData(EventSystem.current) { moveDir = direction }, ExecuteEvents.moveHandler);
+        Engine.Run(0.2f);
+    }
+
     [Fact]
-    public void SettingsSlidersSetTheMasterVolumesCameraStyleCyclesAndCancelResumesPlay()
+    public void SettingsArrowKeysStepTheMasterVolumesCameraStyleCyclesAndCancelResumesPlay()
     {
         Scene.BootToPlaying();
         Scene.Press(KeyCode.Escape);
         Assert.Equal(MasterGameStateController.GameStates.Settings, Scene.State);
 
-        Settings.MusicVolumeSlider.value = 0.25f;
-        Settings.SfxVolumeSlider.value = 0.5f;
-        Assert.Equal(0.25f, AudioController.Instance.MasterMusicVolume);
-        Assert.Equal(0.5f, AudioController.Instance.MasterSfxVolume);
+        // The music slider is selected first; left steps it down a tenth, down moves to the effects slider.
+        Assert.Same(Settings.MusicVolumeSlider.gameObject, EventSystem.current.currentSelectedGameObject);
+        Move(MoveDirection.Left);
+        Move(MoveDirection.Down);
+        Move(MoveDirection.Left);
+        Move(MoveDirection.Left);
+        Assert.Equal(0.9f, AudioController.Instance.MasterMusicVolume, 3);
+        Assert.Equal(0.8f, AudioController.Instance.MasterSfxVolume, 3);
 
         var style = CameraStateController.Instance.CurrerntPlayingCameraStyle;
         Submit(Settings.CameraStyleButton);
@@ -206,17 +217,47 @@ public class MenuTests
     }
 
     [Fact]
-    public void HudShowsHealthAndARevealedPotionRaisesANotification()
+    public void HudShowsHealthAndArmourAndARevealedPotionRaisesANotification()
     {
         Scene.BootToPlaying();
         var hud = Object.FindObjectOfType<PlayingUiCanvas>();
         var bar = Object.FindObjectOfType<PlayerHeathBarModule>();
         Assert.Equal(GameInfo.Player.HealthCtrl.HealthPoints.value.ToString(), bar.HealthNumberText.text);
 
+        // An armour pickup's message lights the first shield.
+        MessageController.SendMessage("GiveArmor", new object[] { GameInfo.Player, 1 });
+        Engine.Run(0.2f);
+        Assert.True(bar.ArmorPoints.ArmorModules[0].Animator.GetBool("Enabled"));
+        Assert.False(bar.ArmorPoints.ArmorModules[1].Animator.GetBool("Enabled"));
+
         var potion = Singleton<PotionStore>.Instance.PotionAssets.First(p => !p.Type.IsRevealed() && p.Type != PotionType.Hidden);
         Singleton<PotionStore>.Instance.RevealPotion(potion.Type);
         Engine.Run(0.5f);
         var item = Object.FindObjectsOfType<PotionNotificationModule>().Single();
         Assert.Equal(potion.UiOuter, item.Setting.Outer.sprite);
+    }
+
+    [Fact]
+    public void TheNotificationCentreShowsACharacterUnlockAGainedPerkAndACellblockUnlock()
+    {
+        Scene.BootToPlaying();
+        var progress = Singleton<ProgressController>.Instance;
+        var avatar = Singleton<ActorFactory>.Instance.PlayerAvatars.First(a => a.Id == "billiemale");
+        progress.Unlock(avatar.Id, UnlockableType.Character, true);
+        progress.UnlockPending(avatar.Id, UnlockableType.Character);
+        var perk = Singleton<PerkStore>.Instance.EnabledPerkPool.First(p => !GameInfo.Player.AvatarData.StartingPerks.Contains(p));
+        Singleton<PerkStore>.Instance.Add(perk);
+        progress.Unlock(CellBlockType.MadBlocks.ToString(), UnlockableType.Cellblock, true);
+        progress.StartCoroutine(progress.UnlockPendingCellblocks());
+        Engine.Run(progress.CellblockUnlockDelayBeforeOpen + 0.1f);
+
+        var character = Object.FindObjectsOfType<UnlockedCharacterNotificationItemModule>().Single();
+        Assert.Equal(avatar.AvatarName, character.CharacterNameText.text);
+        Assert.Same(avatar.HappyPortrait, character.PoritraitImage.sprite);
+        var gained = Object.FindObjectsOfType<PerkNotificationModule>().Single();
+        Assert.Equal(perk.PerkName, gained.PerkNameText.text);
+        Assert.Same(perk.PerkImage, gained.PerkImage.sprite);
+        Assert.Contains(Object.FindObjectsOfType<CellblockNotificationItemModule>(),
+            n => n.PrefixText.text == localization.PlungeTextController.Instance.GetOther("notification.unlocked").text);
     }
 }

@@ -22,9 +22,10 @@ public class PerkTests
     static PerkData Perk(string id) => Store.PerkPool.First(p => p.Id == id);
 
     /// <summary>
-    /// Places the prop on a free tile next to the player, as ActorFactory places one, and hits it.
+    /// Places the prop on a free tile next to the player, as ActorFactory places one, and hits it
+    /// with the returned key.
     /// </summary>
-    static void PlaceAndHit(GameObject prefab)
+    static KeyCode PlaceAndHit(GameObject prefab)
     {
         var playerTile = (TileBase)GameInfo.Player.DominateSpace;
         foreach (var (key, direction) in Moves)
@@ -35,16 +36,17 @@ public class PerkTests
             UnityEngine.Object.Instantiate(prefab).GetComponent<ActorBase>().Initialize(tile, null);
             Engine.Run(0.5f);
             Scene.Press(key, 1f);
-            return;
+            return key;
         }
         Assert.Fail("no free tile next to the player");
+        return KeyCode.None;
     }
 
     [Fact]
-    public void HittingTheVendorOpensTheSelectionAndConfirmingTakesTheHighlightedPerk()
+    public void HittingTheVendorOpensTheSelectionAndConfirmingTakesTheHighlightedPerkThenItQuips()
     {
         Scene.BootToPlaying();
-        PlaceAndHit(Perks.VendorPrefab.gameObject);
+        var key = PlaceAndHit(Perks.VendorPrefab.gameObject);
         Assert.Equal(MasterGameStateController.GameStates.SelectingPerk, Scene.State);
         Assert.Equal(UiStateType.PERKSELECTION, UiStateController.Instance.Current);
         Assert.Equal(3, Store.PerkSelectionPool.Count);
@@ -53,10 +55,15 @@ public class PerkTests
         Assert.Equal(MasterGameStateController.GameStates.Playing, Scene.State);
         var taken = Assert.Single(Store.CollectedPerks);
         Assert.Equal(Store.PerkSelectionPool[0], taken.Data);
+
+        // Hit again, the vendor shows one of its quips.
+        Scene.Press(key, 1f);
+        var quip = Assert.Single(UnityEngine.Object.FindObjectsOfType<QuipNotificationModule>());
+        Assert.NotEmpty(quip.QuipText.text);
     }
 
     [Fact]
-    public void WithThreeCollectedPerksTheVendorCannotBeConfirmedButStartingPerksDoNotCount()
+    public void WithThreeCollectedPerksTheVendorCannotBeConfirmedButStartingPerksDoNotCountAndCancelLeaves()
     {
         Scene.BootToPlaying();
         Store.Add(Perk("thorns"), true);
@@ -69,6 +76,21 @@ public class PerkTests
         Assert.Equal(MasterGameStateController.GameStates.SelectingPerk, Scene.State);
         Scene.Press(KeyCode.Return);
         Assert.Equal(MasterGameStateController.GameStates.SelectingPerk, Scene.State);
+        Assert.Equal(3, Store.CollectedPerks.Count);
+
+        // The pad's cancel (Escape would also open the settings in the same frame).
+        var pad = new InControl.InputDevice("Pad");
+        InControl.InputManager.AttachDevice(pad);
+        try
+        {
+            pad.Press(InControl.InputControlType.Action2);
+            Engine.Run(1f);
+        }
+        finally
+        {
+            InControl.InputManager.DetachDevice(pad);
+        }
+        Assert.Equal(MasterGameStateController.GameStates.Playing, Scene.State);
         Assert.Equal(3, Store.CollectedPerks.Count);
     }
 

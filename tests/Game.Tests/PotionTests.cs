@@ -116,4 +116,30 @@ public class PotionTests
             Assert.Equal(remedy ? before : before - 1, health.value);
         }
     }
+
+    [Fact]
+    public void DarkFlameBurnsWhoeverStandsInItAndAPortalSendsTheSteppingPlayerToItsPair()
+    {
+        Scene.BootToPlaying();
+        var player = GameInfo.Player;
+        var start = (TileBase)player.DominateSpace;
+        var health = player.HealthCtrl.HealthPoints;
+        var before = health.value;
+        start.ApplyTileStatus<DarkFlameTileStatus>(null, StatusDurationType.Turns, 3);
+        Engine.Run(1f);
+        Assert.Equal(before - 2, health.value);
+        Assert.False(start.HasTileStatus<DarkFlameTileStatus>());
+
+        var move = Moves.First(m => start.GetTileInLane(m.direction) != null && start.GetTileInLane(m.direction).CanMoveInto(m.direction, false));
+        var entry = start.GetTileInLane(move.direction);
+        var exit = Singleton<FloorController>.Instance.CurrentFloor.Tiles
+            .First(t => t != start && t != entry && t.CanMoveInto(Direction.None, true));
+        foreach (var tile in new[] { entry, exit })
+            tile.ApplyTileStatus<PortalTileStatus>(tile.gameObject, StatusDurationType.Forever, 1,
+                new TileStatusSeedInfo { TileStatusType = TileStatusTypes.Portal, StatusId = "pair" });
+        Engine.Run(0.5f);
+
+        Scene.Press(move.key, 3f);
+        Assert.Same(exit, player.DominateSpace);
+    }
 }
