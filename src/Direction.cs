@@ -1,13 +1,13 @@
 public enum Direction
 {
+    NorthEast,
+    NorthWest,
+    SouthEast,
+    SouthWest,
     None,
     North,
-    NorthEast,
     East,
-    SouthEast,
     South,
-    SouthWest,
     West,
-    NorthWest,
     Any
 }

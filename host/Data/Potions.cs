@@ -1,8 +1,9 @@
 /*
  * One PotionData per PotionStatus class, keyed by the ids of the localization file, plus the
- * Hidden entry whose name labels an unrevealed potion. Every potion is unlocked by default and
- * lasts a few turns unless its effect is instant. Also the bottle images of the potion pickup and
- * inventory item, the moving bottles, the HUD's held-potion slot and its number masks.
+ * Hidden entry whose name labels an unrevealed potion. The potions UnlockableDefintions lists
+ * start locked, the rest unlocked; each lasts a few turns unless its effect is instant. Also the
+ * bottle images of the potion pickup and inventory item, the moving bottles, the HUD's
+ * held-potion slot and its number masks.
  */
 using System;
 using Scripts.Model;
@@ -53,6 +54,11 @@ public static class Potions
         var spear = data.Potions.Find(p => p.Type == PotionType.Spear);
         spear.PotionActiveParticleEffect = new EffectFactory.Effect { Prefab = scene.Prefab("Spear Counter") };
         BootScene.Add<SpearCounterUi>(spear.PotionActiveParticleEffect.Prefab).CountText = BootScene.Add<Text>(spear.PotionActiveParticleEffect.Prefab);
+
+        // The potions that UnlockableDefintions unlocks in play start locked.
+        foreach (var unlock in new UnlockableDefintions().PossibleUnlocks)
+            if (unlock.UnlockableType == UnlockableType.Potion)
+                data.Potions.Find(p => p.id == unlock.Id).UnlockedByDefault = false;
 
         // Only read for its name; never handed out.
         var hidden = Add(data, PotionType.Hidden, "pot_hidden", null, PotionCategory.Utility, StatusDurationType.Instant, 0);

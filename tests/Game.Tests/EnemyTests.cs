@@ -11,7 +11,7 @@ public class EnemyTests
     {
         var x = (TileBase)a;
         var y = (TileBase)b;
-        return Math.Max(Math.Abs(x.Row - y.Row), Math.Abs(x.Column - y.Column));
+        return Math.Abs(x.Row - y.Row) + Math.Abs(x.Column - y.Column);
     }
 
     [Fact]
@@ -219,8 +219,10 @@ public class BossTests
 
         // Each turn: on the grab floor the player makes for its portal back onto the Lich's head;
         // in the final phase the staff's crystal is struck down and the player takes its portal to
-        // the final bonk; otherwise the Lich, when it stands on the stage, takes 2 damage.
+        // the final bonk; otherwise the Lich, when it stands on the stage, takes 2 damage. With no lane
+        // to the target the player makes a random move, so it can't loop between the same corners.
         bool grabbed = false, finalPortal = false;
+        var walk = new System.Random(1);
         for (int i = 0; i < 80 && lich != null; i++)
         {
             TileBase target = null;
@@ -239,7 +241,7 @@ public class BossTests
             }
             else if (lich.CurrentPosition.Value?.Position > LichBossController.LichPosition.None && lich.Attackable && lich.Health.HealthPoints.value > 0)
                 lich.StartCoroutine(lich.ApplyDamage(2, GameInfo.Player.gameObject));
-            Scene.Press(KeyToward(target) ?? Moves[i % 4].key, 2f);
+            Scene.Press(KeyToward(target) ?? Moves[walk.Next(4)].key, 2f);
         }
         Assert.True(grabbed);
         Assert.True(finalPortal);
