@@ -166,7 +166,8 @@ public static class Perks
     }
 
     /// <summary>
-    /// A frame on the panel's landscape canvas, with its Cancel prompt and the list of perks under it.
+    /// A frame on the panel's landscape canvas, with its Cancel prompt and the list of perks under it,
+    /// laid out in a column so the arrow keys move between them.
     /// </summary>
     static TFrame Frame<TPanel, TFrame, TList>(BootScene scene)
         where TPanel : UiController<TPanel> where TFrame : Module where TList : Module
@@ -179,6 +180,7 @@ public static class Perks
         var list = scene.UiObject(typeof(TList).Name, frame.transform);
         var navigation = (NavigationBarModule<PerkSelectionNavigationItem, PerkData>)(Module)BootScene.Add<TList>(list);
         navigation.ItemContainer = list.transform;
+        BootScene.Add<Ui.EntryColumn>(list);
         navigation.ItemPrefab = Item(scene);
         return frame;
     }
