@@ -44,7 +44,10 @@ public static class Enemies
         }
 
         data.Bosses.Add(Foundrea(scene, data));
-        data.Bosses.Add(Boss(scene, data, "Panopticon", typeof(PanopticonBossController)));
+        var panopticon = Boss(scene, data, "Panopticon", typeof(PanopticonBossController));
+        // It surfaces onto the floor's middle tiles, where the player can strike it.
+        panopticon.Asset.GetComponent<PanopticonBossController>().SurfaceAbility.SurfacingTilesTag = "Boss.Spawn";
+        data.Bosses.Add(panopticon);
         data.Bosses.Add(Warden(scene, data));
         data.Bosses.Add(Lich(scene, data));
     }
@@ -310,7 +313,7 @@ public static class Enemies
 
     /// <summary>
     /// Lays out a boss's floor: 7 x 7, the player's spawn at the bottom middle, the post-boss
-    /// pickup off the player's lane up the middle, the exit the boss's death reveals in a near corner, and the tiles tagged with the places the boss asks for.
+    /// pickup on the left edge, where a slide down that edge takes it, the exit the boss's death reveals in a near corner, and the tiles tagged with the places the boss asks for.
     /// </summary>
     public static void BossFloor(FloorPlan plan)
     {
@@ -322,7 +325,7 @@ public static class Enemies
         plan.TileData[6 * 7 + 3].Type = TileSeedType.PLAYER_SPAWN;
         plan.TileData[6 * 7 + 6].Type = TileSeedType.EXIT;
         plan.TileData[6 * 7 + 6].ExitArguments.ExitType = ExitType.Hidden;
-        Tag(plan, "PostBossPickupSpawn", 3, 1, 1, 1);
+        Tag(plan, "PostBossPickupSpawn", 3, 0, 1, 1);
         Tag(plan, "Boss.Spawn", 2, 2, 3, 3);
         switch (plan.EndBlockBossData.Name)
         {

@@ -237,9 +237,15 @@ namespace UnityEngine
                 }
                 catch (Exception e)
                 {
+                    // As in Unity, the exception ends only the routine that threw: one that yielded on it goes on.
                     Debug.LogException(e);
-                    Finish(co);
-                    return;
+                    co.m_Stack.Pop();
+                    if (co.m_Stack.Count == 0)
+                    {
+                        Finish(co);
+                        return;
+                    }
+                    continue;
                 }
                 if (co.m_Done) return;
                 if (!moved)
