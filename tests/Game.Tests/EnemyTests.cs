@@ -34,6 +34,35 @@ public class EnemyTests
 
         Assert.True(Distance(gamma.DominateSpace, player.DominateSpace) < start || player.HealthCtrl.HealthPoints.value < 99);
     }
+
+    [Fact]
+    public void ADoggoThatMustFaceADiagonalOtherThanNorthEastTurnsToThePlayerAndItsLungeLands()
+    {
+        var scene = Scene.BootToPlaying();
+        var player = GameInfo.Player;
+        foreach (var other in UnityEngine.Object.FindObjectsOfType<GridEnemyController>())
+            other.Death(null);
+        Engine.Run(1f);
+        var keys = new Dictionary<Direction, KeyCode>
+        {
+            { Direction.NorthWest, KeyCode.Q }, { Direction.NorthEast, KeyCode.E }, { Direction.SouthEast, KeyCode.D }, { Direction.SouthWest, KeyCode.A },
+        };
+        var tile = (TileBase)player.DominateSpace;
+        var open = keys.Keys.Where(d => tile.GetTileInLane(d) is TileBase t && t.CanMoveInto(d, false)).ToList();
+        // The Doggo must turn to a diagonal other than NorthEast to strike; the Debris, which the
+        // player's blows leave standing, lets turns pass in place.
+        var doggoSide = open.First(d => d != Direction.SouthWest);
+        var debrisSide = open.First(d => d != doggoSide);
+        ActorFactory.SpawnActor(scene.Data.EnemyTypes[EnemyType.Doggo], tile.GetTileInLane(doggoSide));
+        ActorFactory.SpawnActor(scene.Data.EnemyTypes[EnemyType.Debris], tile.GetTileInLane(debrisSide));
+        Engine.Run(0.5f);
+        var health = player.HealthCtrl.HealthPoints.value;
+
+        for (int i = 0; i < 3; i++)
+            Scene.Press(keys[debrisSide], 1.5f);
+
+        Assert.True(player.HealthCtrl.HealthPoints.value < health);
+    }
 }
 
 public class BehaviorTaskTests
