@@ -44,10 +44,7 @@ public static class Enemies
         }
 
         data.Bosses.Add(Foundrea(scene, data));
-        var panopticon = Boss(scene, data, "Panopticon", typeof(PanopticonBossController));
-        // It surfaces onto the floor's middle tiles, where the player can strike it.
-        panopticon.Asset.GetComponent<PanopticonBossController>().SurfaceAbility.SurfacingTilesTag = "Boss.Spawn";
-        data.Bosses.Add(panopticon);
+        data.Bosses.Add(Panopticon(scene, data));
         data.Bosses.Add(Warden(scene, data));
         data.Bosses.Add(Lich(scene, data));
     }
@@ -113,6 +110,7 @@ public static class Enemies
         stalk.LobAbility.ProjectileAsset = blob.transform;
         stalk.MoveAbility = BootScene.Add<EyeStalkMove>(stalk.gameObject);
         stalk.MoveAbility.BaseEffect = data.Effect();
+        stalk.MoveAbility.BreakTileShockwaveData = ScriptableObject.CreateInstance<ShockwaveData>();
 
         Of(EnemyType.Doppelganger).GetComponent<DoppelgangerEnemy>().Properties = data.PlayerProperties;
         Of(EnemyType.LichCrystalStand).GetComponent<LichCrystalStand>().ExplosionEffect = data.Effect();
@@ -159,6 +157,47 @@ public static class Enemies
         Fill(scene, data, BootScene.Add<WarenFireballProjectile>(fireball), 1);
         warden.FireballAbility.ProjectilePrefab = fireball;
         warden.SummonAbility.EnemySquads.AddRange(data.Squads.GetRange(0, 2));
+        return boss;
+    }
+
+    /// <summary>
+    /// The Panopticon: surfaces onto the floor's middle tiles, where the player can strike it; its
+    /// gaze sweeps the tiles in front of it along the diagonal it faces, its eye stalks rise in
+    /// those same areas, and its gas fills the ring of tiles around its body.
+    /// </summary>
+    static BlockBossData Panopticon(BootScene scene, GameData data)
+    {
+        var boss = Boss(scene, data, "Panopticon", typeof(PanopticonBossController));
+        var panopticon = boss.Asset.GetComponent<PanopticonBossController>();
+        panopticon.SurfaceAbility.SurfacingTilesTag = "Boss.Spawn";
+        var gaze = panopticon.MajorGazeAbility;
+        foreach (var direction in new[] { Direction.NorthEast, Direction.NorthWest, Direction.SouthEast, Direction.SouthWest })
+        {
+            gaze.GazeMetadata.Add(Engine.FillSerializedDefaults(new MajorGaze.GazeDirectionData
+            {
+                GazeDirection = direction,
+                EffectedAreaTagName = "panopticon.gaze." + direction,
+                ActiveEffect = data.Effect(),
+                ArrowIndicator = data.Effect()
+            }));
+            panopticon.SummonEyestalksAbility.EyeStalkSpawnTags.Add("panopticon.gaze." + direction);
+        }
+        gaze.PrepGazeEffects.AddRange(new[] { data.Effect(), data.Effect() });
+        panopticon.SummonEyestalksAbility.EnemyToSpawn = data.EnemyTypes[EnemyType.EyeStalk];
+        panopticon.GasAbility.GasTag = "panopticon.gas";
+
+        // Each phase summons stalks up to the summon's own limits; the gaze's cooldown, counted
+        // from its start, outlasts its two turns of charge and the turn after, so the gas gets a
+        // turn between gazes. The phases after the reveal split the health in three.
+        var stalks = panopticon.SummonEyestalksAbility;
+        foreach (var phase in new[] { panopticon.Phase1AbilitySettings, panopticon.Phase2AbilitySettings, panopticon.Phase3AbilitySettings, panopticon.Phase4AbilitySettings })
+        {
+            phase.EyeStalkSpawnLimit = stalks.EyeStalkSpawnLimit;
+            phase.EyestalkPerSpawn = stalks.EyeStalksPerSummon;
+            phase.MajorGazeCooldown = 4;
+        }
+        panopticon.Phase3TransitionHealth = BossHealth * 2 / 3;
+        panopticon.Phase4TransitionHealth = BossHealth / 3;
         return boss;
     }
 
@@ -313,7 +352,8 @@ public static class Enemies
 
     /// <summary>
     /// Lays out a boss's floor: 7 x 7, the player's spawn at the bottom middle, the post-boss
-    /// pickup on the left edge, where a slide down that edge takes it, the exit the boss's death reveals in a near corner, and the tiles tagged with the places the boss asks for.
+    /// pickup on the left edge, where a slide down that edge takes it, the exit the boss's death
+    /// reveals in a near corner, and the tiles tagged with the places the boss asks for.
     /// </summary>
     public static void BossFloor(FloorPlan plan)
     {
@@ -354,6 +394,19 @@ public static class Enemies
                 }
                 Tag(plan, "foundrea.debris.1", 4, 0, 2, 3);
                 Tag(plan, "foundrea.debris.2", 4, 4, 2, 3);
+                break;
+            case "Panopticon":
+                // In front of its body (the middle 3 x 3) along each diagonal: NorthWest lowers
+                // the row, SouthEast raises it, NorthEast lowers the column, SouthWest raises it;
+                // and the ring of tiles around its body.
+                Tag(plan, "panopticon.gaze.NorthWest", 0, 2, 2, 3);
+                Tag(plan, "panopticon.gaze.SouthEast", 5, 2, 2, 3);
+                Tag(plan, "panopticon.gaze.NorthEast", 2, 0, 3, 2);
+                Tag(plan, "panopticon.gaze.SouthWest", 2, 5, 3, 2);
+                Tag(plan, "panopticon.gas", 1, 1, 1, 5);
+                Tag(plan, "panopticon.gas", 5, 1, 1, 5);
+                Tag(plan, "panopticon.gas", 2, 1, 3, 1);
+                Tag(plan, "panopticon.gas", 2, 5, 3, 1);
                 break;
             case "Lich":
                 Tag(plan, "lich.none", 0, 0, 1, 1);

@@ -292,4 +292,26 @@ public class BossTests
         FightUntil(panopticon, () => panopticon == null);
         Assert.True(panopticon == null);
     }
+
+    [Fact]
+    public void ThePanopticonsGazeHitsThePlayerStandingInTheGazedArea()
+    {
+        var panopticon = (PanopticonBossController)ReachBossFloor(CellBlockType.MadBlocks);
+        var player = GameInfo.Player;
+        var stats = Singleton<SessionController>.Instance.CurrentSession.Stats;
+        int Gazes() => stats.Values.SelectMany(s => s).OfType<PlayerTookDamageSessionStat>().Count(s => s.DamageType == DamageType.Gaze);
+        var before = Gazes();
+
+        // Each turn its eye stalks are struck down, so that it surfaces, and the player makes for
+        // it down the middle lane, then stands in front of it striking it, facing its gaze.
+        for (int i = 0; i < 24 && Gazes() == before; i++)
+        {
+            foreach (var stalk in panopticon.SummonEyestalksAbility.SummonedEyeStalks)
+                stalk.StartCoroutine(stalk.ApplyDamage(99, player.gameObject));
+            Scene.Press(((TileBase)player.DominateSpace).Row <= 1 ? KeyCode.D : KeyCode.Q, 2f);
+        }
+
+        Assert.True(Gazes() > before);
+        Assert.Contains(panopticon.FacingDirection, panopticon.MajorGazeAbility.GetDirectionsActorIsIn(player));
+    }
 }
