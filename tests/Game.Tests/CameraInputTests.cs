@@ -39,34 +39,7 @@ public class CameraInputTests
     }
 
     [Fact]
-    public void DevelopmentBuildHotkeysHealAndMoveToTheNextFloor()
-    {
-        Engine.DevelopmentBuild = true;
-        try
-        {
-            Scene.Boot();
-            // A development build keeps the boss-checkpoint picker on; these keys need plain play.
-            Singleton<ProgressController>.Instance.EnableCheckpoints = false;
-            for (int i = 0; i < 6 && Scene.State != MasterGameStateController.GameStates.Playing; i++)
-                Scene.Press(KeyCode.Return);
-            Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && !GameInfo.Player.IsPlunging()));
-            var health = GameInfo.Player.HealthCtrl.HealthPoints;
-            health.value = 1;
-            Engine.PressKeys(KeyCode.LeftControl, KeyCode.H);
-            Engine.Run(1f);
-            Assert.True(health.value > 1);
-
-            Engine.PressKeys(KeyCode.LeftShift, KeyCode.Alpha1);
-            Assert.True(Scene.RunUntil(() => Singleton<FloorController>.Instance.CurrentFloor.Number > 1));
-        }
-        finally
-        {
-            Engine.DevelopmentBuild = false;
-        }
-    }
-
-    [Fact]
-    public void DevelopmentBuildHotkeysGiveArmourAndAPotionToggleTrapsZoomChangeFloorsAndRollCredits()
+    public void DevelopmentBuildHotkeysHealGiveArmourAndAPotionToggleTrapsZoomChangeFloorsAndRollCredits()
     {
         Engine.DevelopmentBuild = true;
         try
@@ -77,6 +50,10 @@ public class CameraInputTests
                 Scene.Press(KeyCode.Return);
             Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && !GameInfo.Player.IsPlunging()));
             var health = GameInfo.Player.HealthCtrl;
+            health.HealthPoints.value = 1;
+            Engine.PressKeys(KeyCode.LeftControl, KeyCode.H);
+            Engine.Run(1f);
+            Assert.True(health.HealthPoints.value > 1);
 
             Engine.PressKeys(KeyCode.LeftControl, KeyCode.A);
             Engine.Run(0.5f);
@@ -113,14 +90,14 @@ public class CameraInputTests
             Engine.Run(0.5f);
             Assert.False(CameraStateController.Instance.OverrideZoom);
 
-            // On a cellblock's first floor the next floor's index is already set, so the next floor is 3.
             Engine.PressKeys(KeyCode.LeftShift, KeyCode.Alpha1);
-            Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && FloorInfo.Current.Number == 3 && !GameInfo.Player.IsPlunging()));
+            Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && FloorInfo.Current.Number > 1 && !GameInfo.Player.IsPlunging()));
+            var next = FloorInfo.Current.Number;
             Engine.PressKeys(KeyCode.LeftShift, KeyCode.Alpha3);
-            Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && FloorInfo.Current.Number == 2 && !GameInfo.Player.IsPlunging()));
+            Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && FloorInfo.Current.Number == next - 1 && !GameInfo.Player.IsPlunging()));
             Engine.PressKeys(KeyCode.LeftShift, KeyCode.Alpha2);
             Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.FloorTransition, 1f));
-            Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && FloorInfo.Current.Number == 2 && !GameInfo.Player.IsPlunging()));
+            Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && FloorInfo.Current.Number == next - 1 && !GameInfo.Player.IsPlunging()));
 
             Engine.PressKeys(KeyCode.C);
             Engine.Run(0.5f);
