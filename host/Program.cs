@@ -1,9 +1,10 @@
 /*
  * The start: does Unity's part and no more. Builds the boot scene, then for each line typed on
  * standard input presses the named keys (KeyCode names, "+" between keys held together) for one
- * frame, runs two seconds of simulated frames and prints the status line. Return (or a pad's Action1)
- * also submits the selected UI element and the arrow keys move the selection, as Unity's input module would; a name of
- * a gamepad button (InControl's InputControlType, e.g. Action4) presses it on a pad. End of input or Application.Quit ends it.
+ * frame, runs two seconds of simulated frames and prints the status line and what the UI shows that
+ * changed. Return (or a pad's Action1) also submits the selected UI element and the arrow keys move
+ * the selection, as Unity's input module would; a name of a gamepad button (InControl's
+ * InputControlType, e.g. Action4) presses it on a pad. End of input or Application.Quit ends it.
  *   --development     a development build (Debug.isDebugBuild)
  *   --data DIR        the save folder (Application.persistentDataPath)
  *   --leaderboard URL the streak server's address
@@ -104,10 +105,14 @@ public static class Program
         return 0;
     }
 
-    // What the active UI shows (a text, an image's sprite, a slider's value, the selection), kept to print what changed.
+    // What the active UI shows (a text, an image's sprite, a slider's value, the selection), kept to
+    // print what changed.
     static Dictionary<UnityEngine.Object, string> Shown = new Dictionary<UnityEngine.Object, string>();
 
-    /// <summary>Prints, under the status line, each shown text, sprite, slider value or selection that changed since the last line.</summary>
+    /// <summary>
+    /// Prints, under the status line, each shown text, sprite, slider value, selection, camera state
+    /// or music track that changed since the last line.
+    /// </summary>
     static void PrintShownChanges()
     {
         var now = new Dictionary<UnityEngine.Object, string>();
