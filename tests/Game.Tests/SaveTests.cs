@@ -105,8 +105,6 @@ public class SaveTests
     public void UnlockRulesUnlockAtTheirThresholdWithANotificationAndCellblocksWaitForTheHub()
     {
         Scene.BootToPlaying();
-        // The scene's potions are all unlocked by default: lock the one under test.
-        PotionStore.Instance.GetEnabledPotions().First(p => p.id == "pot_poison").UnlockedByDefault = false;
         Progress.ResetProgress();
         var notifications = NotificationController.Instance.PendingNotifications;
 
