@@ -409,6 +409,10 @@ public static class Enemies
                 Tag(plan, "panopticon.gas", 2, 5, 3, 1);
                 break;
             case "Lich":
+                // Gaps where a slide stops below each of the Lich's places: at 6,1 from the left
+                // corner, at 5,5 from the right edge and at 6,3 from 6,5 below that.
+                plan.TileData[6 * 7 + 2].Type = TileSeedType.EMPTY;
+                plan.TileData[5 * 7 + 4].Type = TileSeedType.EMPTY;
                 Tag(plan, "lich.none", 0, 0, 1, 1);
                 Tag(plan, "lich.none.bonk", 1, 0, 1, 1);
                 foreach (var (name, c) in new[] { ("left", 1), ("center", 3), ("right", 5) })
