@@ -43,12 +43,8 @@ public class EnemyTests
         foreach (var other in UnityEngine.Object.FindObjectsOfType<GridEnemyController>())
             other.Death(null);
         Engine.Run(1f);
-        var keys = new Dictionary<Direction, KeyCode>
-        {
-            { Direction.NorthWest, KeyCode.Q }, { Direction.NorthEast, KeyCode.E }, { Direction.SouthEast, KeyCode.D }, { Direction.SouthWest, KeyCode.A },
-        };
         var tile = (TileBase)player.DominateSpace;
-        var open = keys.Keys.Where(d => tile.GetTileInLane(d) is TileBase t && t.CanMoveInto(d, false)).ToList();
+        var open = Scene.Moves.Select(m => m.direction).Where(d => tile.GetTileInLane(d) is TileBase t && t.CanMoveInto(d, false)).ToList();
         // The Doggo must turn to a diagonal other than NorthEast to strike; the Debris, which the
         // player's blows leave standing, lets turns pass in place.
         var doggoSide = open.First(d => d != Direction.SouthWest);
@@ -59,7 +55,7 @@ public class EnemyTests
         var health = player.HealthCtrl.HealthPoints.value;
 
         for (int i = 0; i < 3; i++)
-            Scene.Press(keys[debrisSide], 1.5f);
+            Scene.Press(Scene.Moves.First(m => m.direction == debrisSide).key, 1.5f);
 
         Assert.True(player.HealthCtrl.HealthPoints.value < health);
     }
@@ -217,15 +213,12 @@ public class BossTests
         Assert.All(portals, p => Assert.Equal("Lich Floor", p.FloorPairing.name));
     }
 
-    static readonly (Direction direction, KeyCode key)[] Moves =
-        { (Direction.NorthWest, KeyCode.Q), (Direction.NorthEast, KeyCode.E), (Direction.SouthEast, KeyCode.D), (Direction.SouthWest, KeyCode.A) };
-
     /// <summary>The key that slides the player straight onto the target tile, if one lane leads there.</summary>
     static KeyCode? KeyToward(TileBase target)
     {
         if (target == null || !(GameInfo.Player.DominateSpace is TileBase here))
             return null;
-        foreach (var (direction, key) in Moves)
+        foreach (var (key, direction) in Scene.Moves)
             for (var k = 1; here.GetTileInLane(direction, k) != null; k++)
                 if (here.GetTileInLane(direction, k) == target)
                     return key;
@@ -270,7 +263,7 @@ public class BossTests
             }
             else if (lich.CurrentPosition.Value?.Position > LichBossController.LichPosition.None && lich.Attackable && lich.Health.HealthPoints.value > 0)
                 lich.StartCoroutine(lich.ApplyDamage(2, GameInfo.Player.gameObject));
-            Scene.Press(KeyToward(target) ?? Moves[walk.Next(4)].key, 2f);
+            Scene.Press(KeyToward(target) ?? Scene.Moves[walk.Next(4)].key, 2f);
         }
         Assert.True(grabbed);
         Assert.True(finalPortal);

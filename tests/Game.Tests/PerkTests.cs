@@ -11,12 +11,6 @@ using Xunit;
 
 public class PerkTests
 {
-    static readonly (KeyCode key, Direction direction)[] Moves =
-    {
-        (KeyCode.Q, Direction.NorthWest), (KeyCode.E, Direction.NorthEast),
-        (KeyCode.D, Direction.SouthEast), (KeyCode.A, Direction.SouthWest),
-    };
-
     static PerkStore Store => Singleton<PerkStore>.Instance;
 
     static PerkData Perk(string id) => Store.PerkPool.First(p => p.Id == id);
@@ -28,7 +22,7 @@ public class PerkTests
     static KeyCode PlaceAndHit(GameObject prefab)
     {
         var playerTile = (TileBase)GameInfo.Player.DominateSpace;
-        foreach (var (key, direction) in Moves)
+        foreach (var (key, direction) in Scene.Moves)
         {
             var tile = playerTile.GetTileInLane(direction);
             if (tile == null || tile.OccupiedActors.Any())
@@ -143,7 +137,7 @@ public class PerkTests
             // As when the player lands on a floor with the perks held.
             Store.OnFloorReached(Singleton<FloorController>.Instance.CurrentFloor);
 
-            foreach (var (key, _) in Moves)
+            foreach (var (key, _) in Scene.Moves)
                 Scene.Press(key, 1f);
             foreach (var hook in new Action[]
                      {

@@ -13,12 +13,6 @@ public class PlayerTests
         _out = output;
     }
 
-    static readonly (KeyCode key, Direction direction)[] Diagonals =
-    {
-        (KeyCode.Q, Direction.NorthWest), (KeyCode.E, Direction.NorthEast),
-        (KeyCode.D, Direction.SouthEast), (KeyCode.A, Direction.SouthWest),
-    };
-
     static GridPlayerController Player => GameInfo.Player;
 
     static TileBase PlayerTile => (TileBase)Player.DominateSpace;
@@ -39,7 +33,7 @@ public class PlayerTests
     /// <summary>A diagonal whose next tile the player can move into.</summary>
     static (KeyCode key, Direction direction, TileBase tile) OpenDiagonal(System.Func<TileBase, bool> fits = null)
     {
-        foreach (var (key, direction) in Diagonals)
+        foreach (var (key, direction) in Scene.Moves)
         {
             var tile = PlayerTile.GetTileInLane(direction);
             if (tile != null && tile.CanMoveInto(direction, false) && (fits == null || fits(tile)))
@@ -75,7 +69,7 @@ public class PlayerTests
     public void EachDiagonalKeyAndThePadMoveThePlayerAlongItsLane()
     {
         BootToEmptyFloor();
-        foreach (var (key, direction) in Diagonals)
+        foreach (var (key, direction) in Scene.Moves)
         {
             var start = PlayerTile;
             var next = start.GetTileInLane(direction);
@@ -90,7 +84,7 @@ public class PlayerTests
         try
         {
             var from = PlayerTile;
-            var (padKey, padDirection) = Diagonals.First(d => from.GetTileInLane(d.direction) is TileBase t && t.CanMoveInto(d.direction, false));
+            var (padKey, padDirection) = Scene.Moves.First(d => from.GetTileInLane(d.direction) is TileBase t && t.CanMoveInto(d.direction, false));
             var dpad = new Dictionary<Direction, InControl.InputControlType>
             {
                 { Direction.NorthWest, InControl.InputControlType.DPadUp }, { Direction.SouthEast, InControl.InputControlType.DPadDown },
@@ -238,7 +232,7 @@ public class PlayerTests
         Scene.Press(k);
         Assert.True(Scene.RunUntil(() => exit.IsUnlocked() && exit.OpenTrapDownGlowEffect.isPlaying, 10f));
 
-        var (toExit, beside) = Diagonals.Select(x => (x, exit.GetTileInLane(x.direction.Back())))
+        var (toExit, beside) = Scene.Moves.Select(x => (x, exit.GetTileInLane(x.direction.Back())))
             .First(x => x.Item2 != null && x.Item2.CanMoveInto(Direction.None, false));
         Player.StartCoroutine(Player.TeleportMove(beside, toExit.direction, true));
         Engine.Run(4f);
@@ -326,7 +320,7 @@ public class PlayerTests
             System.Func<TileBase, TileBase, bool> fits = (t, from) => type != PlacedObjectType.PerkLookup
                 || t.GetTileInLane(bookSide) is TileBase side && side != from && side.CanMoveInto(Direction.None, false);
             var stand = Object.FindObjectsOfType<TileBase>().First(t => t.CanMoveInto(Direction.None, false)
-                && Diagonals.Any(d => t.GetTileInLane(d.direction) is TileBase n && n.CanMoveInto(d.direction, false) && fits(n, t)));
+                && Scene.Moves.Any(d => t.GetTileInLane(d.direction) is TileBase n && n.CanMoveInto(d.direction, false) && fits(n, t)));
             Player.StartCoroutine(Player.TeleportMove(stand, Direction.SouthEast, true));
             Engine.Run(4f);
             var (key, direction, tile) = OpenDiagonal(t => fits(t, PlayerTile));

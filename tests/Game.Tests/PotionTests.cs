@@ -8,12 +8,6 @@ using Xunit;
 
 public class PotionTests
 {
-    static readonly (KeyCode key, Direction direction)[] Moves =
-    {
-        (KeyCode.Q, Direction.NorthWest), (KeyCode.E, Direction.NorthEast),
-        (KeyCode.D, Direction.SouthEast), (KeyCode.A, Direction.SouthWest),
-    };
-
     [Fact]
     public void PickedUpPotionIsDrunkWithSpaceRevealedAndItsStatusEndsAfterItsTurns()
     {
@@ -21,8 +15,8 @@ public class PotionTests
         var store = Singleton<PotionStore>.Instance;
         var player = GameInfo.Player;
         var start = (TileBase)player.DominateSpace;
-        var move = Moves.First(m => start.GetTileInLane(m.direction) != null && start.GetTileInLane(m.direction).CanMoveInto(m.direction, false));
-        var back = Moves.First(m => m.direction == move.direction.Back());
+        var move = Scene.Moves.First(m => start.GetTileInLane(m.direction) != null && start.GetTileInLane(m.direction).CanMoveInto(m.direction, false));
+        var back = Scene.Moves.First(m => m.direction == move.direction.Back());
         Singleton<ActorFactory>.Instance.SpawnPotionPickup(PotionType.Strength, start.GetTileInLane(move.direction));
         Engine.Run(0.5f);
 
@@ -130,7 +124,7 @@ public class PotionTests
         Assert.Equal(before - 2, health.value);
         Assert.False(start.HasTileStatus<DarkFlameTileStatus>());
 
-        var move = Moves.First(m => start.GetTileInLane(m.direction) != null && start.GetTileInLane(m.direction).CanMoveInto(m.direction, false));
+        var move = Scene.Moves.First(m => start.GetTileInLane(m.direction) != null && start.GetTileInLane(m.direction).CanMoveInto(m.direction, false));
         var entry = start.GetTileInLane(move.direction);
         var exit = Singleton<FloorController>.Instance.CurrentFloor.Tiles
             .First(t => t != start && t != entry && t.CanMoveInto(Direction.None, true));

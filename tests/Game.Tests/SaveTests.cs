@@ -181,7 +181,7 @@ public class SaveTests
         }
         Engine.Run(0.5f);
         var player = GameInfo.Player;
-        var (key, tile) = new[] { (KeyCode.Q, Direction.NorthWest), (KeyCode.E, Direction.NorthEast), (KeyCode.D, Direction.SouthEast), (KeyCode.A, Direction.SouthWest) }
+        var (key, tile) = Scene.Moves
             .Select(d => (d.Item1, ((TileBase)player.DominateSpace).GetTileInLane(d.Item2), d.Item2))
             .Where(d => d.Item2 != null && d.Item2.CanMoveInto(d.Item3, false)).Select(d => (d.Item1, d.Item2)).First();
         ActorFactory.SpawnActor(scene.Data.EnemyTypes[EnemyType.Alpha], tile);

@@ -11,6 +11,13 @@ using Xunit;
 
 public static class Scene
 {
+    /// <summary>The default move keys and the diagonal lane each moves along.</summary>
+    public static readonly (KeyCode key, Direction direction)[] Moves =
+    {
+        (KeyCode.Q, Direction.NorthWest), (KeyCode.E, Direction.NorthEast),
+        (KeyCode.D, Direction.SouthEast), (KeyCode.A, Direction.SouthWest),
+    };
+
     public static BootScene Boot(string saveFolder = null, string leaderboard = null)
     {
         Engine.Reset();
