@@ -1,10 +1,11 @@
 /*
  * The floor feedback window, entered from Playing while time is stopped. It asks four ratings of
  * the floor being left (overall challenge, layout, enemy challenge, fairness), each from 1 to 5 and
- * starting at 3: Up and Down pick a rating, Left and Right change it. Confirm records them as a
- * FloorFeedbackStat for the current floor's pairing and saves; Cancel records nothing. Either
- * returns the game to Playing, which is what the exit tile waits for. The wait runs on the UI state
- * controller and ends by itself once the UI has left this state.
+ * starting at 3: Up and Down pick a rating, Left and Right change it, and the feedback panel shows
+ * them as they change. Confirm records them as a FloorFeedbackStat for the current floor's pairing
+ * and saves; Cancel records nothing. Either returns the game to Playing, which is what the exit
+ * tile waits for. The wait runs on the UI state controller and ends by itself once the UI has left
+ * this state.
  */
 using System;
 using System.Collections;
@@ -24,11 +25,14 @@ public class FeedbackSubmissionUiState : IUiState
         for (int i = 0; i < _Ratings.Length; i++)
             _Ratings[i] = 3;
         _Selected = 0;
+        Singleton<FeedbackSubmissionUiController>.Instance.ShowRatings(_Ratings, _Selected);
+        Singleton<FeedbackSubmissionUiController>.Instance.SetVisable(true);
         UiStateController.Instance.StartCoroutine(WaitForClose());
     }
 
     public void OnStateExit(UiStateType nextState)
     {
+        Singleton<FeedbackSubmissionUiController>.Instance.SetVisable(false);
     }
 
     IEnumerator WaitForClose()
@@ -45,6 +49,7 @@ public class FeedbackSubmissionUiState : IUiState
                 _Ratings[_Selected] = Mathf.Max(MinRating, _Ratings[_Selected] - 1);
             else if (InputController.GetRightInput())
                 _Ratings[_Selected] = Mathf.Min(MaxRating, _Ratings[_Selected] + 1);
+            Singleton<FeedbackSubmissionUiController>.Instance.ShowRatings(_Ratings, _Selected);
 
             if (InputController.GetConfirmationInput() || InputController.GetCancelInput())
             {

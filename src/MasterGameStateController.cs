@@ -816,7 +816,7 @@ public class MasterGameStateController : Singleton<MasterGameStateController>
         if (selectedPerk != null)
         {
             Singleton<PerkStore>.Instance.Add(selectedPerk);
-            Singleton<ProgressController>.Instance.RemoveStoredPerk(selectedPerk.PerkName);
+            Singleton<ProgressController>.Instance.RemoveStoredPerk(selectedPerk.Id);
         }
         OnPerkWithdrawingStopped?.Invoke(selectedPerk);
         

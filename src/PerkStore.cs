@@ -354,7 +354,7 @@ public class PerkStore : Singleton<PerkStore>
         SpawnPerkNotification(PerkLostNotificationPrefab, perk.Data);
 
         Remove(perk);
-        Singleton<ProgressController>.Instance.StorePerk(perkData.PerkName);
+        Singleton<ProgressController>.Instance.StorePerk(perkData.Id);
     }
 
     public List<PerkData> GetStoredPerks()
@@ -363,9 +363,9 @@ public class PerkStore : Singleton<PerkStore>
 
         var result = new List<PerkData>();
 
-        foreach(var perkName in perksNames)
+        foreach(var perkId in perksNames)
         {
-            result.AddIfUnique(EnabledPerkPool.FirstOrDefault(p => p.PerkName.Equals(perkName)));
+            result.AddIfUnique(EnabledPerkPool.FirstOrDefault(p => p.Id.Equals(perkId)));
         }
 
         return result;

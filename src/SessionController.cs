@@ -34,8 +34,8 @@ public class SessionController : Singleton<SessionController>
 
     private void Instance_OnFloorCleared(FloorInfo floor, bool skipped = false)
     {
-        // Floors cleared before StartNewSession are not recorded.
-        if (CurrentSession == null) return;
+        // Floors cleared before StartNewSession, and the hub's exit (no cellblock), are not recorded.
+        if (CurrentSession == null || CellBlockController.Instance.CurrentCellBlockType == CellBlockType.None) return;
         
         CurrentSession.AddStat(new FloorClearedSessionStat()
         {

@@ -244,6 +244,10 @@ public class SettingsCanvas : Module
 		{
 			ChangeLanguage();
 		}
+        else if (element == CloseButton)
+        {
+            Leave();
+        }
     }
 
     private void Cancel()

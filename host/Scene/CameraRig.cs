@@ -1,6 +1,7 @@
 /*
- * The main camera (tagged "MainCamera") with its state controller, every camera state, the shake
- * and the flip.
+ * The main camera (tagged "MainCamera") with its state controller, every camera state and the flip,
+ * under the shake: the shake's tween moves its own object and returns it to a local zero, so the
+ * camera states keep the camera's own position.
  */
 using UnityEngine;
 
@@ -8,7 +9,8 @@ public static class CameraRig
 {
     public static void Build(BootScene scene)
     {
-        var go = scene.Object("Main Camera");
+        var shake = scene.Object("CameraShake");
+        var go = scene.Object("Main Camera", shake.transform);
         go.tag = "MainCamera";
         go.transform.position = new Vector3(0, 0, -100);
         scene.Camera = BootScene.Add<Camera>(go);
@@ -28,7 +30,7 @@ public static class CameraRig
         BootScene.Add<CameraState_Comic>(go);
         BootScene.Add<CameraState_EndGamePlunge>(go);
         BootScene.Add<CameraStateController>(go);
-        BootScene.Add<CameraShake>(go);
+        BootScene.Add<CameraShake>(shake);
         BootScene.Add<CameraFlip>(go);
     }
 }

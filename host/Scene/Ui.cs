@@ -70,6 +70,7 @@ public static class Ui
         StreakLeaderboard(scene, Panel<StreakLeaderBoardUiController>(scene, root.transform));
         var summary = Panel<EndGameSummaryUiController>(scene, root.transform);
         summary.SummaryText = Label(scene, summary.LandScapeCanvas.transform, "SummaryText");
+        Forms(scene, root.transform);
         var credits = Panel<CreditsUiController>(scene, root.transform);
         var turboSlammer = Panel<TurboSlammerTransitionUiController>(scene, root.transform);
         var checkpoints = Panel<CheckpointSelectionUiController>(scene, root.transform);
@@ -99,7 +100,8 @@ public static class Ui
 
     /// <summary>
     /// The character selection: the frame with the header, the starting perk card, the confirm
-    /// prompt and the bar of all avatars.
+    /// prompt and the bar of all avatars in a row (the arrows move between the unlocked ones); the
+    /// camera's character selection state looks on the characters.
     /// </summary>
     static void CharacterSelectionFrame(BootScene scene, CharacterSelectionUIController panel)
     {
@@ -127,12 +129,17 @@ public static class Ui
 
         var bar = BootScene.Add<CharacterNavigationBarModule>(scene.UiObject("CharacterBar", frame.transform));
         bar.ItemContainer = bar.transform;
+        BootScene.Add<EntryColumn>(bar.gameObject).Step = new Vector3(100, 0, 0);
         var item = scene.UiPrefab("CharacterBarItem");
         BootScene.Add<Button>(item);
         var barItem = BootScene.Add<CharacterNavigationBarItemModule>(item);
         barItem.Thumbnail = BootScene.Add<Image>(scene.UiPrefab("Thumbnail", item.transform));
         barItem.MissingImage = new Sprite { name = "Missing" };
         bar.ItemPrefab = barItem;
+
+        // The camera looks on where the selection's characters stand.
+        var sockets = scene.Root.GetComponentInChildren<CharacterSelectionController>(true);
+        scene.Camera.GetComponent<CameraState_CharacterSelection>().CameraAnchor = sockets.centerSocket.transform;
     }
 
     /// <summary>
@@ -162,16 +169,19 @@ public static class Ui
 
     /// <summary>
     /// Stands in for the scene's layout group on a container of buttons made at run time: lays its
-    /// children out one under another, and, as a pointer would, gives the first of them the
-    /// selection while no active object has it, so Return submits it and the arrows move it.
+    /// children out one under another (or a Step apart, e.g. in a row), and, as a pointer would,
+    /// gives the first of them the selection while no active object has it, so Return submits it
+    /// and the arrows move it.
     /// </summary>
     public class EntryColumn : MonoBehaviour
     {
+        public Vector3 Step = new Vector3(0, -50, 0);
+
         void LateUpdate()
         {
             var entries = GetComponentsInChildren<Selectable>();
             for (int i = 0; i < entries.Length; i++)
-                entries[i].transform.localPosition = new Vector3(0, -50 * i, 0);
+                entries[i].transform.localPosition = Step * i;
             var selected = EventSystem.current.currentSelectedGameObject;
             var first = System.Array.Find(entries, e => e.enabled && e.IsInteractable());
             if (first != null && (selected == null || !selected.activeInHierarchy))
@@ -356,6 +366,9 @@ public static class Ui
         frame.ReturnToHubworldButton = Choice(scene, go.transform, "ReturnToHub", y -= 50);
         frame.ExitGameButton = Choice(scene, go.transform, "ExitGame", y -= 50);
         frame.CloseButton = Choice(scene, go.transform, "Close", y -= 50);
+        // These report their selection too, which the frame and the selection keeper go by.
+        foreach (var entry in new Selectable[] { frame.MusicVolumeSlider, frame.SfxVolumeSlider, frame.CameraStyleButton, frame.PromptEraseDataButton })
+            BootScene.Add<SelectableElement>(entry.gameObject);
 
         var exit = scene.UiObject("ExitGameConfirmation", go.transform);
         frame.ExitGameConfirmationPopup = BootScene.Add<CanvasGroup>(exit);
@@ -532,5 +545,17 @@ public static class Ui
         entry.Icon = BootScene.Add<Image>(scene.UiPrefab("Icon", go.transform));
         entry.IconLabel = BootScene.Add<Text>(scene.UiPrefab("IconLabel", go.transform));
         return entry;
+    }
+
+    /// <summary>
+    /// The floor feedback form and the language screen: each panel shows one text, the ratings
+    /// and the language chosen.
+    /// </summary>
+    static void Forms(BootScene scene, Transform parent)
+    {
+        var feedback = Panel<FeedbackSubmissionUiController>(scene, parent);
+        feedback.RatingsText = Label(scene, feedback.LandScapeCanvas.transform, "RatingsText");
+        var language = Panel<localization.LocalizationUiController>(scene, parent);
+        language.LanguageText = Label(scene, language.LandScapeCanvas.transform, "LanguageText");
     }
 }

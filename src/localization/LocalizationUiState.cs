@@ -1,8 +1,8 @@
 /*
- * The language screen. Left and right step through the languages PlungeTextController offers and
- * Confirm hands the chosen one to MasterGameStateController.SelectLanguage, which loads it and
- * returns to the previous state. The picking runs on the UI state controller and ends by itself
- * once the UI has left this state.
+ * The language screen. Left and right step through the languages PlungeTextController offers, the
+ * language panel naming the one chosen, and Confirm hands the chosen one to
+ * MasterGameStateController.SelectLanguage, which loads it and returns to the previous state. The
+ * picking runs on the UI state controller and ends by itself once the UI has left this state.
  */
 using System.Collections;
 using localization.scriptableObjects;
@@ -14,17 +14,20 @@ namespace localization
     {
         public void OnStateEnter(UiStateType prevState)
         {
+            Singleton<LocalizationUiController>.Instance.SetVisable(true);
             UiStateController.Instance.StartCoroutine(PickLanguage());
         }
 
         public void OnStateExit(UiStateType nextState)
         {
+            Singleton<LocalizationUiController>.Instance.SetVisable(false);
         }
 
         IEnumerator PickLanguage()
         {
             var languages = Singleton<PlungeTextController>.Instance.Languages;
             var index = 0;
+            Singleton<LocalizationUiController>.Instance.ShowLanguage(languages[index]);
 
             // The first wait keeps a key pressed on the entering frame from picking at once.
             yield return null;
@@ -43,6 +46,7 @@ namespace localization
                     Singleton<MasterGameStateController>.Instance.SelectLanguage(languages[index]);
                     yield break;
                 }
+                Singleton<LocalizationUiController>.Instance.ShowLanguage(languages[index]);
                 yield return null;
             }
         }

@@ -205,6 +205,24 @@ public class CameraInputTests
     }
 
     [Fact]
+    public void TheInspectCameraStaysWhereItLooksThroughASlide()
+    {
+        Scene.BootToPlaying();
+        CameraStateController.Instance.ChangePlayingCameraStyle(PlayingCameraStyle.Inspect);
+        Engine.Run(0.5f);
+        var looking = Camera.main.transform.position;
+        var start = GameInfo.Player.DominateSpace;
+        foreach (var (key, _) in Scene.Moves)
+        {
+            Scene.Press(key);
+            if (GameInfo.Player.DominateSpace != start)
+                break;
+        }
+        Assert.NotSame(start, GameInfo.Player.DominateSpace);
+        Assert.Equal(looking, Camera.main.transform.position);
+    }
+
+    [Fact]
     public void TheBlindPotionDarkensTheLightsUntilItEndsOnTheNextFloor()
     {
         Scene.BootToPlaying();

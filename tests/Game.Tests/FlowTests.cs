@@ -141,15 +141,20 @@ public class FlowTests
         {
             Scene.Boot();
             Assert.Equal(GameStates.LanguageSelect, State);
+            var shown = localization.LocalizationUiController.Instance.LanguageText;
+            Assert.Equal("en", shown.text);
             Scene.Press(KeyCode.RightArrow, 0.2f);
+            Assert.Equal("es", shown.text);
             Scene.Press(KeyCode.Return);
             Assert.Equal(GameStates.StartScreen, State);
             Assert.Equal("es", Singleton<localization.PlungeTextController>.Instance.GetSavedSlectedLanguageSelected());
+            Assert.False(localization.LocalizationUiController.Instance.Active);
 
             ToPlaying();
             Engine.PressKeys(KeyCode.LeftControl, KeyCode.L);
             Engine.Run(0.5f);
             Assert.Equal(GameStates.LanguageSelect, State);
+            Assert.Equal("en", shown.text);
             Scene.Press(KeyCode.Return);
             Assert.Equal(GameStates.Playing, State);
             Assert.Equal("en", Singleton<localization.PlungeTextController>.Instance.Current.Language);
@@ -203,17 +208,43 @@ public class FlowTests
     [Fact]
     public void HubCharacterSelectionExitOpensTheSelectionAndThePickStartsTheRun()
     {
-        BootToHub();
+        var save = BootToHub();
+        Singleton<ProgressController>.Instance.UnlockPending("billiemale", UnlockableType.Character);
         SlideTo(HubTile<CharacterSelectionEntranceTile>());
         Until(() => UiStateController.Instance.Current == UiStateType.CHARACTERSELECTION, 10);
         Assert.Equal(GameStates.CharacterSelection, State);
         Assert.True(GameInfo.Player == null);
 
+        // The camera looks on the characters, and the pad's d-pad moves along the bar to the other
+        // unlocked one, past which the locked ones stop it.
         Engine.Run(1);
+        var center = Singleton<CharacterSelectionController>.Instance.centerSocket.transform.position;
+        Assert.InRange(Vector2.Distance(Camera.main.transform.position, center), 0, 1.5f);
+        var pad = new InControl.InputDevice("Pad");
+        InControl.InputManager.AttachDevice(pad);
+        try
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                pad.Press(InControl.InputControlType.DPadRight);
+                Engine.Run(1);
+            }
+        }
+        finally
+        {
+            InControl.InputManager.DetachDevice(pad);
+        }
+        var header = Object.FindObjectOfType<CharacterSelectionHeaderModule>();
+        Assert.Equal(Singleton<ActorFactory>.Instance.PlayerAvatars.First(a => a.Id == "billiemale").AvatarName, header.NameText.text);
+
         Scene.Press(KeyCode.Return);
         Until(() => Landed(GameStates.HubWorld), 30);
-        var picked = GameInfo.Player.AvatarData.AvatarType;
-        Assert.Equal(picked, Singleton<ProgressController>.Instance.GetStat<_DataPersistance.LastSelectedCharacterStat>().Character);
+        Assert.Equal(PlayerAvatars.BaseMale, GameInfo.Player.AvatarData.AvatarType);
+        Scene.Boot(save);
+        Engine.Run(1.5f);
+        Scene.Press(KeyCode.Return);
+        Until(() => Landed(GameStates.HubWorld), 30);
+        Assert.Equal(PlayerAvatars.BaseMale, GameInfo.Player.AvatarData.AvatarType);
     }
 
     [Fact]

@@ -219,8 +219,12 @@ public class LeaderboardTests : IClassFixture<LeaderboardServerFixture>
             Scene.Press(KeyCode.RightArrow, 0.1f);
             Scene.Press(KeyCode.DownArrow, 0.1f);
             Scene.Press(KeyCode.LeftArrow, 0.1f);
+            // The panel shows the ratings as they stand, the selected one marked.
+            Assert.Equal("  OverallChallenge: 4\n> LayoutImpression: 2\n  EnemyChallege: 3\n  Fairness: 3",
+                FeedbackSubmissionUiController.Instance.RatingsText.text);
             Scene.Press(KeyCode.Return);
             Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && FloorController.Instance.CurrentFloor.Number == 2));
+            Assert.False(FeedbackSubmissionUiController.Instance.Active);
             var stat = ProgressController.Instance.GetStat<FloorFeedbackStat>();
             Assert.Equal(pairing, stat.PairingName);
             Assert.Equal(new[] { 4, 2, 3, 3 }, new[] { stat.OverallChallenge, stat.LayoutImpression, stat.EnemyChallege, stat.Fairness });

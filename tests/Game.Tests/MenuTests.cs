@@ -17,7 +17,7 @@ public class MenuTests
     static SettingsCanvas Settings => Object.FindObjectsOfType<SettingsCanvas>().First();
 
     [Fact]
-    public void PadMenuButtonOpensTheJournalWithThePlayersHealthAndCancelReturnsToPlay()
+    public void PadMenuButtonOpensTheJournalWithThePlayersHealthAndCancelReturnsToPlayThenTheDPadWalksSettings()
     {
         Scene.BootToPlaying();
         var pad = new InputDevice("Pad");
@@ -35,6 +35,20 @@ public class MenuTests
 
             Scene.Press(KeyCode.Escape);
             Assert.Equal(MasterGameStateController.GameStates.Playing, Scene.State);
+
+            // After the journal, the d-pad walks down every Settings entry and back up.
+            Scene.Press(KeyCode.Escape);
+            var entries = Settings.GetComponentsInChildren<Selectable>().Where(s => s.IsInteractable()).Select(s => s.gameObject).ToList();
+            Assert.Same(entries[0], EventSystem.current.currentSelectedGameObject);
+            foreach (var (button, step) in new[] { (InputControlType.DPadDown, 1), (InputControlType.DPadUp, -1) })
+            {
+                for (int i = step > 0 ? 1 : entries.Count - 2; i >= 0 && i < entries.Count; i += step)
+                {
+                    pad.Press(button);
+                    Engine.Run(0.5f);
+                    Assert.Same(entries[i], EventSystem.current.currentSelectedGameObject);
+                }
+            }
         }
         finally
         {
@@ -50,7 +64,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void SettingsArrowKeysStepTheMasterVolumesCameraStyleCyclesAndCancelResumesPlay()
+    public void SettingsArrowKeysStepTheMasterVolumesCameraStyleCyclesAndCancelOrCloseResumesPlay()
     {
         Scene.BootToPlaying();
         Scene.Press(KeyCode.Escape);
@@ -71,6 +85,12 @@ public class MenuTests
         Assert.Equal(CameraStateController.Instance.CurrerntPlayingCameraStyle.ToString(), Settings.CameraStyleButton.GetComponentInChildren<Text>().text);
 
         Scene.Press(KeyCode.Escape);
+        Assert.Equal(MasterGameStateController.GameStates.Playing, Scene.State);
+
+        // Close leaves Settings as Cancel does.
+        Scene.Press(KeyCode.Escape);
+        Settings.CloseButton.Select();
+        Scene.Press(KeyCode.Return);
         Assert.Equal(MasterGameStateController.GameStates.Playing, Scene.State);
     }
 

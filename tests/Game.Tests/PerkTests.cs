@@ -198,12 +198,16 @@ public class PerkTests
         Scene.Press(KeyCode.Return);
         Assert.Equal(MasterGameStateController.GameStates.Playing, Scene.State);
         Assert.Empty(Store.CollectedPerks);
-        Assert.Contains(perk.PerkName, File.ReadAllText(Directory.GetFiles(save, "*", SearchOption.AllDirectories).First(f => File.ReadAllText(f).Contains("StoredPerks"))));
+        Assert.Contains(perk.Id, File.ReadAllText(Directory.GetFiles(save, "*", SearchOption.AllDirectories).First(f => File.ReadAllText(f).Contains("StoredPerks"))));
+        // Deposited in English, withdrawn in Spanish.
+        MasterGameStateController.Instance.StartLanguageSelection();
+        MasterGameStateController.Instance.SelectLanguage(Singleton<localization.PlungeTextController>.Instance.Languages.First(l => l.Language == "es"));
 
         Scene.Boot(save);
         for (int i = 0; i < 6 && Scene.State != MasterGameStateController.GameStates.Playing; i++)
             Scene.Press(KeyCode.Return);
         Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && !GameInfo.Player.IsPlunging()));
+        Assert.Equal("Daño Extra", Perk("damage_boost").PerkName);
         Assert.Empty(Store.CollectedPerks);
 
         PlaceAndHit(Singleton<ActorFactory>.Instance.PerkWithdrawlActorPrefab);

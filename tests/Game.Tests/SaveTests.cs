@@ -173,7 +173,15 @@ public class SaveTests
     [Fact]
     public void TheFailureSummaryShowsTheRunsKillsAndFloor()
     {
-        var scene = Scene.BootToPlaying();
+        // With IronBlocks unlocked the run starts in the hub, whose IronBlocks exit leads into the cellblock.
+        var scene = Scene.Boot();
+        Progress.Unlock(CellBlockType.IronBlocks.ToString(), UnlockableType.Cellblock, false);
+        for (int i = 0; i < 6 && Scene.State != MasterGameStateController.GameStates.HubWorld; i++)
+            Scene.Press(KeyCode.Return);
+        Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.HubWorld && !GameInfo.Player.IsPlunging()));
+        MasterGameStateController.Instance.SetCellblockToTransitionTo(CellBlockController.Instance.GetFirstCellBlockByType(CellBlockType.IronBlocks));
+        FloorController.Instance.CurrentFloor.LeaveFloor();
+        Assert.True(Scene.RunUntil(() => Scene.State == MasterGameStateController.GameStates.Playing && !GameInfo.Player.IsPlunging()));
         foreach (var e in FloorInfo.Current.Enemies)
         {
             ((TileBase)e.DominateSpace)?.Leave(e, false);
@@ -184,7 +192,7 @@ public class SaveTests
         var (key, tile) = Scene.Moves
             .Select(d => (d.Item1, ((TileBase)player.DominateSpace).GetTileInLane(d.Item2), d.Item2))
             .Where(d => d.Item2 != null && d.Item2.CanMoveInto(d.Item3, false)).Select(d => (d.Item1, d.Item2)).First();
-        ActorFactory.SpawnActor(scene.Data.EnemyTypes[EnemyType.Alpha], tile);
+        ActorFactory.SpawnActor(scene.Data.EnemyTypes[EnemyType.Gamma], tile);
         Engine.Run(0.5f);
         Scene.Press(key);
         player.CheatDeathChances = 0;
@@ -193,6 +201,8 @@ public class SaveTests
 
         var text = EndGameSummaryUiController.Instance.SummaryText.text;
         Assert.Contains("Kills: 1", text);
-        Assert.Contains("Floor reached: Tutorial - 1", text);
+        Assert.Contains("Floors cleared: 0", text);
+        // The cellblock's first floor is its stockpile, numbered -1.
+        Assert.Contains("Floor reached: IronBlocks - -1", text);
     }
 }
