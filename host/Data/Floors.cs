@@ -1,9 +1,12 @@
 /*
  * Floor plans and their pairings with enemy squads. A few room layouts, each a grid of normal
- * tiles with gaps, the player's spawn and two enemy spawns, where the seed adds the random exit and
- * key the plan asks for; every layout is reachable by sliding (FloorPlan.IsValid). One pairing per
- * squad, the layouts taken in turn, allowed in every cellblock at difficulty tier 1; a boss room per
- * boss; the stockpile floor of pickups; and the hub floor with its exits and placed objects.
+ * tiles with gaps, the player's spawn and two enemy spawns, the first four with a pressure plate and
+ * three traps, where the seed adds the random exit and key the plan asks for; every layout is
+ * reachable by sliding (FloorPlan.IsValid), from the spawn and from every tile a slide can reach,
+ * with its blockers up or down and its breakaway tiles whole or fallen. One pairing per squad, the
+ * layouts taken in turn, allowed in every cellblock at difficulty tier 1, its hard-mode squad its own
+ * squad and the next one together; a boss room per boss; the stockpile floor of pickups; and the hub
+ * floor with its exits and placed objects.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,17 +15,26 @@ public static class Floors
 {
     public const int Tier = 1;
 
+    const string SwitchId = "plate";
+
+    static readonly Dictionary<char, TrapTileType> Traps = new Dictionary<char, TrapTileType>
+    {
+        { 'S', TrapTileType.SpikeToggle }, { 'B', TrapTileType.BlockerToggle }, { 'G', TrapTileType.GasTrap }, { 'F', TrapTileType.Breakaway },
+    };
+
     /// <summary>
     /// The room layouts, a string per row: '.' a normal tile, '#' a gap, 'P' the player's spawn,
     /// 'E' an enemy spawn; 'h', 'a' and 'p' a health, armour and potion pickup; 'o' one of a pair of portals;
-    /// 'd' the perk deposit station.
+    /// 'd' the perk deposit station; 'S' a spike trap, 'B' a blocker, 'G' a gas trap and 'F' a breakaway
+    /// tile, each up at the start, and 'W' a pressure plate that toggles them (all on one switch id).
+    /// Each trap kind stands in three of the first four rooms, so every cellblock's three rooms meet it.
     /// </summary>
     static readonly string[][] Layouts =
     {
-        new[] { "P....", ".....", "..E.#", "#....", "#E..." },
-        new[] { "..P..", ".....", "#..##", "..#..", "E...E" },
-        new[] { "#P...#", "......", "..##..", "..##..", "E.....", "#....E" },
-        new[] { "P..#...", ".......", ".E#..E.", "#......", "....#.." },
+        new[] { "P.B.G", ".W...", "S.E.#", "#....", "#E..." },
+        new[] { "S.P.W", ".#...", "#.G##", "..#F.", "E...E" },
+        new[] { "#P...#", "..W..S", "..##..", "..##.F", "E.....", "#..B.E" },
+        new[] { "P.F#...", "......B", "WE#..E.", "#...G..", "....#.." },
         new[] { "#.P.#", "#...#", "o#...", "..E..", "...#o", "#...#", "#.E.#" },
     };
 
@@ -35,6 +47,9 @@ public static class Floors
         for (int i = 0; i < data.Squads.Count; i++)
         {
             var pairing = Pairing("Floor " + (i + 1), plans[i % plans.Count], data.Squads[i]);
+            pairing.HardModeEnemySquad = BootScene.Asset<EnemySquad>("Hard Squad " + (i + 1));
+            pairing.HardModeEnemySquad.Collection.AddRange(data.Squads[i].Collection);
+            pairing.HardModeEnemySquad.Collection.AddRange(data.Squads[(i + 1) % data.Squads.Count].Collection);
             pairing.AllowedInTutorialBlocks = true;
             pairing.AllowedInIronBlocks = true;
             pairing.AllowedInMadBlocks = true;
@@ -99,7 +114,7 @@ public static class Floors
 
     static FloorPairingData s_Stockpile;
 
-    static readonly string[] StockpileRoom = { "#.h.#", ".....", "a.#.p", "...d.", "#.P.#" };
+    static readonly string[] StockpileRoom = { "#.h.#", ".....", "a.#.p", "...d.", "#.P.." };
 
     static readonly Dictionary<string, FloorPairingData> s_BossFloors = new Dictionary<string, FloorPairingData>();
 
@@ -166,7 +181,8 @@ public static class Floors
         {
             var tile = plan.TileData[i] = Engine.FillSerializedDefaults(new TileSeedInfo());
             tile.Enabled = true;
-            switch (layout[i / plan.Columns][i % plan.Columns])
+            var letter = layout[i / plan.Columns][i % plan.Columns];
+            switch (letter)
             {
                 case '#':
                     tile.Type = TileSeedType.EMPTY;
@@ -196,6 +212,17 @@ public static class Floors
                 case 'o':
                     tile.Type = TileSeedType.NORMAL;
                     tile.TileStatusArguments = new TileStatusSeedInfo { TileStatusType = TileStatusTypes.Portal, StatusId = "portal" };
+                    break;
+                case 'S':
+                case 'B':
+                case 'G':
+                case 'F':
+                    tile.Type = TileSeedType.TRAP;
+                    tile.TrapArguments = new TrapSeedInfo { TrapType = Traps[letter], SwitchTagId = SwitchId, StartingState = true };
+                    break;
+                case 'W':
+                    tile.Type = TileSeedType.SWITCH;
+                    tile.SwitchArguments = new SwitchSeedInfo { SwitchType = SwitchType.PressurePlate, SwitchId = SwitchId };
                     break;
                 default:
                     tile.Type = TileSeedType.NORMAL;

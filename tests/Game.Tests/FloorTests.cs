@@ -28,21 +28,30 @@ public class FloorTests
         Assert.True(floor.EnemySpawnableTiles.Count >= pairing.EnemySquad.TotalEnemyCount);
         Assert.Contains(Object.FindObjectsOfType<GridEnemyController>(), e => e.Floor == floor);
 
-        // On every room the cellblocks draw from, sliding from the player's spawn passes every tile.
-        Assert.All(scene.Data.FloorPairings, p => Assert.True(SlidesEverywhere(p.FloorPlan), p.name));
+        // On every room the cellblocks draw from and the stockpile, the game's own check holds and
+        // sliding from the player's spawn, and again from every stop reached, passes every tile.
+        Assert.All(scene.Data.FloorPairings.Append(Floors.Stockpile(scene.Data)), p => Assert.True(p.FloorPlan.IsValid() && SlidesEverywhere(p.FloorPlan), p.name));
     }
 
     /// <summary>
-    /// Slides from the player's spawn along the four lanes, stopping at the grid's edge or before a
-    /// gap, from every stop reached, and tells whether every tile was passed.
+    /// Tells whether sliding along the four lanes, stopping at the grid's edge or before a gap, passes
+    /// every tile from the player's spawn and from every stop reached from it, so that no move leaves
+    /// the player where the key or the exit can't be reached.
     /// </summary>
     static bool SlidesEverywhere(FloorPlan plan)
     {
+        var tiles = plan.TileData.Count(t => t.Type != TileSeedType.EMPTY);
+        var (stops, _) = Slides(plan, System.Array.FindIndex(plan.TileData, t => t.Type == TileSeedType.PLAYER_SPAWN));
+        return stops.All(s => Slides(plan, s).passed.Count == tiles);
+    }
+
+    /// <summary>The stops reached and the tiles passed sliding from the given tile, from every stop reached.</summary>
+    static (HashSet<int> stops, HashSet<int> passed) Slides(FloorPlan plan, int from)
+    {
         bool Tile(int r, int c) => r >= 0 && r < plan.Rows && c >= 0 && c < plan.Columns && plan.TileData[r * plan.Columns + c].Type != TileSeedType.EMPTY;
-        var spawn = System.Array.FindIndex(plan.TileData, t => t.Type == TileSeedType.PLAYER_SPAWN);
-        var passed = new HashSet<int> { spawn };
-        var stops = new Queue<int>(new[] { spawn });
-        var seen = new HashSet<int> { spawn };
+        var passed = new HashSet<int> { from };
+        var stops = new Queue<int>(new[] { from });
+        var seen = new HashSet<int> { from };
         while (stops.Count > 0)
         {
             var stop = stops.Dequeue();
@@ -59,7 +68,23 @@ public class FloorTests
                     stops.Enqueue(r * plan.Columns + c);
             }
         }
-        return passed.Count == plan.TileData.Count(t => t.Type != TileSeedType.EMPTY);
+        return (seen, passed);
+    }
+
+    [Fact]
+    public void HardModeFloorsSpawnTheirPairingsHardModeSquad()
+    {
+        var scene = Scene.BootToPlaying();
+        var cellBlocks = Singleton<CellBlockController>.Instance;
+        var pairing = scene.Data.FloorPairings[0];
+        Assert.All(scene.Data.FloorPairings, p => Assert.True(p.HardModeEnemySquad.TotalEnemyCount > p.EnemySquad.TotalEnemyCount, p.name));
+        foreach (var (hard, number) in new[] { (true, 7), (false, 8) })
+        {
+            cellBlocks.InitializeCellBlock(cellBlocks.GetFirstCellBlockByType(CellBlockType.IronBlocks), hard);
+            GameInfo.StartChildCoroutine(Singleton<FloorController>.Instance.CreateFloor(number, pairing));
+            var squad = (hard ? pairing.HardModeEnemySquad : pairing.EnemySquad).ToEnemyDataList().Select(e => e.EnemyType).OrderBy(t => t);
+            Assert.True(Scene.RunUntil(() => Object.FindObjectsOfType<FloorInfo>().Any(f => f.Number == number && f.Enemies.Select(e => e.Metadata.EnemyType).OrderBy(t => t).SequenceEqual(squad)), 10f), "hard mode " + hard);
+        }
     }
 
     [Fact]

@@ -17,7 +17,7 @@ public class PlayerTests
 
     static TileBase PlayerTile => (TileBase)Player.DominateSpace;
 
-    /// <summary>Boots to floor 1 and takes its enemies off, so that each test places what it needs.</summary>
+    /// <summary>Boots to floor 1, takes its enemies and plates off and its traps down, so that each test places what it needs.</summary>
     static BootScene BootToEmptyFloor()
     {
         var scene = _scene = Scene.BootToPlaying();
@@ -25,6 +25,13 @@ public class PlayerTests
         {
             ((TileBase)enemy.DominateSpace)?.Leave(enemy, false);
             Object.Destroy(enemy.gameObject);
+        }
+        foreach (var tile in FloorInfo.Current.GetComponentsInChildren<TileBase>())
+        {
+            if (tile is Trap trap)
+                trap.ToggleTrap();
+            else if (tile is PressurePlateTile)
+                Retile(tile, new TileSeedInfo { Type = TileSeedType.NORMAL });
         }
         Engine.Run(0.5f);
         return scene;
@@ -243,13 +250,18 @@ public class PlayerTests
 
     static TileBase Retile(TileBase tile, TrapTileType type, bool active)
     {
-        var cell = tile.Cell;
-        Object.Destroy(tile.gameObject);
-        cell.SetTile(Engine.FillSerializedDefaults(new TileSeedInfo
+        return Retile(tile, new TileSeedInfo
         {
             Type = TileSeedType.TRAP,
             TrapArguments = new TrapSeedInfo { TrapType = type, SwitchTagId = "switch", StartingState = active },
-        }));
+        });
+    }
+
+    static TileBase Retile(TileBase tile, TileSeedInfo seed)
+    {
+        var cell = tile.Cell;
+        Object.Destroy(tile.gameObject);
+        cell.SetTile(Engine.FillSerializedDefaults(seed));
         Engine.Run(0.2f);
         return cell.Tile;
     }
@@ -270,6 +282,31 @@ public class PlayerTests
         Scene.Press(key);
         Assert.Equal(spike, PlayerTile);
         Assert.Equal(hp - 1, Player.HealthCtrl.HealthPoints.value);
+    }
+
+    [Fact]
+    public void TheScenesRoomsHoldEachTrapAndAPlateTogglesTheTrapsOfItsSwitch()
+    {
+        var scene = BootToEmptyFloor();
+        var kinds = new HashSet<System.Type>();
+        var number = 10;
+        foreach (var pairing in scene.Data.FloorPairings.Where(p => p.FloorPlan.TileData.Any(t => t.Type == TileSeedType.SWITCH)).GroupBy(p => p.FloorPlan).Select(g => g.First()))
+        {
+            GameInfo.StartChildCoroutine(Singleton<FloorController>.Instance.CreateFloor(number++, pairing));
+            Engine.Run(2f);
+            kinds.UnionWith(Singleton<FloorController>.Instance.NewFloor.GetComponentsInChildren<Trap>().Select(t => t.GetType()));
+        }
+        Assert.Equal(new[] { typeof(BlockerTrap), typeof(BreakawayTrap), typeof(DamageTrap), typeof(StatusTrap) }, kinds.OrderBy(t => t.Name));
+
+        // The last floor built: stepping on its plate toggles the traps of its switch id, all up at the start.
+        var plate = Singleton<FloorController>.Instance.NewFloor.GetComponentInChildren<PressurePlateTile>();
+        var switched = plate.GetComponentInParent<Grid>().GetComponentsInChildren<Trap>().Where(t => t.SwitchId == plate.SwitchId).ToList();
+        Assert.NotEmpty(switched);
+        Assert.All(switched, t => Assert.True(t.IsActive()));
+        Player.StartCoroutine(Player.TeleportMove(plate, Direction.SouthEast, true));
+        Engine.Run(4f);
+        Assert.Equal(plate, PlayerTile);
+        Assert.All(switched, t => Assert.False(t.IsActive()));
     }
 
     [Fact]
