@@ -1,6 +1,6 @@
 /*
- * Core data: game stats, the sound library (a blank clip in every slot), the languages, the story
- * comics (one page each), the credits, the pickups and the input prompt keys.
+ * Core data: the blank effect, game stats, the sound library (a blank clip in every slot), the
+ * languages, the story comics (one page each), the credits, the pickups and the input prompt keys.
  */
 using System.Collections;
 using System.Reflection;
@@ -12,7 +12,10 @@ public static class Core
 {
     public static void Create(BootScene scene, GameData data)
     {
+        // The blank effect; it carries the arc that a beam effect (the MirrorMaster's protect
+        // beam) strings between its two ends, idle while they are unset.
         data.BlankEffect = scene.Prefab("Effect");
+        BootScene.Add<ArcTargets>(data.BlankEffect);
 
         data.GameStats = BootScene.Asset<GameStatsData>("GameStats");
         data.Sfx = SoundLibrary();

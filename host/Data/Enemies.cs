@@ -1,7 +1,8 @@
 /*
- * One EnemyTypeData per EnemyType, its prefab carrying the enemy's class (Alpha, which has no class
- * of its own, uses GammaEnemy's) and the ability parts its class reads, squads that between them
- * field every enemy, and one BlockBossData per boss class with its abilities, positions and phases;
+ * One EnemyTypeData per EnemyType with its starting health, its prefab carrying the enemy's class
+ * (Alpha, which has no class of its own, uses GammaEnemy's) and the ability parts its class reads,
+ * squads that between them field every enemy but the Lich's pieces, and one BlockBossData per boss
+ * class with its abilities, positions and phases;
  * BossFloor lays out each boss's floor with the tile tags the boss asks for (Floors calls it).
  */
 using System;
@@ -13,27 +14,30 @@ public static class Enemies
 {
     public static void Create(BootScene scene, GameData data)
     {
-        Add(scene, data, EnemyType.Alpha, typeof(GammaEnemy));
-        Add(scene, data, EnemyType.Coward, typeof(CowardEnemy));
-        Add(scene, data, EnemyType.Debris, typeof(Debris));
-        Add(scene, data, EnemyType.Displacer, typeof(DisplacerEnemy));
-        Add(scene, data, EnemyType.Doggo, typeof(Doggo));
-        Add(scene, data, EnemyType.Doppelganger, typeof(DoppelgangerEnemy));
-        Add(scene, data, EnemyType.EyeStalk, typeof(EyeStalk));
-        Add(scene, data, EnemyType.Fear, typeof(FearEnemy));
-        Add(scene, data, EnemyType.Gamma, typeof(GammaEnemy));
-        Add(scene, data, EnemyType.Impaler, typeof(ImpalerEnemy));
-        Add(scene, data, EnemyType.LichBrokenStaffTipCrystal, typeof(LichBrokenStaffTipCrystal));
-        Add(scene, data, EnemyType.LichCrystalStand, typeof(LichCrystalStand));
-        Add(scene, data, EnemyType.Luminater, typeof(LuminaterEnemy));
-        Add(scene, data, EnemyType.MirrorMaster, typeof(MirrorMasterEnemy));
-        Add(scene, data, EnemyType.MoltenCasing, typeof(MoltenCasing));
-        Add(scene, data, EnemyType.PoisonLobGoo, typeof(PoisonLobGoo));
-        Add(scene, data, EnemyType.Shield, typeof(ShieldEnemy));
+        Add(scene, data, EnemyType.Alpha, typeof(GammaEnemy), 1);
+        Add(scene, data, EnemyType.Coward, typeof(CowardEnemy), 1);
+        Add(scene, data, EnemyType.Debris, typeof(Debris), 1);
+        Add(scene, data, EnemyType.Displacer, typeof(DisplacerEnemy), 1);
+        Add(scene, data, EnemyType.Doggo, typeof(Doggo), 1);
+        Add(scene, data, EnemyType.Doppelganger, typeof(DoppelgangerEnemy), 2);
+        Add(scene, data, EnemyType.EyeStalk, typeof(EyeStalk), 1);
+        Add(scene, data, EnemyType.Fear, typeof(FearEnemy), 2);
+        Add(scene, data, EnemyType.Gamma, typeof(GammaEnemy), 1);
+        Add(scene, data, EnemyType.Impaler, typeof(ImpalerEnemy), 2);
+        Add(scene, data, EnemyType.LichBrokenStaffTipCrystal, typeof(LichBrokenStaffTipCrystal), 3);
+        Add(scene, data, EnemyType.LichCrystalStand, typeof(LichCrystalStand), 1);
+        Add(scene, data, EnemyType.Luminater, typeof(LuminaterEnemy), 2);
+        Add(scene, data, EnemyType.MirrorMaster, typeof(MirrorMasterEnemy), 2);
+        Add(scene, data, EnemyType.MoltenCasing, typeof(MoltenCasing), 1);
+        Add(scene, data, EnemyType.PoisonLobGoo, typeof(PoisonLobGoo), 1);
+        Add(scene, data, EnemyType.Shield, typeof(ShieldEnemy), 3);
         AbilityParts(scene, data);
 
-        // Squads of two, in the order of the enum, so every enemy has a floor it stands on.
+        // Squads of two, in the order of the enum, so every enemy has a floor it stands on; the
+        // Lich's pieces stay on its floors: its crystal stand on the grab floor, the staff's tip
+        // spawned by its failed grab.
         var types = new List<EnemyTypeData>(data.EnemyTypes.Values);
+        types.RemoveAll(t => t.EnemyType == EnemyType.LichCrystalStand || t.EnemyType == EnemyType.LichBrokenStaffTipCrystal);
         for (int i = 0; i < types.Count; i += 2)
         {
             var squad = BootScene.Asset<EnemySquad>("Squad " + (i / 2 + 1));
@@ -49,13 +53,14 @@ public static class Enemies
         data.Bosses.Add(Lich(scene, data));
     }
 
-    static void Add(BootScene scene, GameData data, EnemyType type, Type enemyClass)
+    static void Add(BootScene scene, GameData data, EnemyType type, Type enemyClass, int health)
     {
         var enemy = BootScene.Asset<EnemyTypeData>(type.ToString());
         enemy.EnemyType = type;
         enemy.Name = type.ToString();
         enemy.UiTexture = new Texture { name = type.ToString() };
         enemy.BaseAttackPower = 1;
+        enemy.StartingHealth = health;
         enemy.Prefab = Actors.Prefab(scene, type.ToString(), enemyClass).gameObject;
         data.EnemyTypes[type] = enemy;
     }
@@ -135,6 +140,7 @@ public static class Enemies
         controller.AnimationCtrl = Actors.Animation(scene, controller.GraphicTranform);
         controller.SkeletonAnimator = controller.AnimationCtrl.Single._SkeletonAnimator;
         controller.HealthBarPrefab = HealthBar(scene);
+        controller.BossMusicClip = new AudioClip { name = name + " Music" };
         Fill(scene, data, controller, 0);
         boss.Asset = prefab;
         return boss;
@@ -273,8 +279,31 @@ public static class Enemies
         lich.MoveAbility.BaseLineAbility = true;
         lich.GrabAbility.BaseLineAbility = true;
         lich.FailedGrabAbility.BaseLineAbility = true;
-        lich.GrabAbility.Floors.Add(GrabFloor());
+        lich.GrabAbility.Floors.Add(GrabFloor(data));
         Gems(scene, data, lich.GemCtrl);
+
+        // The spells that a phase enables, one power level per phase: the summon calls the first
+        // squads near the player, the quake drops molten rocks beside the place the Lich stands on
+        // (never the centre; off stage, where no tile is tagged, only at random), the creeping
+        // vines grow from tumors.
+        var tumor = BootScene.Asset<EnemyTypeData>("CreepTumor");
+        tumor.Name = tumor.name;
+        tumor.StartingHealth = 1;
+        tumor.Prefab = Actors.Prefab(scene, "CreepTumor", typeof(CreepTumor)).gameObject;
+        tumor.Prefab.GetComponent<CreepTumor>().DyingEffect = data.Effect();
+        lich.CreepingVineAbility.CreepTumorEnemyType = tumor;
+        lich.QuakeAbility.SpawnedRockPrefabActorData = data.EnemyTypes[EnemyType.MoltenCasing];
+        foreach (var phase in lich.Phases)
+        {
+            var level = phase.PowerLevel;
+            lich.SummonAbility.PowerLevels.Add(new LichSummonAbility.SummonPowerLevel { PowerLevel = level, EnemySquads = data.Squads.GetRange(0, 2) });
+            lich.FireballAbility.PowerLevels.Add(new LichFireballAbility.FireballPowerLevel { PowerLevel = level });
+            lich.CreepingVineAbility.PowerLevels.Add(new LichCreepVineAbility.CreepVinePowerLevel { PowerLevel = level, CreepDecay = 1 });
+            var quake = new LichQuakeAbility.QuakePowerLevel { PowerLevel = level, SpawnedRockCount = level, RockSpawningPositions = new List<LichQuakeAbility.QuakePowerLevel.RockSpawningPosition>() };
+            foreach (var place in lich.Positions)
+                quake.RockSpawningPositions.Add(new LichQuakeAbility.QuakePowerLevel.RockSpawningPosition { Position = place.Position, TagName = place.RootTag + ".rocks" });
+            lich.QuakeAbility.PowerLevels.Add(quake);
+        }
 
         // The final phase: the grab backfires, the stage shakes in three stages and the staff's
         // tip lands as the crystal enemy, with gems of its own that take over the Lich's.
@@ -287,6 +316,9 @@ public static class Enemies
         Fill(scene, data, tip.SummonAbility, 1);
         tip.FireballAbility = (LichFireballAbility)BootScene.Add(tip.gameObject, typeof(LichFireballAbility));
         Fill(scene, data, tip.FireballAbility, 1);
+        // The tip casts at power level 0.
+        tip.SummonAbility.PowerLevels.Add(new LichSummonAbility.SummonPowerLevel { PowerLevel = 0, EnemySquads = data.Squads.GetRange(0, 2) });
+        tip.FireballAbility.PowerLevels.Add(new LichFireballAbility.FireballPowerLevel { PowerLevel = 0 });
         tip.LightningCtrl = BootScene.Add<CrystalLightingController>(scene.Prefab("Lightning", tip.transform));
         Fill(scene, data, tip.LightningCtrl, 1);
         tip.GemCtrl = BootScene.Add<LichGemController>(scene.Prefab("Gems", tip.transform));
@@ -313,9 +345,10 @@ public static class Enemies
 
     /// <summary>
     /// The floor the Lich's grab throws the player onto: 5 x 5, the player's spawn on the near edge
-    /// and, on the far edge, the portal that drops the player back onto the Lich's head.
+    /// and, on the far edge, the portal that drops the player back onto the Lich's head; its crystal
+    /// stand opens another such portal where it is broken.
     /// </summary>
-    static FloorPairingData GrabFloor()
+    static FloorPairingData GrabFloor(GameData data)
     {
         var plan = BootScene.Asset<FloorPlan>("Lich Grab Floor");
         plan.Enabled = true;
@@ -330,6 +363,8 @@ public static class Enemies
         plan.TileData[0 * 5 + 2].TileStatusArguments.TileStatusType = TileStatusTypes.LichTransitionPortal;
         var pairing = BootScene.Asset<FloorPairingData>("Lich Grab Floor");
         pairing.FloorPlan = plan;
+        pairing.EnemySquad = BootScene.Asset<EnemySquad>("Lich Grab Floor");
+        pairing.EnemySquad.Collection.Add(new EnemySquad.EnemySquadEntry { EnemyType = data.EnemyTypes[EnemyType.LichCrystalStand], Count = 1 });
         return pairing;
     }
 
@@ -396,6 +431,10 @@ public static class Enemies
                 Tag(plan, "foundrea.debris.2", 4, 4, 2, 3);
                 break;
             case "Panopticon":
+                // Gaps where a slide stops in line with its body: at 2,0 up the left edge and at
+                // 0,4 along the far edge.
+                plan.TileData[1 * 7 + 0].Type = TileSeedType.EMPTY;
+                plan.TileData[0 * 7 + 5].Type = TileSeedType.EMPTY;
                 // In front of its body (the middle 3 x 3) along each diagonal: NorthWest lowers
                 // the row, SouthEast raises it, NorthEast lowers the column, SouthWest raises it;
                 // and the ring of tiles around its body.
@@ -413,12 +452,21 @@ public static class Enemies
                 // corner, at 5,5 from the right edge and at 6,3 from 6,5 below that.
                 plan.TileData[6 * 7 + 2].Type = TileSeedType.EMPTY;
                 plan.TileData[5 * 7 + 4].Type = TileSeedType.EMPTY;
+                // Off stage: the far corner, a gap with gaps on both lanes beside it, so no slide
+                // stops next to it.
+                plan.TileData[0 * 7 + 0].Type = TileSeedType.EMPTY;
+                plan.TileData[0 * 7 + 1].Type = TileSeedType.EMPTY;
+                plan.TileData[1 * 7 + 0].Type = TileSeedType.EMPTY;
                 Tag(plan, "lich.none", 0, 0, 1, 1);
-                Tag(plan, "lich.none.bonk", 1, 0, 1, 1);
+                Tag(plan, "lich.none.bonk", 2, 0, 1, 1);
+                // Each place on the stage, the bonk landing in front of it and the quake's rocks
+                // either side of that.
                 foreach (var (name, c) in new[] { ("left", 1), ("center", 3), ("right", 5) })
                 {
                     Tag(plan, "lich." + name, 1, c, 1, 1);
                     Tag(plan, "lich." + name + ".bonk", 2, c, 1, 1);
+                    Tag(plan, "lich." + name + ".rocks", 2, c - 1, 1, 1);
+                    Tag(plan, "lich." + name + ".rocks", 2, c + 1, 1, 1);
                 }
                 Tag(plan, "boss.finalphase.player.landing", 4, 3, 1, 1);
                 Tag(plan, "boss.finalphase.stage.reduction", 0, 0, 1, 7);

@@ -59,6 +59,45 @@ public class EnemyTests
 
         Assert.True(player.HealthCtrl.HealthPoints.value < health);
     }
+
+    [Fact]
+    public void AnImpalerWithTwoHealthSurvivesTheFirstBlowAndShowsTheDamage()
+    {
+        var scene = Scene.BootToPlaying();
+        var player = GameInfo.Player;
+        foreach (var other in UnityEngine.Object.FindObjectsOfType<GridEnemyController>())
+            other.Death(null);
+        Engine.Run(1f);
+        var tile = (TileBase)player.DominateSpace;
+        var (key, direction) = Scene.Moves.First(m => tile.GetTileInLane(m.direction) is TileBase t && t.CanMoveInto(m.direction, false));
+        var impaler = ActorFactory.SpawnActor(scene.Data.EnemyTypes[EnemyType.Impaler], tile.GetTileInLane(direction));
+        Engine.Run(0.5f);
+
+        // The damage number shows over the Impaler, which is left with 1 health.
+        Scene.Press(key, 0f);
+        Assert.True(Scene.RunUntil(() => impaler != null && UnityEngine.Object.FindObjectsOfType<ScrollingCombatText>().Any(t => t.GetComponent<UnityEngine.UI.Text>().text == "1"
+            && Vector3.Distance(t.transform.position, impaler.ActorPosition + impaler.DamageNumbersSpawnOffset) < 0.5f), 3f));
+        Assert.Equal(1, impaler.HealthCtrl.HealthPoints.value);
+    }
+
+    [Fact]
+    public void AMirrorMasterStringsItsProtectBeamToAnAlly()
+    {
+        var scene = Scene.BootToPlaying();
+        foreach (var other in UnityEngine.Object.FindObjectsOfType<GridEnemyController>())
+            other.Death(null);
+        Engine.Run(1f);
+        var floor = Singleton<FloorController>.Instance.CurrentFloor;
+        var tiles = floor.EnemySpawnableTiles.OrderByDescending(t => Distance(t, GameInfo.Player.DominateSpace)).ToList();
+        var mirror = (MirrorMasterEnemy)ActorFactory.SpawnActor(scene.Data.EnemyTypes[EnemyType.MirrorMaster], tiles[0]);
+        ActorFactory.SpawnActor(scene.Data.EnemyTypes[EnemyType.Gamma], tiles[1]);
+
+        // The beam's arc runs from the MirrorMaster's beam origin to the ally it protects.
+        for (int i = 0; i < 4 && !UnityEngine.Object.FindObjectsOfType<ArcTargets>().Any(a => a.Source == mirror._ProtectAbility.OriginTransform); i++)
+            Scene.Press(i % 2 == 0 ? KeyCode.Q : KeyCode.D, 1.5f);
+        var arc = UnityEngine.Object.FindObjectsOfType<ArcTargets>().Single(a => a.Source == mirror._ProtectAbility.OriginTransform);
+        Assert.NotNull(arc.Target.GetComponent<ProtectAllyTargetActorStatus>());
+    }
 }
 
 public class BehaviorTaskTests
@@ -239,11 +278,21 @@ public class BossTests
         Assert.True(Scene.RunUntil(() => BlockBossController.CurrentBoss is LichBossController, 20));
         var lich = (LichBossController)BlockBossController.CurrentBoss;
 
+        // Off stage it stands where no tile borders it on a lane, so no slide stops beside it to
+        // strike it.
+        var floor = Singleton<FloorController>.Instance.CurrentFloor;
+        var offStage = floor.GetSpaceByTag(lich.Positions.Single(p => p.Position == LichBossController.LichPosition.None).RootTag);
+        Assert.DoesNotContain(floor.Tiles, t => Scene.Moves.Any(m => t.Cell.GetCellInlane(m.direction) is Cell c && c.Row == offStage.Row && c.Column == offStage.Column));
+
         // Each turn: on the grab floor the player makes for its portal back onto the Lich's head;
         // in the final phase the staff's crystal is struck down and the player takes its portal to
         // the final bonk; otherwise the Lich, when it stands on the stage, takes 2 damage. With no lane
         // to the target the player makes a random move, so it can't loop between the same corners.
-        bool grabbed = false, finalPortal = false;
+        // Between turns, each frame notes a main-phase spell that ends its cast and each place on
+        // the stage the Lich stands on.
+        bool grabbed = false, finalPortal = false, cast = false;
+        var places = new HashSet<LichBossController.LichPosition>();
+        var spells = new LichBossAbility[] { lich.SummonAbility, lich.FireballAbility, lich.QuakeAbility, lich.CreepingVineAbility };
         var walk = new System.Random(1);
         for (int i = 0; i < 80 && lich != null; i++)
         {
@@ -263,8 +312,17 @@ public class BossTests
             }
             else if (lich.CurrentPosition.Value?.Position > LichBossController.LichPosition.None && lich.Attackable && lich.Health.HealthPoints.value > 0)
                 lich.StartCoroutine(lich.ApplyDamage(2, GameInfo.Player.gameObject));
-            Scene.Press(KeyToward(target) ?? Scene.Moves[walk.Next(4)].key, 2f);
+            Scene.Press(KeyToward(target) ?? Scene.Moves[walk.Next(4)].key, 0f);
+            Scene.RunUntil(() =>
+            {
+                cast |= lich != null && !lich.CurrentPhase.FinalPhase && spells.Any(s => s.AbiltyCooldown.OnCooldown);
+                if (lich != null && lich.CurrentPosition.Value?.Position > LichBossController.LichPosition.None)
+                    places.Add(lich.CurrentPosition.Value.Position);
+                return false;
+            }, 2f);
         }
+        Assert.True(cast);
+        Assert.True(places.Count > 1);
         Assert.True(grabbed);
         Assert.True(finalPortal);
         Assert.True(lich == null);
@@ -279,11 +337,29 @@ public class BossTests
     }
 
     [Fact]
-    public void ThePanopticonIsFoughtToTheEndOfItsDeathSequence()
+    public void ThePanopticonIsStruckAfterItSurfacesToTheEndOfItsDeathSequenceAndTheRunGoesOn()
     {
-        var panopticon = ReachBossFloor(CellBlockType.MadBlocks);
-        FightUntil(panopticon, () => panopticon == null);
+        var panopticon = (PanopticonBossController)ReachBossFloor(CellBlockType.MadBlocks);
+        var player = GameInfo.Player;
+
+        // Each turn its eye stalks are struck down, so that it surfaces; meanwhile the player
+        // slides along the near edge and up the left one, to the stop at 2,0 in line with its
+        // body, and once it has surfaced strikes it from there.
+        bool surfaced = false;
+        for (int i = 0; i < 40 && panopticon != null; i++)
+        {
+            foreach (var stalk in panopticon.SummonEyestalksAbility.SummonedEyeStalks)
+                stalk.StartCoroutine(stalk.ApplyDamage(99, player.gameObject));
+            surfaced |= panopticon.Healthbar != null;
+            Scene.Press(surfaced ? KeyCode.A : i % 2 == 0 ? KeyCode.E : KeyCode.Q, 2f);
+        }
         Assert.True(panopticon == null);
+
+        // Down the left edge over the pickup it leaves, along the near edge to the exit it revealed,
+        // past the comic into the next cellblock.
+        foreach (var key in new[] { KeyCode.E, KeyCode.D, KeyCode.A, KeyCode.Return, KeyCode.Return })
+            Scene.Press(key, 2f);
+        Assert.Equal(CellBlockType.VoidBlocks, Singleton<CellBlockController>.Instance.CurrentCellBlockType);
     }
 
     [Fact]
