@@ -14,14 +14,21 @@ public class EnemyTests
         return Math.Abs(x.Row - y.Row) + Math.Abs(x.Column - y.Column);
     }
 
-    [Fact]
-    public void AGammaSpawnedFromItsDataClosesInOnThePlayerOrHitsIt()
+    /// <summary>Boots into play with the floor's own enemies killed.</summary>
+    static BootScene BootWithoutEnemies()
     {
         var scene = Scene.BootToPlaying();
-        var player = GameInfo.Player;
         foreach (var other in UnityEngine.Object.FindObjectsOfType<GridEnemyController>())
             other.Death(null);
         Engine.Run(1f);
+        return scene;
+    }
+
+    [Fact]
+    public void AGammaSpawnedFromItsDataClosesInOnThePlayerOrHitsIt()
+    {
+        var scene = BootWithoutEnemies();
+        var player = GameInfo.Player;
         player.HealthCtrl.HealthPoints.max = 99;
         player.HealthCtrl.HealthPoints.value = 99;
         var floor = Singleton<FloorController>.Instance.CurrentFloor;
@@ -38,11 +45,8 @@ public class EnemyTests
     [Fact]
     public void ADoggoThatMustFaceADiagonalOtherThanNorthEastTurnsToThePlayerAndItsLungeLands()
     {
-        var scene = Scene.BootToPlaying();
+        var scene = BootWithoutEnemies();
         var player = GameInfo.Player;
-        foreach (var other in UnityEngine.Object.FindObjectsOfType<GridEnemyController>())
-            other.Death(null);
-        Engine.Run(1f);
         var tile = (TileBase)player.DominateSpace;
         var open = Scene.Moves.Select(m => m.direction).Where(d => tile.GetTileInLane(d) is TileBase t && t.CanMoveInto(d, false)).ToList();
         // The Doggo must turn to a diagonal other than NorthEast to strike; the Debris, which the
@@ -63,11 +67,8 @@ public class EnemyTests
     [Fact]
     public void AnImpalerWithTwoHealthSurvivesTheFirstBlowAndShowsTheDamage()
     {
-        var scene = Scene.BootToPlaying();
+        var scene = BootWithoutEnemies();
         var player = GameInfo.Player;
-        foreach (var other in UnityEngine.Object.FindObjectsOfType<GridEnemyController>())
-            other.Death(null);
-        Engine.Run(1f);
         var tile = (TileBase)player.DominateSpace;
         var (key, direction) = Scene.Moves.First(m => tile.GetTileInLane(m.direction) is TileBase t && t.CanMoveInto(m.direction, false));
         var impaler = ActorFactory.SpawnActor(scene.Data.EnemyTypes[EnemyType.Impaler], tile.GetTileInLane(direction));
@@ -83,10 +84,7 @@ public class EnemyTests
     [Fact]
     public void AMirrorMasterStringsItsProtectBeamToAnAlly()
     {
-        var scene = Scene.BootToPlaying();
-        foreach (var other in UnityEngine.Object.FindObjectsOfType<GridEnemyController>())
-            other.Death(null);
-        Engine.Run(1f);
+        var scene = BootWithoutEnemies();
         var floor = Singleton<FloorController>.Instance.CurrentFloor;
         var tiles = floor.EnemySpawnableTiles.OrderByDescending(t => Distance(t, GameInfo.Player.DominateSpace)).ToList();
         var mirror = (MirrorMasterEnemy)ActorFactory.SpawnActor(scene.Data.EnemyTypes[EnemyType.MirrorMaster], tiles[0]);
