@@ -29,7 +29,8 @@ namespace UnityEngine
         public virtual bool isDone => true;
     }
 
-    // Yielded, it is run like a nested IEnumerator: the coroutine waits while keepWaiting is true.
+    // Yielded, it is not queried at once: as in Unity, keepWaiting is queried in the coroutine pass after
+    // Update of each following frame, and the coroutine goes on once it is false.
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -97,7 +98,7 @@ namespace UnityEngine
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum Wait { None, NextFrame, Seconds, EndOfFrame, Operation, Routine }
+        internal enum Wait { None, NextFrame, Seconds, EndOfFrame, Operation, Routine, Custom }
 
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
@@ -108,6 +109,7 @@ namespace UnityEngine
         internal double m_WaitTime;
         internal AsyncOperation m_WaitOperation;
         internal Coroutine m_WaitRoutine;
+        internal CustomYieldInstruction m_WaitCustom;
 
         internal Coroutine()
         {
@@ -210,6 +212,9 @@ namespace UnityEngine
                     case Coroutine.Wait.Routine:
                         ready = !endOfFrame && co.m_WaitRoutine.m_Done;
                         break;
+                    case Coroutine.Wait.Custom:
+                        ready = !endOfFrame && frame >= co.m_WaitFrame && !co.m_WaitCustom.keepWaiting;
+                        break;
                     default:
                         ready = false;
                         break;
@@ -218,6 +223,7 @@ namespace UnityEngine
                 co.m_Wait = Coroutine.Wait.None;
                 co.m_WaitOperation = null;
                 co.m_WaitRoutine = null;
+                co.m_WaitCustom = null;
                 Advance(co);
             }
             s_InEndOfFrame = false;
@@ -262,6 +268,11 @@ namespace UnityEngine
                 int frame = UnityEngine.Time.frameCount;
                 switch (routine.Current)
                 {
+                    case CustomYieldInstruction custom:
+                        co.m_Wait = Coroutine.Wait.Custom;
+                        co.m_WaitFrame = frame + 1;
+                        co.m_WaitCustom = custom;
+                        return;
                     case IEnumerator nested:
                         co.m_Stack.Push(nested);
                         continue;

@@ -28,7 +28,7 @@ namespace UnityEngine
             s_NextKeys.AddRange(keys);
         }
 
-        // One frame: time, keys, Start, FixedUpdate, Update, Invoke calls, coroutines, AfterUpdate,
+        // One frame: time, keys, Start, FixedUpdate, Update, Invoke calls, coroutines, Start, AfterUpdate,
         // LateUpdate, OnGUI, end-of-frame coroutines, then the pending destroys.
         public static void Step()
         {
@@ -36,16 +36,14 @@ namespace UnityEngine
             Input.BeginFrame(s_NextKeys);
             s_NextKeys.Clear();
 
-            foreach (var mb in Behaviours())
-            {
-                if (mb.m_Started || !mb.m_EnabledCalled || mb.m_Destroyed) continue;
-                mb.m_Started = true;
-                Messages.Send(mb, "Start");
-            }
+            RunStarts();
             SendToStarted("FixedUpdate");
             SendToStarted("Update");
             CoroutineScheduler.RunInvokes();
             CoroutineScheduler.RunPhase(false);
+            // As in Unity, a script enabled during Update or the coroutines starts with the coroutine
+            // pass, before LateUpdate.
+            RunStarts();
             var afterUpdate = AfterUpdate;
             if (afterUpdate != null)
             {
@@ -110,6 +108,16 @@ namespace UnityEngine
                     if (c is MonoBehaviour mb && mb.m_EnabledCalled) list.Add(mb);
             }
             return list;
+        }
+
+        static void RunStarts()
+        {
+            foreach (var mb in Behaviours())
+            {
+                if (mb.m_Started || !mb.m_EnabledCalled || mb.m_Destroyed) continue;
+                mb.m_Started = true;
+                Messages.Send(mb, "Start");
+            }
         }
 
         static void SendToStarted(string message)

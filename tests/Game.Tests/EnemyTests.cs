@@ -210,9 +210,11 @@ public class BossTests
     /// Makes the given cellblock the current one and takes the debug next-floor step (Shift+1) onto
     /// its last floor, the boss's; the player is given health enough to outlast the fight.
     /// </summary>
-    static BlockBossController ReachBossFloor(CellBlockType type)
+    static BlockBossController ReachBossFloor(CellBlockType type) => ReachBossFloor(type, out _);
+
+    static BlockBossController ReachBossFloor(CellBlockType type, out BootScene scene)
     {
-        Scene.BootToPlaying();
+        scene = Scene.BootToPlaying();
         var cells = Singleton<CellBlockController>.Instance;
         cells.InitializeCellBlock(cells.GetFirstCellBlockByType(type), false);
         MasterGameStateController.Instance.FloorTransition.NextFloorIndex = cells.CalculatedFloors.Length - 2;
@@ -248,6 +250,33 @@ public class BossTests
         var portals = floor.Tiles.Select(t => t.GetComponent<FloorPortalTileStatus>()).Where(p => p != null).ToList();
         Assert.NotEmpty(portals);
         Assert.All(portals, p => Assert.Equal("Lich Floor", p.FloorPairing.name));
+    }
+
+    [Fact]
+    public void ABossKilledWhileAnAddIsAliveOnItsFloorReachesItsDyingStateWithNoExceptionLogged()
+    {
+        var warden = ReachBossFloor(CellBlockType.VoidBlocks, out var scene);
+        FightUntil(warden, () => warden.Health.HealthPoints.value <= 2);
+        var add = ActorFactory.SpawnActor(scene.Data.EnemyTypes[EnemyType.Gamma],
+            warden.Floor.Tiles.First(t => t.OccupiedActors.Count == 0 && t.CanMoveInto()));
+        Engine.Run(0.5f);
+        Assert.True(add != null && add.HealthCtrl.HealthPoints.value > 0);
+
+        var log = new System.IO.StringWriter();
+        var console = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            warden.StartCoroutine(warden.ApplyDamage(2, GameInfo.Player.gameObject));
+            Assert.True(Scene.RunUntil(() => warden == null || warden.IsDieing(), 5f));
+            Engine.Run(2f);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.True(add == null);
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     /// <summary>The key that slides the player straight onto the target tile, if one lane leads there.</summary>
