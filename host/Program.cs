@@ -9,6 +9,7 @@
  *   --data DIR        the save folder (Application.persistentDataPath)
  *   --leaderboard URL the streak server's address
  *   --floor-feedback  the scene's DebugController.FloorFeedback is on (the feedback form at each exit)
+ *   --demo            a demo build: the scene's ProgressController.Demo and Demo_ResetOnIdle are on
  */
 using System;
 using System.Collections.Generic;
@@ -36,6 +37,7 @@ public static class Program
         var pad = new InputDevice("Pad");
         string leaderboard = null;
         var floorFeedback = false;
+        var demo = false;
         for (int i = 0; i < args.Length; i++)
         {
             switch (args[i])
@@ -52,6 +54,9 @@ public static class Program
                 case "--floor-feedback":
                     floorFeedback = true;
                     break;
+                case "--demo":
+                    demo = true;
+                    break;
                 default:
                     Console.Error.WriteLine("unknown option " + args[i]);
                     return 2;
@@ -61,6 +66,8 @@ public static class Program
 
         var scene = BootScene.Build(leaderboard);
         Singleton<DebugController>.Instance.FloorFeedback = floorFeedback;
+        Singleton<ProgressController>.Instance.Demo = demo;
+        Singleton<ProgressController>.Instance.Demo_ResetOnIdle = demo;
         Engine.Step();
         Console.WriteLine(scene.Status());
         PrintShownChanges();
