@@ -162,14 +162,15 @@ public static class Enemies
         var fireball = scene.Prefab("Warden Fireball");
         Fill(scene, data, BootScene.Add<WarenFireballProjectile>(fireball), 1);
         warden.FireballAbility.ProjectilePrefab = fireball;
-        warden.SummonAbility.EnemySquads.AddRange(data.Squads.GetRange(0, 2));
+        // Summons draw the first squad alone: the second holds Debris, which no blow removes.
+        warden.SummonAbility.EnemySquads.AddRange(data.Squads.GetRange(0, 1));
         return boss;
     }
 
     /// <summary>
     /// The Panopticon: surfaces onto the floor's middle tiles, where the player can strike it; its
-    /// gaze sweeps the tiles in front of it along the diagonal it faces, its eye stalks rise in
-    /// those same areas, and its gas fills the ring of tiles around its body.
+    /// gaze sweeps the tiles in front of it along the diagonal it faces, its eye stalks rise on the
+    /// ring's side by each of those areas, and its gas fills the ring of tiles around its body.
     /// </summary>
     static BlockBossData Panopticon(BootScene scene, GameData data)
     {
@@ -186,7 +187,7 @@ public static class Enemies
                 ActiveEffect = data.Effect(),
                 ArrowIndicator = data.Effect()
             }));
-            panopticon.SummonEyestalksAbility.EyeStalkSpawnTags.Add("panopticon.gaze." + direction);
+            panopticon.SummonEyestalksAbility.EyeStalkSpawnTags.Add("panopticon.stalks." + direction);
         }
         gaze.PrepGazeEffects.AddRange(new[] { data.Effect(), data.Effect() });
         panopticon.SummonEyestalksAbility.EnemyToSpawn = data.EnemyTypes[EnemyType.EyeStalk];
@@ -283,9 +284,9 @@ public static class Enemies
         Gems(scene, data, lich.GemCtrl);
 
         // The spells that a phase enables, one power level per phase: the summon calls the first
-        // squads near the player, the quake drops molten rocks beside the place the Lich stands on
-        // (never the centre; off stage, where no tile is tagged, only at random), the creeping
-        // vines grow from tumors.
+        // squad near the player, as the Warden's does, the quake drops molten rocks beside the
+        // place the Lich stands on (never the centre; off stage, where no tile is tagged, only at
+        // random), the creeping vines grow from tumors.
         var tumor = BootScene.Asset<EnemyTypeData>("CreepTumor");
         tumor.Name = tumor.name;
         tumor.StartingHealth = 1;
@@ -296,7 +297,7 @@ public static class Enemies
         foreach (var phase in lich.Phases)
         {
             var level = phase.PowerLevel;
-            lich.SummonAbility.PowerLevels.Add(new LichSummonAbility.SummonPowerLevel { PowerLevel = level, EnemySquads = data.Squads.GetRange(0, 2) });
+            lich.SummonAbility.PowerLevels.Add(new LichSummonAbility.SummonPowerLevel { PowerLevel = level, EnemySquads = data.Squads.GetRange(0, 1) });
             lich.FireballAbility.PowerLevels.Add(new LichFireballAbility.FireballPowerLevel { PowerLevel = level });
             lich.CreepingVineAbility.PowerLevels.Add(new LichCreepVineAbility.CreepVinePowerLevel { PowerLevel = level, CreepDecay = 1 });
             var quake = new LichQuakeAbility.QuakePowerLevel { PowerLevel = level, SpawnedRockCount = level, RockSpawningPositions = new List<LichQuakeAbility.QuakePowerLevel.RockSpawningPosition>() };
@@ -317,7 +318,7 @@ public static class Enemies
         tip.FireballAbility = (LichFireballAbility)BootScene.Add(tip.gameObject, typeof(LichFireballAbility));
         Fill(scene, data, tip.FireballAbility, 1);
         // The tip casts at power level 0.
-        tip.SummonAbility.PowerLevels.Add(new LichSummonAbility.SummonPowerLevel { PowerLevel = 0, EnemySquads = data.Squads.GetRange(0, 2) });
+        tip.SummonAbility.PowerLevels.Add(new LichSummonAbility.SummonPowerLevel { PowerLevel = 0, EnemySquads = data.Squads.GetRange(0, 1) });
         tip.FireballAbility.PowerLevels.Add(new LichFireballAbility.FireballPowerLevel { PowerLevel = 0 });
         tip.LightningCtrl = BootScene.Add<CrystalLightingController>(scene.Prefab("Lightning", tip.transform));
         Fill(scene, data, tip.LightningCtrl, 1);
@@ -442,6 +443,14 @@ public static class Enemies
                 Tag(plan, "panopticon.gaze.SouthEast", 5, 2, 2, 3);
                 Tag(plan, "panopticon.gaze.NorthEast", 2, 0, 3, 2);
                 Tag(plan, "panopticon.gaze.SouthWest", 2, 5, 3, 2);
+                // A stalk breaks each tile it rises on: three tiles of the ring, on the side of
+                // each gaze area, leaving whole the lanes from 2,0 and 0,4 to its body and on from
+                // 1,4 to the right edge, so that with any of them and the body's tiles broken,
+                // every tile left still slides to the post-boss pickup and to the exit.
+                Tag(plan, "panopticon.stalks.NorthWest", 1, 1, 1, 3);
+                Tag(plan, "panopticon.stalks.NorthEast", 3, 1, 3, 1);
+                Tag(plan, "panopticon.stalks.SouthEast", 5, 2, 1, 3);
+                Tag(plan, "panopticon.stalks.SouthWest", 2, 5, 3, 1);
                 Tag(plan, "panopticon.gas", 1, 1, 1, 5);
                 Tag(plan, "panopticon.gas", 5, 1, 1, 5);
                 Tag(plan, "panopticon.gas", 2, 1, 3, 1);

@@ -82,6 +82,32 @@ public class EnemyTests
     }
 
     [Fact]
+    public void WhatTheWardensTheLichsAndTheStaffTipsSummonsBringIsStruckDownByThePlayer()
+    {
+        var scene = BootWithoutEnemies();
+        GameObject Boss(string name) => scene.Data.Bosses.Single(b => b.Name == name).Asset;
+        var tip = scene.Data.EnemyTypes[EnemyType.LichBrokenStaffTipCrystal].Prefab.GetComponent<LichBrokenStaffTipCrystal>();
+        var squads = Boss("Warden").GetComponent<WardenBossController>().SummonAbility.EnemySquads
+            .Concat(Boss("Lich").GetComponent<LichBossController>().SummonAbility.PowerLevels.SelectMany(l => l.EnemySquads))
+            .Concat(tip.SummonAbility.PowerLevels.SelectMany(l => l.EnemySquads));
+        var player = GameInfo.Player;
+        player.HealthCtrl.HealthPoints.max = 99;
+        player.HealthCtrl.HealthPoints.value = 99;
+
+        // Each enemy they can bring stands next to the player, who strikes it until it falls.
+        foreach (var type in squads.SelectMany(s => s.Collection).Select(e => e.EnemyType).Distinct())
+        {
+            var tile = (TileBase)player.DominateSpace;
+            var (key, direction) = Scene.Moves.First(m => tile.GetTileInLane(m.direction) is TileBase t && t.CanMoveInto(m.direction, false));
+            var enemy = ActorFactory.SpawnActor(type, tile.GetTileInLane(direction));
+            Engine.Run(0.5f);
+            for (int i = 0; i <= type.StartingHealth && enemy != null && !enemy.IsDieing(); i++)
+                Scene.Press(key, 1.5f);
+            Assert.True(enemy == null || enemy.IsDieing(), type.Name);
+        }
+    }
+
+    [Fact]
     public void AMirrorMasterStringsItsProtectBeamToAnAlly()
     {
         var scene = BootWithoutEnemies();
@@ -387,6 +413,41 @@ public class BossTests
         foreach (var key in new[] { KeyCode.E, KeyCode.D, KeyCode.A, KeyCode.Return, KeyCode.Return })
             Scene.Press(key, 2f);
         Assert.Equal(CellBlockType.VoidBlocks, Singleton<CellBlockController>.Instance.CurrentCellBlockType);
+    }
+
+    [Fact]
+    public void WithThePanopticonsBodyAndEveryStalkTileBrokenItsPickupAndExitAreReachedBySlidesFromEveryTileLeft()
+    {
+        var panopticon = (PanopticonBossController)ReachBossFloor(CellBlockType.MadBlocks);
+        var floor = panopticon.Floor;
+        foreach (var tag in panopticon.SummonEyestalksAbility.EyeStalkSpawnTags.Append(panopticon.SurfaceAbility.SurfacingTilesTag))
+            foreach (TileBase tile in floor.GetSpacesWithTag(tag))
+                tile.Broken = true;
+        var pickup = (TileBase)floor.GetSpaceByTag(panopticon.PostBossPickupTileTag);
+        floor.ExitTile.Hidden = false;
+        Assert.False(pickup.Broken);
+
+        // From each tile left, the player's slides (past any occupant) from every stop reached pass
+        // over the pickup and stop on the exit.
+        foreach (var start in floor.Tiles.Where(t => !t.Broken))
+        {
+            var stops = new HashSet<TileBase> { start };
+            var passed = new HashSet<TileBase> { start };
+            var open = new Queue<TileBase>(stops);
+            while (open.Count > 0)
+            {
+                var stop = open.Dequeue();
+                foreach (var (_, direction) in Scene.Moves)
+                {
+                    var here = stop;
+                    while (here.GetTileInLane(direction, 1) is TileBase next && next.CanMoveInto(direction, false, true))
+                        passed.Add(here = next);
+                    if (stops.Add(here))
+                        open.Enqueue(here);
+                }
+            }
+            Assert.True(passed.Contains(pickup) && stops.Contains(floor.ExitTile), start.Row + "," + start.Column);
+        }
     }
 
     [Fact]
