@@ -406,6 +406,9 @@ public static class Enemies
         switch (plan.EndBlockBossData.Name)
         {
             case "Warden":
+                // A gap where a slide up the left edge stops at 2,0, in line with its first place,
+                // which no other slide across the empty floor passes.
+                plan.TileData[1 * 7 + 0].Type = TileSeedType.EMPTY;
                 Tag(plan, "warden.pos.1", 1, 1, 2, 2);
                 Tag(plan, "warden.pos.2", 1, 4, 2, 2);
                 Tag(plan, "warden.pos.3", 4, 1, 2, 2);

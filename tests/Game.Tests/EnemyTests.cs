@@ -427,27 +427,49 @@ public class BossTests
         floor.ExitTile.Hidden = false;
         Assert.False(pickup.Broken);
 
-        // From each tile left, the player's slides (past any occupant) from every stop reached pass
-        // over the pickup and stop on the exit.
+        // From each tile left, the player's slides from every stop reached pass over the pickup and
+        // stop on the exit.
         foreach (var start in floor.Tiles.Where(t => !t.Broken))
         {
-            var stops = new HashSet<TileBase> { start };
-            var passed = new HashSet<TileBase> { start };
-            var open = new Queue<TileBase>(stops);
-            while (open.Count > 0)
-            {
-                var stop = open.Dequeue();
-                foreach (var (_, direction) in Scene.Moves)
-                {
-                    var here = stop;
-                    while (here.GetTileInLane(direction, 1) is TileBase next && next.CanMoveInto(direction, false, true))
-                        passed.Add(here = next);
-                    if (stops.Add(here))
-                        open.Enqueue(here);
-                }
-            }
+            var (stops, passed) = Slides(start);
             Assert.True(passed.Contains(pickup) && stops.Contains(floor.ExitTile), start.Row + "," + start.Column);
         }
+    }
+
+    [Fact]
+    public void OnTheWardensFloorSlidesFromEveryTilePassATileOfEachOfItsPlaces()
+    {
+        var warden = (WardenBossController)ReachBossFloor(CellBlockType.VoidBlocks);
+        var floor = warden.Floor;
+        foreach (var start in floor.Tiles.Where(t => t.CanMoveInto(Direction.None, false, true)))
+        {
+            var (_, passed) = Slides(start);
+            Assert.All(warden.MoveAbility.PositionTags, tag => Assert.True(floor.GetSpacesWithTag(tag).Any(passed.Contains), start.Row + "," + start.Column + " " + tag));
+        }
+    }
+
+    /// <summary>
+    /// The stops reached and the tiles passed by the player's slides from the given tile and from
+    /// every stop reached, past any occupant, as on a floor with no actor on it.
+    /// </summary>
+    static (HashSet<TileBase> stops, HashSet<TileBase> passed) Slides(TileBase start)
+    {
+        var stops = new HashSet<TileBase> { start };
+        var passed = new HashSet<TileBase> { start };
+        var open = new Queue<TileBase>(stops);
+        while (open.Count > 0)
+        {
+            var stop = open.Dequeue();
+            foreach (var (_, direction) in Scene.Moves)
+            {
+                var here = stop;
+                while (here.GetTileInLane(direction, 1) is TileBase next && next.CanMoveInto(direction, false, true))
+                    passed.Add(here = next);
+                if (stops.Add(here))
+                    open.Enqueue(here);
+            }
+        }
+        return (stops, passed);
     }
 
     [Fact]
