@@ -122,7 +122,7 @@ public static class Floors
     /// The Holding Blocks: 7 x 7, the player's spawn in the middle; 'X' marks the exits and 'O'
     /// the placed objects, both set by HubExits, '#' the gaps.
     /// </summary>
-    static readonly string[] Hub = { "X.....X", "...O...", ".O...O.", "X..P..X", ".O...O.", "..O.O..", "...X..X" };
+    static readonly string[] Hub = { "X...#.X", "...O...", ".O...O.", "X..P..X", ".O...O.", "..O.O..", "#..X..X" };
 
     /// <summary>
     /// The hub's exits and placed objects. From the spawn in the middle one straight slide leads to
@@ -131,7 +131,10 @@ public static class Floors
     /// corners. The perk vendor stands in the way to the far side, the other objects off those
     /// lanes: the two books (the perk book also on the tile above it), the deposit and withdraw
     /// stations, the leaderboard statue and the caged prisoner. The hub is not flipped, so the lanes
-    /// stay clear.
+    /// stay clear. Off those lanes most slides run onto an open exit; the gaps at 0,4 and 6,0 stop
+    /// slides along the far edge at 0,3, above the vendor, and 0,5, and along the near edge at 6,1,
+    /// so that while the Void Blocks and hard-mode entrances are shut, slides from every stop in
+    /// the hub lead back to the vendor.
     /// </summary>
     static void HubExits(FloorPlan plan)
     {

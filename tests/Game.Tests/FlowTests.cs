@@ -259,6 +259,51 @@ public class FlowTests
         Until(() => Landed(GameStates.HubWorld), 60);
     }
 
+    /// <summary>
+    /// Where a move from the tile leads, as the player's slide goes: the tile the slide stops on in
+    /// the hub, or null where the move strikes what stands next to it or runs onto an open exit and
+    /// leaves. The player's own tile counts as clear.
+    /// </summary>
+    static TileBase HubSlide(TileBase from, Direction direction)
+    {
+        var here = from;
+        while (here.GetTileInLane(direction, 1) is TileBase next && next.CanMoveInto(direction, true, true)
+            && !next.OccupiedActors.Any(a => !(a is GridPlayerController) && !a.CanShareTile()))
+        {
+            here = next;
+            if (here.ShouldStopPlayerSlide(GameInfo.Player))
+                return null;
+        }
+        return here == from ? null : here;
+    }
+
+    [Fact]
+    public void FromEveryTileWhereASlideStopsInTheHubSlidesThatStayInItLeadToWhereTheVendorIsStruck()
+    {
+        BootToHub();
+        var spawn = (TileBase)GameInfo.Player.DominateSpace;
+        // On the first move the open exits hold a slide off, so it stops beside them; from the next
+        // turn on a slide runs onto them.
+        var first = Scene.Moves.Select(m => HubSlide(spawn, m.direction)).Where(t => t != null).Append(spawn).ToList();
+        Scene.Press(KeyCode.Q);
+        System.Collections.Generic.HashSet<TileBase> Reached(System.Collections.Generic.IEnumerable<TileBase> starts)
+        {
+            var reached = starts.ToHashSet();
+            var open = new System.Collections.Generic.Queue<TileBase>(reached);
+            while (open.Count > 0)
+            {
+                var stop = open.Dequeue();
+                foreach (var (_, direction) in Scene.Moves)
+                    if (HubSlide(stop, direction) is TileBase next && reached.Add(next))
+                        open.Enqueue(next);
+            }
+            return reached;
+        }
+        bool StrikesVendor(TileBase tile) => Scene.Moves.Any(m => tile.GetTileInLane(m.direction, 1)?.OccupiedActors.Any(a => a is PerkVendor) == true);
+        foreach (var stop in Reached(first))
+            Assert.True(Reached(new[] { stop }).Any(StrikesVendor), stop.Row + "," + stop.Column);
+    }
+
     [Fact]
     public void DeathShowsTheFailureSummaryAndConfirmStartsANewRun()
     {
