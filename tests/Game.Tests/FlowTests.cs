@@ -2,6 +2,7 @@
  * The game's flow from the boot scene: the language screen, the hub and its exits, the cellblocks
  * and floors, the ends of a run, quitting and the demo.
  */
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -286,10 +287,10 @@ public class FlowTests
         // turn on a slide runs onto them.
         var first = Scene.Moves.Select(m => HubSlide(spawn, m.direction)).Where(t => t != null).Append(spawn).ToList();
         Scene.Press(KeyCode.Q);
-        System.Collections.Generic.HashSet<TileBase> Reached(System.Collections.Generic.IEnumerable<TileBase> starts)
+        HashSet<TileBase> Reached(IEnumerable<TileBase> starts)
         {
             var reached = starts.ToHashSet();
-            var open = new System.Collections.Generic.Queue<TileBase>(reached);
+            var open = new Queue<TileBase>(reached);
             while (open.Count > 0)
             {
                 var stop = open.Dequeue();
