@@ -44,6 +44,7 @@ public class AbilityExecutionPool : Singleton<AbilityExecutionPool> {
             if (_Ability == null || _Ability.Actor == null || _Ability.Actor.IsDieing())
             {
                 IsRunning = false;
+                Unsubscribe();
                 return;
             }
 
@@ -63,12 +64,24 @@ public class AbilityExecutionPool : Singleton<AbilityExecutionPool> {
         public void Cancel()
         {
             Canceled = true;
+            Unsubscribe();
         }
 
         private void Stop()
         {
             _Ability.Actor.StopCoroutine(_AbilityAction);
+            if (IsRunning)
+                Unsubscribe();
             IsRunning = false;
+        }
+
+        private void Unsubscribe()
+        {
+            if (_Ability == null || _Ability.Actor == null)
+                return;
+
+            _Ability.Actor.OnActorKilled -= OnActorKilled;
+            _Ability.Actor.OnActorInterrupted -= OnActorInterrupted;
         }
 
         private IEnumerator Execute()
@@ -80,6 +93,7 @@ public class AbilityExecutionPool : Singleton<AbilityExecutionPool> {
             yield return _AbilityAction;
 
             IsRunning = false;
+            Unsubscribe();
         }
     }
 
