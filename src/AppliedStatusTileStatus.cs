@@ -32,7 +32,8 @@ public abstract class AppliedStatusTileStatus<T> : TileStatus where T : ActorSta
 	}
 
 	protected override void OnNewTurn(int turnNumber) {
-		ApplyStatus();
+		if(ApplyOnNewTurn)
+			ApplyStatus();
 		base.OnNewTurn(turnNumber);
 	}
 
