@@ -13,7 +13,7 @@ public class ArmorRecoveryPerk : PerkBase {
         set {
             this._RecoveryAmount = value;
 
-            if (this._RecoveryAmount > 1) {
+            if (this._RecoveryAmount >= 1) {
                 GameInfo.Player.HealthCtrl.GainArmor(this.ArmorAcquireAmount);
                 RecoveredAmount -= 1f;
             }
