@@ -377,7 +377,7 @@ namespace Assets.Scripts.Utilites
 
                 if (rowDiff < 0 && colDiff > 0)
                 {
-                    return Direction.NorthEast;
+                    return Direction.NorthWest;
                 }
                 if (rowDiff > 0 && colDiff < 0)
                 {
@@ -404,7 +404,7 @@ namespace Assets.Scripts.Utilites
                 }
                 if (rowDiff > 0 && colDiff < 0)
                 {
-                    return Direction.NorthWest;
+                    return Direction.NorthEast;
                 }
             }
 
