@@ -25,12 +25,12 @@ public static class AudioHelper {
   }
 
   /// <summary>
-  /// Starts silent and tweens up to the data's volume over the given duration.
+  /// Starts silent and tweens up to the data's volume, scaled by the master SFX volume, over the given duration.
   /// </summary>
   public static AudioSource FadeIn(this SoundEffectData data, float duration = 1f, bool looping = false) {
     if (data.Clip != null) {
       var source = PlaySfx(data.Clip, 0, looping);
-      source.DOFade(data.Volume, duration);
+      source.DOFade(data.Volume * Singleton<AudioController>.Instance.MasterSfxVolume, duration);
       return source;
     }
 
