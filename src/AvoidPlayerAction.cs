@@ -82,16 +82,17 @@ public class AvoidPlayerAction : ActionTask {
 
       var direction = ((TileBase)_Actor.DominateSpace).GetDirectionTowards(next);
       yield return _Actor.PeformMove(next, direction);
+      movesLeft--;
       if (_Path.Count == 2) {
         break;
       }
-    } while (--movesLeft > 0);
+    } while (movesLeft > 0);
 
 
     // Example: with spacesToMove 2 and a Count 2 path on the first step, the loop breaks with
-    // movesLeft 2 and 1 is written back.
+    // movesLeft 1 and 1 is written back.
     if (_MovesLeft != null)
-      _MovesLeft.Value = --movesLeft;
+      _MovesLeft.Value = movesLeft;
 
     result = TaskResult.success;
   }
