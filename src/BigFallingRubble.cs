@@ -62,8 +62,8 @@ public class BigFallingRubble : MonoBehaviour
         var step = duration / TextFrequency; 
         var t = 0f;
         // t grows by step each pass, e.g. duration 0.5 and TextFrequency 1 give step 0.5, so text
-        // spawns at t 0, 0.5 and 1.0 before the loop exits.
-        while(t <= 1)
+        // spawns at t 0 and 0.5 before the loop exits.
+        while(t <= duration)
         {
             ScrollingCombatText.Spawn(this.transform.position, ScrollingTextValue, ScorllingTextDuration, Color.white, Ease.OutBack);
             t += step;
