@@ -76,6 +76,14 @@ public abstract class BossAbility :  MonoBehaviour
         Sequence.Abort();
     }
 
+    private void OnDestroy()
+    {
+        if (Singleton<TurnController>.Instance != null)
+        {
+            Singleton<TurnController>.Instance.OnNewTurnEvent -= OnNewTurn;
+        }
+    }
+
     #region Updates
 
     public virtual bool CanPerformAbility()
