@@ -83,9 +83,9 @@ public class CameraFollowScript : MonoBehaviour
     {
         float x = transform.position.x;
 
-        // x moves only when the camera is more than xRightMargin from Target on x. It then covers
+        // x moves only when the camera is more than xRightMargin from the tracked point on x. It then covers
         // xSmooth times deltaTime of the gap: for example, 8 × 0.02 = 0.16, or 16% of it.
-        if (CheckXMargin())
+        if (Mathf.Abs(transform.position.x - position.x) > xRightMargin)
         {
             x = Mathf.Lerp(transform.position.x, position.x, xSmooth * Time.deltaTime);
         }
