@@ -8,6 +8,7 @@ public class CameraState_EndGamePlunge : CameraState
 {
     private Animation _Animation;
     public AnimationClip Clip;
+    private Coroutine _SequenceRoutine;
 
     public float ZoomAmount;
 
@@ -20,13 +21,17 @@ public class CameraState_EndGamePlunge : CameraState
     public override void OnStateEnter()
     {
         ChangeZoom(ZoomAmount);
-        StartCoroutine(PlayAnimatedCameraSequence());
+        _SequenceRoutine = StartCoroutine(PlayAnimatedCameraSequence());
     }
 
     public override void OnStateExit()
     {
         base.OnStateExit();
-        StopCoroutine(PlayAnimatedCameraSequence());
+        if (_SequenceRoutine != null)
+        {
+            StopCoroutine(_SequenceRoutine);
+            _SequenceRoutine = null;
+        }
         Camera.transform.localPosition = Vector3.zero;
     }
 
