@@ -96,6 +96,7 @@ public class EyeStalkMove : Ability
         if (_TargetSpace is TileBase)
         {
             var tileBase = ((TileBase) _TargetSpace);
+            tileBase.Locked = null;
             _TargetSpace = tileBase.Cell;
 
             if (!tileBase.Broken && !tileBase.Hidden)
