@@ -105,7 +105,10 @@ public class FloorController : Singleton<FloorController>
         var floor = Instantiate(authoredFloorPrefab, location, Quaternion.identity);
         floor.transform.SetParent(FloorContainerTransform);
         floor.name = string.Format("[{0}] {1}", floorNumber, name);
-        return floor.GetComponent<FloorInfo>();
+        var floorInfo = floor.GetComponent<FloorInfo>();
+        floorInfo.Number = floorNumber;
+        AddFloor(floorInfo);
+        return floorInfo;
     }
 
     public IEnumerator SpawnFloor(int floorNumber, FloorPairingData floorPairingData, Vector3 location, string name)
