@@ -254,7 +254,7 @@ public class FloorPlan : SeedObject
                 var currentTile = _Grid[r, c];
                 if (!CornerTiles.Any(t => t.Tile == currentTile))
                 {
-                    currentTile.Unreachable = false;
+                    currentTile.Unreachable = true;
 
                     //Left
                     int i = 0;
