@@ -2,18 +2,26 @@ using UnityEngine;
 
 public abstract class FloorStatus : MonoBehaviour
 {
+    private bool isEffectActive;
+
     private void Start()
     {
-        StartStatusEffect();
+        if (!isEffectActive)
+        {
+            isEffectActive = true;
+            StartStatusEffect();
+        }
     }
 
     private void OnEnable()
     {
+        isEffectActive = true;
         StartStatusEffect();
     }
 
     private void OnDisable()
     {
+        isEffectActive = false;
         StopStatusEffect();
     }
 
