@@ -34,9 +34,9 @@ public class GridActorHealthBarModule : Module
 
     private void ClearHealthChunks()
     {
-        foreach (Transform child in HealthBarContainer)
+        for (int i = HealthBarContainer.childCount - 1; i >= 0; i--)
         {
-            DestroyImmediate(child.gameObject);
+            DestroyImmediate(HealthBarContainer.GetChild(i).gameObject);
         }
     }
 
