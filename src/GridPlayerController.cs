@@ -1708,7 +1708,7 @@ public class GridPlayerController : GridActorController
         {
             if (!tile.CanTeleportTo())
             {
-                ReCalculateSlide(FacingDirection);
+                _SlideTween = ReCalculateSlide(FacingDirection);
                 yield break;
             }
 
@@ -1729,7 +1729,7 @@ public class GridPlayerController : GridActorController
 
         if (teleportTile == null)
         {
-            ReCalculateSlide(FacingDirection);
+            _SlideTween = ReCalculateSlide(FacingDirection);
             yield break;
         }
 
@@ -1766,7 +1766,7 @@ public class GridPlayerController : GridActorController
 
         if (teleportTile == null)
         {
-            ReCalculateSlide(FacingDirection);
+            _SlideTween = ReCalculateSlide(FacingDirection);
             yield break;
         }
 
