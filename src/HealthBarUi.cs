@@ -141,8 +141,6 @@ public class HealthBarUi : MonoBehaviour
             HealthFillImage.enabled = true;
             yield return new WaitForSeconds(blinkToggleDuration);
         } while (--numberOfBlinks > 0);
-
-        Destroy(this);
     }
 
     #endregion
