@@ -38,10 +38,10 @@ public class HiddenDoorTile : TrapDoorExitTile
       Visual.SetActive(true);
       RisingEffect.Spawn(Visual.transform.position).AttachTo(Visual);
       ShakeGameObject.transform.DOShakePosition(ShakeDuration, ShakeStrength, ShakeVibro, ShakeRandom, false, ShakeFadeOut).SetEase(ShakeEase);
-      CameraStateController.Instance.StartFocusing(transform, Vector3.zero);
+      if (TakeCameraFocus) CameraStateController.Instance.StartFocusing(transform, Vector3.zero);
       AudioHelper.PlaySfx(Sfx.StoneRumble);
       yield return Visual.transform.DOLocalMove(HiddenOffsetPos, RevealTime, false).SetEase(RevealEase).From().SetRelative().WaitForCompletion();
-      CameraStateController.Instance.StopFocusing(transform);
+      if (TakeCameraFocus) CameraStateController.Instance.StopFocusing(transform);
       DoneRisingEffect.Spawn(Visual.transform.position);
       Hidden = false;
    }
