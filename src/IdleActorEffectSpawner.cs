@@ -36,6 +36,10 @@ public class IdleActorEffectSpawner : ActorEventListenerParticleTrigger
 
     private void StartSpawning()
     {
+        if (_SpawningSequence != null)
+        {
+            StopCoroutine(_SpawningSequence);
+        }
         _SpawningSequence = StartCoroutine(SpawnEffect());
     }
 
@@ -52,6 +56,7 @@ public class IdleActorEffectSpawner : ActorEventListenerParticleTrigger
         {
             spawnedInstance.Fizzle(0, FizzleDuration);
         }
+        _SpawnedInstances.Clear();
     }
 
     protected override void OnDestroy()
