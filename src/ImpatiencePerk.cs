@@ -55,6 +55,7 @@ public class ImpatiencePerk : PerkBase
         {
             Player.LightningEffectCtrl.End(this);
             EndBuff(_currentBuff, false);
+            _currentBuff = null;
             return;
         }
 
