@@ -232,7 +232,7 @@ public class IronBlockBossController : BlockBossController
         
         BodyOccupiedSpaces.Value = new List<IOccupiable>(newBodySpaces);
         
-        yield return transform.DOMove(position.transform.position, MoveDuration);
+        yield return transform.DOMove(position.transform.position, MoveDuration).WaitForCompletion();
         
         foreach (var space in newBodySpaces)
         {
@@ -696,9 +696,9 @@ public class IronBlockBossController : BlockBossController
         
         StartCoroutine(StepShake(0.3f, 1, StepScreenShakeStrength, StepScreenShakeDuration));
         
-        yield return MoveBodyToIdle(_CurrentBossPositionData.Value);
-        
         AnimationCtrl.SetBool("Moving", true);
+        
+        yield return MoveBodyToIdle(_CurrentBossPositionData.Value);
         
         stateCtrl.ChangeState(BossState.Idle);
     }
