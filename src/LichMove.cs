@@ -102,7 +102,7 @@ public class LichMove : LichBossAbility
     private IEnumerator FadeIn()
     {
         _Boss.AnimationCtrl.SetBool(MoveAnimationName, false);
-        TeleportEffect.Spawn(TeleportEffectSocket.transform.position).AttachTo(TeleportEffectSocket).SetLocalPosition(Vector3.zero).Fizzle(FadeOutTime);
+        TeleportEffect.Spawn(TeleportEffectSocket.transform.position).AttachTo(TeleportEffectSocket).SetLocalPosition(Vector3.zero).Fizzle(FadeInTime);
         yield return _Boss.Fade(FadeSteps, FadeInTime);
     }
 }
