@@ -26,6 +26,9 @@ public class LightController : Singleton<LightController> {
     public bool Active;
 
     public void SetActive(bool active, float duration = 0) {
+        if (this.Active == active) {
+            return;
+        }
         this.Active = active;
 
         if (active) {
@@ -61,6 +64,7 @@ public class LightController : Singleton<LightController> {
         if (duration <= 0) {
             this.Dark = 1;
             this.Dim = 1;
+            yield return new WaitForEndOfFrame();
         }
         else {
             float step = 0f;
