@@ -60,12 +60,12 @@ public class MoveAlongPath : ActionTask {
             }
             else
                 _Actor.FacingDirection = dir;
+            --movesLeft;
             if (_Path.Count == 2)
                 break;
-            --movesLeft;
         } while (movesLeft > 0);
         if (_MovesLeft != null)
-            _MovesLeft.Value = --movesLeft;
+            _MovesLeft.Value = movesLeft;
         result = TaskResult.success;
 
     }
