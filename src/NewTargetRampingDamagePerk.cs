@@ -30,6 +30,7 @@ public class NewTargetRampingDamagePerk : PerkBase
         {
             if (_lastTargetsHit.Any(a => hitActors.Contains(a)))
             {
+                currentCombo = 0;
                 SetLevel(null);
                 return true;
             }
@@ -65,6 +66,7 @@ public class NewTargetRampingDamagePerk : PerkBase
 
     public override bool OnFloorCompleted(FloorInfo floor)
     {
+        currentCombo = 0;
         SetLevel(null);
         return false;
     }
