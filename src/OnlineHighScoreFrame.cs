@@ -38,9 +38,9 @@ public abstract class OnlineHighScoreFrame<T, U> : Module where T : OnlineHighSc
             return;
 
         var input = InputController.GetInputDirection();
-        // Added per frame, not scaled by time: a y input of 1 with the default ScrollSpeed of 1
-        // moves the whole normalized range in one frame.
-        ScrollRect.verticalNormalizedPosition += input.y * ScrollSpeed;
+        // Scaled by time: a y input of 1 with the default ScrollSpeed of 1
+        // moves the whole normalized range in one second.
+        ScrollRect.verticalNormalizedPosition += input.y * ScrollSpeed * Time.deltaTime;
     }
 
     public void ClearEntries()
