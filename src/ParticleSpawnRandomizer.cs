@@ -23,7 +23,7 @@ public class ParticleSpawnRandomizer : MonoBehaviour
     public void SetActive(bool active)
     {
         _Active = active;
-        StopCoroutine(SpawnRandomly());
+        StopAllCoroutines();
 
         if (_Active)
         {
