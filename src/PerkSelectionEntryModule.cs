@@ -64,9 +64,9 @@ public class PerkSelectionEntryModule : MonoBehaviour, IBeginDragHandler, IDragH
         if (!ActivePerkSelectionModule.CanStartDragCard(this))
             return;
 
-        // Offset is the sum of the card's position and the pointer; e.g. card at (0,0) and pointer
-        // at (100,50) give Offset (100,50).
-        Offset = (_RectTransform.anchoredPosition + eventData.position);
+        // Offset is the pointer less the card's position scaled down by the drag factor; e.g. card at
+        // (0,0) and pointer at (100,50) give Offset (100,50).
+        Offset = (eventData.position - _RectTransform.anchoredPosition / 2.7f);
         StartPosition = _RectTransform.anchoredPosition;
         ActivePerkSelectionModule.DragingTarget = this;
     }
