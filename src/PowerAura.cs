@@ -48,7 +48,7 @@ public class PowerAura : MonoBehaviour
         {
             if (timeTillNextSpawn <= 0)
             {
-                float spawnDuration = TimeBetweenSpawns.Evaluate(elapsedTime);
+                float spawnDuration = DurationOfSpawns.Evaluate(elapsedTime);
                 StartCoroutine(SpawnRing(_RndColor.GetNextRandom(), spawnDuration));
                 timeTillNextSpawn = TimeBetweenSpawns.Evaluate(elapsedTime);
             }
@@ -66,7 +66,7 @@ public class PowerAura : MonoBehaviour
 
     private IEnumerator SpawnRing(Color color, float duration)
     {
-        Graphic.color = new Color(color.r, color.b, color.g, 0);
+        Graphic.color = new Color(color.r, color.g, color.b, 0);
         Graphic.transform.localScale = StartScale;
         Graphic.DOFade(1, duration).SetEase(FadeEase);
 
