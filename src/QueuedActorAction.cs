@@ -27,6 +27,7 @@ public class QueuedActorAction {
     /// Cancels the coroutine on the Actor instance
     /// </summary>
     public void Cancel() {
+        Actor.OnActorDieing -= new OnActorDieingEventHandler(OnActorDieing);
         Actor.StopCoroutine(_Action);
         IsRunning = false;
     }
@@ -43,6 +44,7 @@ public class QueuedActorAction {
     IEnumerator Execute() {
         IsRunning = true;
         yield return _Action;
+        Actor.OnActorDieing -= new OnActorDieingEventHandler(OnActorDieing);
         IsRunning = false;
     }
 }
