@@ -12,14 +12,14 @@ public class SeedObject : ScriptableObject
         var includes = filters.GetIncludeValues();
         foreach (var includeVal in includes)
         {
-            if (!string.IsNullOrEmpty(includeVal) && !Tags.Any(v => v.Equals(includeVal)))
+            if (!string.IsNullOrEmpty(includeVal) && !Tags.Any(v => v.Equals(includeVal, System.StringComparison.OrdinalIgnoreCase)))
                 return false;
         }
 
         var excludes = filters.GetExcludeValues();
         foreach (var excludeVal in excludes)
         {
-            if (!string.IsNullOrEmpty(excludeVal) && Tags.Any(v => v.Equals(excludeVal)))
+            if (!string.IsNullOrEmpty(excludeVal) && Tags.Any(v => v.Equals(excludeVal, System.StringComparison.OrdinalIgnoreCase)))
                 return false;
         }
 
