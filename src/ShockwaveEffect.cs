@@ -1,7 +1,7 @@
 /*
  * Ripples a shockwave across a floor. Every tile within radius of its nearest epicenter bounces
  * after a delay of distance over ShockwaveSpeed. Its strength falls linearly to zero at the
- * radius, and the effect object destroys itself after twice the duration.
+ * radius, and the effect object destroys itself once the wave has crossed the radius plus twice the duration.
  */
 using System.Collections;
 using Assets.Scripts.Utilites;
@@ -28,7 +28,7 @@ public class ShockwaveEffect : MonoBehaviour
             }
         }
 
-        Destroy(gameObject, duration * 2); // we want the outward motion to complete.
+        Destroy(gameObject, radius / ShockwaveSpeed + duration * 2); // we want the outward motion to complete.
     }
 
     public IEnumerator TileBounce(float delay, TileBase tile, float intensity, float duration)
