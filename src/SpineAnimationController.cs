@@ -69,6 +69,11 @@ public class SpineAnimationController : ActorAnimationController {
     LocalActorScale = 1f;
     BaseScale = transform.localScale;
     UpdateScale();
+    RegisterListener(Single);
+    RegisterListener(UpLeft);
+    RegisterListener(UpRight);
+    RegisterListener(DownLeft);
+    RegisterListener(DownRight);
   }
 
   void Update() {
@@ -103,6 +108,9 @@ public class SpineAnimationController : ActorAnimationController {
       SetVisible(DownLeft, visible);
       SetVisible(DownRight, visible);
     } else {
+      if (SingleInstance) {
+        SetVisible(Single, visible);
+      }
       SetDirection(_Direction);
     }
   }
@@ -157,7 +165,7 @@ public class SpineAnimationController : ActorAnimationController {
   }
 
   /// <summary>
-  /// West-facing diagonals map to the right-facing instances; cardinal directions and None give
+  /// With ShouldFlip, west-facing diagonals map to the right-facing instances; cardinal directions and None give
   /// null, and every caller of this method checks for null.
   /// </summary>
   DirectionalAnimationInstance GetInstance(Direction direction) {
@@ -167,18 +175,18 @@ public class SpineAnimationController : ActorAnimationController {
 
     switch (direction) {
       case Direction.NorthWest:
-        return UpRight;
-      case Direction.NorthEast:
         if (!ShouldFlip) {
           return UpLeft;
         }
         return UpRight;
+      case Direction.NorthEast:
+        return UpRight;
       case Direction.SouthWest:
-        return DownRight;
-      case Direction.SouthEast:
         if (!ShouldFlip) {
           return DownLeft;
         }
+        return DownRight;
+      case Direction.SouthEast:
         return DownRight;
     }
 
@@ -260,6 +268,11 @@ public class SpineAnimationController : ActorAnimationController {
   }
 
   public override void SetAlpha(float value) {
+    if (SingleInstance) {
+      SetAlpha(value, Single);
+      return;
+    }
+
     SetAlpha(value, UpLeft);
     SetAlpha(value, UpRight);
     SetAlpha(value, DownLeft);
@@ -395,6 +408,10 @@ public class SpineAnimationController : ActorAnimationController {
   }
 
   void SetSkin(string name, DirectionalAnimationInstance instance) {
+    if (instance == null) {
+      return;
+    }
+
     instance.SetSkin(name);
   }
 
