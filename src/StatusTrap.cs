@@ -17,6 +17,12 @@ public class StatusTrap : Trap
         Singleton<TurnController>.Instance.OnNewTurnEvent += this.OnNewTurnEvent;
     }
 
+    protected override void OnDestroy() {
+        if (Singleton<TurnController>.Instance != null)
+            Singleton<TurnController>.Instance.OnNewTurnEvent -= this.OnNewTurnEvent;
+        base.OnDestroy();
+    }
+
     void OnNewTurnEvent(int turnNumber) {
         if (StateCtrl.State == TrapState.activated && OccupiedActors.Any()){
             if (OccupiedActors.Any(a => !a.CanBeEffectedByStatuses || a.ShouldIgnoreGroundBaseTraps() ||  a.ShouldIgnoreTrapEffect(null)  ) ) {
