@@ -140,7 +140,7 @@ public class SwipeInput : Singleton<SwipeInput>
     {
         if (Input.touchCount > 0)
         {
-            if (Input.GetTouch(1).phase == TouchPhase.Ended)
+            if (Input.touchCount < 2 || Input.GetTouch(1).phase == TouchPhase.Ended)
                 _StateCtrl.ChangeState(TouchStates.singleTouch);
         }
         else
@@ -188,7 +188,7 @@ public class SwipeInput : Singleton<SwipeInput>
         var direction = SwipeDirection.None;
 
         if (Mathf.Abs(swipeDelta.x) > swipeResistanceX)
-            direction |= swipeDelta.x > 0 ? SwipeDirection.Left : SwipeDirection.Right;
+            direction |= swipeDelta.x > 0 ? SwipeDirection.Right : SwipeDirection.Left;
 
         if (Mathf.Abs(swipeDelta.y) > swipeResistanceY)
             direction |= swipeDelta.y > 0 ? SwipeDirection.Up : SwipeDirection.Down;
