@@ -489,6 +489,11 @@ public abstract class TileBase : MonoBehaviour, IAttackable, IOccupiable
 
     protected virtual void OnDestroy()
     {
+        if (TurnController.Instance != null)
+        {
+            TurnController.Instance.OnNewTurnEvent -= Instance_OnNewTurnEvent;
+        }
+
         foreach (var actor in OccupiedActors.ToList())
         {
             actor.Leave(new List<IOccupiable> {this}, false);
