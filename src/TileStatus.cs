@@ -103,6 +103,10 @@ public abstract class TileStatus : MonoBehaviour {
 	}
 
 	public virtual void OnDestroy(){
+		if(Singleton<TurnController>.Instance != null){
+			Singleton<TurnController>.Instance.OnNewTurnEvent -= OnNewTurn;
+			Singleton<TurnController>.Instance.OnTurnEndEvent -= OnEndTurn;
+		}
 		StopStatusEffect();
 	}
 }
