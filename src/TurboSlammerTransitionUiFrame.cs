@@ -27,7 +27,7 @@ public class TurboSlammerTransitionUiFrame : Module
 	{
 		var currentTurboSlammerNumber = EscapeCount();
 
-		yield return new WaitForSeconds(TimeBetweenSigns);
+		yield return new WaitForSeconds(TimeBeforeSigns);
 
 		yield return ExitSignSequence(currentTurboSlammerNumber);
 
