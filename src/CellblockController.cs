@@ -197,18 +197,18 @@ public class CellBlockController : Singleton<CellBlockController>
         if (!AllowedInCurrentCellblock(floorPairing))
             return false;
 
-        // Every non-empty include tag must appear in the pairing's tags. The comparison is exact
-        // and case-sensitive, while the filter values arrive lowercased.
+        // Every non-empty include tag must appear in the pairing's tags, ignoring case, as the
+        // filter values arrive lowercased.
         foreach (string includeVal in includeTags)
         {
-            if (!string.IsNullOrEmpty(includeVal) && !floorPairing.Tags.Any((v) => v.Equals(includeVal)))
+            if (!string.IsNullOrEmpty(includeVal) && !floorPairing.Tags.Any((v) => v.Equals(includeVal, System.StringComparison.OrdinalIgnoreCase)))
                 return false;
         }
 
         foreach (string excludeVal in excludeTags)
         {
             // Any single non-empty exclude tag that is present rejects the pairing.
-            if (!string.IsNullOrEmpty(excludeVal) && floorPairing.Tags.Any((v) => v.Equals(excludeVal)))
+            if (!string.IsNullOrEmpty(excludeVal) && floorPairing.Tags.Any((v) => v.Equals(excludeVal, System.StringComparison.OrdinalIgnoreCase)))
                 return false;
         }
 
