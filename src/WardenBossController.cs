@@ -155,7 +155,7 @@ public class WardenBossController : BlockBossController
 
         var fallingSfx = AudioHelper.PlaySfx(GameInfo.SfxLibrary.FallingLoop, true, 1f, 1f, true);
         fallingSfx.volume = 0;
-        fallingSfx.DOFade(1f, DelayAfterCameraPan + FallDuration);
+        fallingSfx.DOFade(Singleton<AudioController>.Instance.MasterSfxVolume, DelayAfterCameraPan + FallDuration);
 
         yield return new WaitForSeconds(DelayAfterCameraPan);
         StartBossMusic();
