@@ -170,7 +170,7 @@ public class CameraInputTests
         var start = GameInfo.Player.DominateSpace;
         try
         {
-            foreach (var delta in new[] { new Vector2(100, 100), new Vector2(-100, 100), new Vector2(100, -100), new Vector2(-100, -100) })
+            foreach (var (delta, direction) in new[] { (new Vector2(100, 100), Direction.NorthEast), (new Vector2(-100, 100), Direction.NorthWest), (new Vector2(100, -100), Direction.SouthEast), (new Vector2(-100, -100), Direction.SouthWest) })
             {
                 Input.SimulatedTouches.Add(new Touch { position = new Vector2(500, 500), phase = TouchPhase.Began });
                 Engine.Step();
@@ -179,7 +179,10 @@ public class CameraInputTests
                 Input.SimulatedTouches.Clear();
                 Engine.Run(1f);
                 if (GameInfo.Player.DominateSpace != start)
+                {
+                    Assert.Equal(direction, GameInfo.Player.FacingDirection);
                     return;
+                }
             }
             Assert.Fail("no swipe moved the player");
         }
@@ -220,6 +223,24 @@ public class CameraInputTests
         }
         Assert.NotSame(start, GameInfo.Player.DominateSpace);
         Assert.Equal(looking, Camera.main.transform.position);
+    }
+
+    [Fact]
+    public void WhenTheBlindPotionIsTakenOffWhatIsLitOnTheFloorTurnsBrightAgain()
+    {
+        Scene.BootToPlaying();
+        var lit = new GameObject("lit");
+        lit.transform.SetParent(FloorInfo.Current.transform);
+        lit.transform.position = new Vector3(1000, 1000, 0);
+        var sprite = lit.AddComponent<SpriteRenderer>();
+        lit.AddComponent<LightReciever>();
+        Singleton<PotionStore>.Instance.ApplyPotionEffect(PotionType.Blind.GetAsset());
+        Engine.Run(Singleton<LightController>.Instance.FadeDuration + 0.2f);
+        Assert.Equal(Color.black, sprite.color);
+
+        GameInfo.Player.GetComponent<BlindPotionStatus>().RemoveStatus();
+        Engine.Run(0.2f);
+        Assert.Equal(Color.white, sprite.color);
     }
 
     [Fact]

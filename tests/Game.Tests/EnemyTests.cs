@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.BehaviorNodes;
+using Assets.Scripts.Utilites;
 using UnityEngine;
 using Xunit;
 
@@ -62,6 +63,18 @@ public class EnemyTests
             Scene.Press(Scene.Moves.First(m => m.direction == debrisSide).key, 1.5f);
 
         Assert.True(player.HealthCtrl.HealthPoints.value < health);
+    }
+
+    [Fact]
+    public void TowardsATileOffItsLanesAnActorTurnsAlongTheLaneOfTheLongerDistance()
+    {
+        BootWithoutEnemies();
+        var tiles = FloorInfo.Current.GetComponentsInChildren<TileBase>();
+        Direction Towards(int rows, int columns) => tiles.SelectMany(s => tiles.Where(t => t.Row - s.Row == rows && t.Column - s.Column == columns).Select(t => s.GetDirectionTowards(t))).First();
+
+        // Rows lie along NorthWest (up) and SouthEast, columns along NorthEast (left) and SouthWest.
+        Assert.Equal(Direction.NorthWest, Towards(-2, 1));
+        Assert.Equal(Direction.NorthEast, Towards(1, -2));
     }
 
     [Fact]
@@ -470,6 +483,26 @@ public class BossTests
             }
         }
         return (stops, passed);
+    }
+
+    [Fact]
+    public void ThePanopticonsEyeStalksLeaveNoTileLockedBehindThemAsTheyMove()
+    {
+        var panopticon = (PanopticonBossController)ReachBossFloor(CellBlockType.MadBlocks);
+        var tiles = panopticon.Floor.GetComponentsInChildren<TileBase>();
+        var stood = 0;
+        for (int i = 0; i < 30; i++)
+        {
+            Scene.Press(i % 2 == 0 ? KeyCode.E : KeyCode.Q, 2f);
+            // A stalk locks the tile it moves to, and once it stands in that tile's cell the tile is
+            // free again for the next move of any stalk.
+            foreach (var stalk in panopticon.SummonEyestalksAbility.SummonedEyeStalks.Where(s => s != null && s.DominateSpace != null))
+            {
+                stood++;
+                Assert.DoesNotContain(tiles, t => ReferenceEquals(t.Cell, stalk.DominateSpace) && ReferenceEquals(t.Locked, stalk.MoveAbility));
+            }
+        }
+        Assert.True(stood > 0);
     }
 
     [Fact]

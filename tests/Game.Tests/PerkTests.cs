@@ -184,6 +184,32 @@ public class PerkTests
     }
 
     [Fact]
+    public void TheRampingPerksBuildUpAgainFromTheFirstLevelOnceTheyFallBack()
+    {
+        Scene.BootToPlaying();
+        // New target ramping: a target hit twice in a row breaks the chain, and the next new
+        // targets build it up again from the first level.
+        Store.Add(Perk("new_target_ramping_damage"));
+        var ramping = Store.Perks.OfType<NewTargetRampingDamagePerk>().Single();
+        var targets = Enumerable.Range(0, 5).Select(_ => UnityEngine.Object.Instantiate(Perks.VendorPrefab).GetComponent<ActorBase>()).ToArray<IGridActor>();
+        foreach (var target in new[] { 0, 1, 2, 3, 3, 4, 0 })
+            Store.OnPlayerAboutToHitActors(new System.Collections.Generic.List<IGridActor> { targets[target] }, 1);
+        Assert.Equal(1, ramping.DamageModifier);
+
+        // Impatience: once it has decayed to nothing, attacking again brings back its first buff.
+        Store.Add(Perk("impatience"));
+        var impatience = Store.Perks.OfType<ImpatiencePerk>().Single();
+        bool Buffed() => Singleton<BuffController>.Instance.ActiveBuffs.Any(b => b.Metadata == impatience.BuffData[0]);
+        for (int round = 0; round < 2; round++)
+        {
+            for (int turn = 0; turn < 3; turn++)
+                impatience.OnNewTurn(turn);
+            Assert.True(Buffed());
+            Engine.Run(4f);
+        }
+    }
+
+    [Fact]
     public void ADepositedPerkIsSavedAndWithdrawnInTheNextRun()
     {
         var save = Scene.NewSaveFolder();
