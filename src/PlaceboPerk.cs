@@ -30,14 +30,14 @@ public class PlaceboPerk : PerkBase
 
     private bool UpdateProc()
     {
-        var hasNoStatuses = GameInfo.Player.Statuses.Any();
-        if (_active == hasNoStatuses)
+        var hasStatuses = GameInfo.Player.Statuses.Any();
+        if (_active == hasStatuses)
         {
-            return hasNoStatuses;
+            return hasStatuses;
         }
 
-        _active = hasNoStatuses;
-        if (hasNoStatuses)
+        _active = hasStatuses;
+        if (hasStatuses)
         {
             DamageReductionModifier = DamageReduction;
             StartBuff(ReducedDamageBuff, false);
@@ -48,6 +48,6 @@ public class PlaceboPerk : PerkBase
             EndBuff(ReducedDamageBuff, false);
         }
 
-        return hasNoStatuses;
+        return hasStatuses;
     }
 }
