@@ -76,7 +76,7 @@ public abstract class BossAbility :  MonoBehaviour
         Sequence.Abort();
     }
 
-    private void OnDestroy()
+    protected virtual void OnDestroy()
     {
         if (Singleton<TurnController>.Instance != null)
         {

@@ -48,8 +48,9 @@ public class LichBossAbility : BossAbility
         GemCtrl.ResetGemColors();
     }
 
-    void OnDestroy()
+    protected override void OnDestroy()
     {
         AudioHelper.FadeOut(_CastingSfx, .1f, true);
+        base.OnDestroy();
     }
 }

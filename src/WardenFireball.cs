@@ -80,8 +80,9 @@ public class WardenFireball : BossAbility
         yield return projectile.Init(target, spawnLocation.position);
     }
 
-    void OnDestroy()
+    protected override void OnDestroy()
     {
         AudioHelper.FadeOut(_CastingSfx, 0.1f, true);
+        base.OnDestroy();
     }
 }

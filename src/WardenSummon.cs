@@ -144,8 +144,9 @@ public class WardenSummon : BossAbility
         }
     }
 
-    void OnDestroy()
+    protected override void OnDestroy()
     {
         AudioHelper.FadeOut(_CastingSfx, 0.1f, true);
+        base.OnDestroy();
     }
 }
