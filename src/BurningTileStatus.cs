@@ -64,8 +64,8 @@ public class BurningTileStatus : TileStatus {
 	private void TryToSpread(){
 		foreach(TileBase tile in Tile.GetNeighboringTiles()){
 
-			CreepingVinesTileStatus sbts;
-			if(tile.TryToGetTileStatus(out sbts)){
+			CreepingVinesTileStatus vines;
+			if(tile.TryToGetTileStatus(out vines)){
 				tile.ApplyTileStatus<BurningTileStatus>(Source, DurationType, StartingDuration).color = this.color;
 			}
 

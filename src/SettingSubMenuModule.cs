@@ -16,12 +16,12 @@ public class SettingSubMenuModule : Module
     private void Update()
     {
         if (!Active) return;
-        bool anyBlockers = !blockers.Any(b => b.ShouldBlockNavigation());
-        InputPrompts[InputKeyEntryData.InputType.Back].InputActive = anyBlockers;
+        bool noBlockers = !blockers.Any(b => b.ShouldBlockNavigation());
+        InputPrompts[InputKeyEntryData.InputType.Back].InputActive = noBlockers;
 
         if (InputController.GetCancelInput())
         {
-            if (anyBlockers)
+            if (noBlockers)
             {
                 Leave();
             }

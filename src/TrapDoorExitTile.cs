@@ -22,9 +22,9 @@ public class TrapDoorExitTile : TransitionTile
         //We don't want to unlock while the player is plunging (it'll break the state system)
         var hasPlayerLanded = !GameInfo.Player.IsPlunging();
         //The floor should also not have a keypickup or key in it
-        var footGotpickup = FloorInfo.Current.GetComponentInChildren<KeyPickup>() != null ;
-        var footGotpickup2 = FloorInfo.Current.GetComponentInChildren<KeyInventoryItem>() != null;
-        var shouldBeUnlocked = hasPlayerLanded  && !footGotpickup && !footGotpickup2;
+        var floorHasKeyPickup = FloorInfo.Current.GetComponentInChildren<KeyPickup>() != null ;
+        var floorHasKeyInventoryItem = FloorInfo.Current.GetComponentInChildren<KeyInventoryItem>() != null;
+        var shouldBeUnlocked = hasPlayerLanded  && !floorHasKeyPickup && !floorHasKeyInventoryItem;
 
         if (shouldBeUnlocked) {
             Unlock();

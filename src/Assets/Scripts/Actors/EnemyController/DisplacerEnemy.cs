@@ -87,8 +87,8 @@ namespace Assets.Scripts.Actors.EnemyController
             {
                 var selectedEnemy = closeEnemies.PickRandom();
                 var otherTile = (TileBase)selectedEnemy.DominateSpace;
-                var disFacCopy = this._CurrentTile.Value;
-                this.StartCoroutine(selectedEnemy.TeleportMove(disFacCopy, Datatypes.Back(this.FacingDirection), false, true, false,
+                var ownTile = this._CurrentTile.Value;
+                this.StartCoroutine(selectedEnemy.TeleportMove(ownTile, Datatypes.Back(this.FacingDirection), false, true, false,
                     PortalController.TeleportTransitionStyle.normal));
                 yield return this.TeleportMove(otherTile, this.FacingDirection, true, true, true,
                     PortalController.TeleportTransitionStyle.normal);
