@@ -288,17 +288,17 @@ namespace DG.Tweening
 
     public static class DOTween
     {
-        public static TweenerCore<float> To(DOTweenGetter<float> getter, DOTweenSetter<float> setter, float endValue, float duration)
+        public static TweenerCore<float> To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
             return new TweenerCore<float>(() => getter(), v => setter(v), endValue, duration, Mathf.LerpUnclamped, (a, b) => a + b);
         }
 
-        public static TweenerCore<Vector3> To(DOTweenGetter<Vector3> getter, DOTweenSetter<Vector3> setter, Vector3 endValue, float duration)
+        public static TweenerCore<Vector3> To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
         {
             return new TweenerCore<Vector3>(() => getter(), v => setter(v), endValue, duration, Vector3.LerpUnclamped, (a, b) => a + b);
         }
 
-        public static TweenerCore<Color> To(DOTweenGetter<Color> getter, DOTweenSetter<Color> setter, Color endValue, float duration)
+        public static TweenerCore<Color> To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
         {
             return new TweenerCore<Color>(() => getter(), v => setter(v), endValue, duration, Color.LerpUnclamped, (a, b) => a + b);
         }
@@ -573,8 +573,8 @@ namespace DG.Tweening
 
 namespace DG.Tweening.Core
 {
-    public delegate T DOTweenGetter<out T>();
-    public delegate void DOTweenSetter<in T>(T pNewValue);
+    public delegate T DOGetter<out T>();
+    public delegate void DOSetter<in T>(T pNewValue);
 
     // A tweener that moves one value of type T between a start and an end.
     public class TweenerCore<T> : Tweener
