@@ -68,7 +68,7 @@ public class AvoidPlayerAction : ActionTask {
 
       // The next step is the second-to-last entry, so the path is read from its end; with Count 2
       // that step is the destination, and the loop ends below.
-      var next = _Path[_Path.Count - 2] as TileBase;
+      var next = _Path[_Path.Count - 2];
 
       // May wait across frames until the tile is neither among the player's important tiles nor
       // threatened by a queued ability.

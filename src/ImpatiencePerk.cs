@@ -45,7 +45,7 @@ public class ImpatiencePerk : PerkBase
             Damage += ComboRate;
         }
 
-        SetLevel((int)DamageModifier);
+        SetLevel(DamageModifier);
         DecayBuffCoroutine = StartCoroutine(DecayBuff());
     }
 
@@ -118,7 +118,7 @@ public class ImpatiencePerk : PerkBase
         }
 
         Damage -= DecayRate;
-        SetLevel((int)DamageModifier);
+        SetLevel(DamageModifier);
 
         if (Damage > 0)
         {

@@ -13,7 +13,7 @@ public class InputTextPopup : MonoBehaviour
     public static InputTextPopup Create(string labelText, string defaultText)
     {
         var resource = PrefabController.Instance.Ui.GetByName("InputTextPopup");
-        InputTextPopup inputTextPopup = (InputTextPopup) Instantiate(resource).GetComponentInChildren<InputTextPopup>();
+        InputTextPopup inputTextPopup = Instantiate(resource).GetComponentInChildren<InputTextPopup>();
 
         inputTextPopup.LabelText.text = labelText;
         inputTextPopup.DefaultText.text = defaultText;

@@ -22,7 +22,7 @@ public class MoltenGeyserProjectile : Projectile
           if (!tile.OccupiedActors.Any())
           {
                var spawnedActor = ActorFactory.SpawnActor(MoltenCasingActorData, tile) as MoltenCasing;
-               ((MoltenCasing)spawnedActor).Boss = Boss;
+               spawnedActor.Boss = Boss;
           }
      }
 }

@@ -151,7 +151,7 @@ public class PoisonLobGoo : GridEnemyController
             StartCoroutine(tile.ApplyDamage(AttackPower, this.gameObject, direction, DamageType.Normal));
             DetonationEffect.Spawn(tile.StandPosition);
 
-            ((TileBase)tile).ApplyTileStatus<ConfusionGasTileStatus>(this.gameObject, StatusDurationType.Turns, SpawnedConfusionGasDuration).color = color;
+            tile.ApplyTileStatus<ConfusionGasTileStatus>(this.gameObject, StatusDurationType.Turns, SpawnedConfusionGasDuration).color = color;
         }
 
         SetTileHighlights(false, EffectedTiles);

@@ -150,7 +150,7 @@ public class PotionStore : Singleton<PotionStore>
         Vector2 start = Camera.main.WorldToViewportPoint(pickup.transform.position);
         Vector2 end = potionModule.InventoryAnchorRectTransform.localPosition;
         Vector2 startDelta = PickupPotionDeltaSize;
-        Vector2 endDelta = (Vector2)potionModule.InventoryAnchorRectTransform.sizeDelta;
+        Vector2 endDelta = potionModule.InventoryAnchorRectTransform.sizeDelta;
 
         var seq = PotionMotionSequence(pickup, start, end, startDelta, endDelta, potionModule.ParentCanvas);
         seq.AppendCallback(delegate () { BottleInTransit = false; });

@@ -1109,8 +1109,8 @@ namespace UnityEngine
             if (minInclusive == maxExclusive)
                 return minInclusive;
             if (maxExclusive > minInclusive)
-                return (int)(minInclusive + Next() % (long)((long)maxExclusive - minInclusive));
-            return (int)(minInclusive - Next() % (long)((long)minInclusive - maxExclusive));
+                return (int)(minInclusive + Next() % ((long)maxExclusive - minInclusive));
+            return (int)(minInclusive - Next() % ((long)minInclusive - maxExclusive));
         }
     }
 }
