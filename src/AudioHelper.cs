@@ -55,8 +55,7 @@ public static class AudioHelper {
   /// </summary>
   public static AudioSource PlaySfx(this List<SoundEffectData> collection, float volume = 1f, bool loop = false) {
     var sfx = collection.PickRandom();
-    var source = sfx.PlaySfx(loop, volume);
-    return source;
+    return sfx.PlaySfx(loop, volume);
   }
 
   public static AudioSource PlaySfx(AudioClip clip, float volumne, bool loop = false, float pitch = 1f,

@@ -57,8 +57,7 @@ public class Grid : MonoBehaviour
     {
         float x = (row - column) * _xTileDistance;
         float y = ((row + column) * _yTileDistance) * -1;
-        var pos = new Vector3(x, y);
-        return pos;
+        return new Vector3(x, y);
     }
     #endregion
 

@@ -41,9 +41,7 @@ public class PlayingUiCanvas : Module
         GameObject go = Instantiate(healthBarPrefab, BossHealthBarContainer, false);
         go.GetComponent<DOTweenAnimation>().DOPlay();
 
-        BossHealthBarModule bossHPScript = go.GetComponentInChildren<BossHealthBarModule>();
-
-        return bossHPScript;
+        return go.GetComponentInChildren<BossHealthBarModule>();
     }
 
     public void FizzleBossHealthBar()
