@@ -11,8 +11,8 @@ public class FloorPlan : SeedObject
 
     public TileSeedInfo[] TileData = new TileSeedInfo[defaultRows * defaultCols];
 
-    public int Rows = 5;
-    public int Columns = 5;
+    public int Rows = defaultRows;
+    public int Columns = defaultCols;
 
     public bool CanFlipRows = true;
     public bool CanFlipColumns = true;

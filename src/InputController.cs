@@ -360,7 +360,7 @@ public class InputController : Singleton<InputController>
 	}
 	public static bool GetDownInput(InputDevice device) {
         if (device == null) { return false; }
-		return device.Direction.Y < -0.35f;
+		return device.Direction.Y < -AnalogDeadZone;
 	}
 
 	public static bool GetLeftInput() {
@@ -371,7 +371,7 @@ public class InputController : Singleton<InputController>
 	}
 	public static bool GetLeftInput(InputDevice device) {
         if (device == null) { return false; }
-		return device.Direction.X < -0.35f;
+		return device.Direction.X < -AnalogDeadZone;
 	}
 
 	public static bool GetRightInput() {
