@@ -196,7 +196,7 @@ public class PerkTests
             Store.OnPlayerAboutToHitActors(new System.Collections.Generic.List<IGridActor> { targets[target] }, 1);
         Assert.Equal(1, ramping.DamageModifier);
 
-        // Impatience: once it has decayed to nothing, attacking again brings back its first buff.
+        // Impatience: once it has decayed to nothing, the next quick turns bring back its first buff.
         Store.Add(Perk("impatience"));
         var impatience = Store.Perks.OfType<ImpatiencePerk>().Single();
         bool Buffed() => Singleton<BuffController>.Instance.ActiveBuffs.Any(b => b.Metadata == impatience.BuffData[0]);
