@@ -14,13 +14,13 @@ public class AvoidPlayerAction : ActionTask {
   private ActorBase _Actor;
   private NodeParameter<TileBase> _Target;
   private NodeParameter<int> _MovesLeft;
-  private int _SpacesToMove = 1;
+  private NodeParameter<int> _SpacesToMove;
   bool _FaceMovementDirection;
 
   System.Collections.Generic.List<TileBase> _Path;
   private TaskResult result;
 
-  public AvoidPlayerAction(ActorBase actor, NodeParameter<TileBase> target, int spacesToMove = 1,
+  public AvoidPlayerAction(ActorBase actor, NodeParameter<TileBase> target, NodeParameter<int> spacesToMove = null,
                            NodeParameter<int> movesLeft = null) {
     _Actor = actor;
     _Target = target;
@@ -34,7 +34,7 @@ public class AvoidPlayerAction : ActionTask {
   }
 
   private IEnumerator PerformMove() {
-    var movesLeft = _SpacesToMove;
+    var movesLeft = _SpacesToMove == null ? 1 : _SpacesToMove.Value;
 
     var tiles = new System.Collections.Generic.List<TileBase>();
 

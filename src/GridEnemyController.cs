@@ -287,7 +287,7 @@ public abstract class GridEnemyController : GridActorController
 	{
 		return new Sequencer(
 			new PerformAction(() => UpdateFearStatusParameter()),
-			new AvoidPlayerAction(this, FearSource, Speed.Value)
+			new AvoidPlayerAction(this, FearSource, Speed)
 		);
 	}
 

@@ -85,7 +85,7 @@ public class LuminaterEnemy : GridEnemyController
             endOnFailure = false,
             children = new List<Task>()
             {
-                new AvoidPlayerAction(this, WorldBlackBoard.PlayerTile, Speed.Value),
+                new AvoidPlayerAction(this, WorldBlackBoard.PlayerTile, Speed),
                 new PerformAction(() => _StateCtrl.ChangeState(State.Idle))
             }
         };

@@ -135,6 +135,25 @@ public class EnemyTests
         var arc = UnityEngine.Object.FindObjectsOfType<ArcTargets>().Single(a => a.Source == mirror._ProtectAbility.OriginTransform);
         Assert.NotNull(arc.Target.GetComponent<ProtectAllyTargetActorStatus>());
     }
+
+    [Fact]
+    public void AFearedEnemyOfSpeedTwoFleesTwoTilesOnAFearedTurnAfterTheFirst()
+    {
+        var scene = BootWithoutEnemies();
+        var floor = Singleton<FloorController>.Instance.CurrentFloor;
+        // At row 1, column 3 the tile farthest from the player's start is held by the floor's Debris,
+        // so the Fear enemy's first feared turn leaves it in place.
+        var start = floor.Tiles.Single(t => t.Row == 1 && t.Column == 3);
+        var enemy = ActorFactory.SpawnActor(scene.Data.EnemyTypes[EnemyType.Fear], start);
+        Engine.Run(0.5f);
+        ActorStatusFactory.ApplyStatus<FearActorStatus>(enemy, GameInfo.Player, Scripts.Model.StatusDurationType.Turns, 3);
+        Scene.Press(KeyCode.A, 1.5f);
+        Assert.Same(start, enemy.DominateSpace);
+
+        // The player has slid to the corner; on the next turn the enemy flees it by its speed of two.
+        Scene.Press(KeyCode.Q, 1.5f);
+        Assert.Equal(2, Distance(start, enemy.DominateSpace));
+    }
 }
 
 public class BehaviorTaskTests
