@@ -153,6 +153,8 @@ public class KeyboardRemapModule : Module, IBlocksNavigationModule
             }
             keysUnbound = CheckForOverridingOtherKeys(keyEvent.keyCode);
             _PendingRemap = null;
+            // With nothing pending, KeyCode.None matches a direction that an earlier binding left unbound.
+            keysUnbound = keysUnbound || CheckForOverridingOtherKeys(KeyCode.None);
             if (!keysUnbound)
             {
                 InputRemapController.Instance.SaveBindings();

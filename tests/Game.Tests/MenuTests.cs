@@ -1,4 +1,6 @@
 using System.Linq;
+using _DataPersistance;
+using _DataPersistance.Plunge;
 using InControl;
 using input.remapping;
 using UnityEngine;
@@ -153,6 +155,30 @@ public class MenuTests
         Submit(remap.DefaultsButton);
         Assert.Equal(KeyCode.Q, InputRemapController.Instance.UpLeft.KeyCode);
         Assert.Equal(KeyCode.E, InputRemapController.Instance.UpRight.KeyCode);
+    }
+
+    [Fact]
+    public void AMoveKeyLeftUnboundByAClashHoldsTheControlsMenuAndIsNotSavedUntilItIsBoundAgain()
+    {
+        Scene.BootToPlaying();
+        var remap = OpenRemapping();
+
+        // Up-left takes up-right's E, then down-right takes the free F: up-right is still unbound.
+        Submit(remap.UpLeftButton);
+        Scene.Press(KeyCode.E, 0.5f);
+        Submit(remap.DownRightButton);
+        Scene.Press(KeyCode.F, 0.5f);
+        Assert.Equal(KeyCode.None, InputRemapController.Instance.UpRight.KeyCode);
+        Assert.DoesNotContain(ProgressionController.Instance.GetStats<InputRemappingStat>(), s => s.KeyCode == KeyCode.None);
+        Scene.Press(KeyCode.Escape, 0.5f);
+        Assert.True(Settings.ControlsSubMenu.gameObject.activeInHierarchy);
+
+        // Binding up-right to a free key saves it and lets Cancel leave.
+        Submit(remap.UpRightButton);
+        Scene.Press(KeyCode.R, 0.5f);
+        Assert.Equal(KeyCode.R, ProgressionController.Instance.GetStat<InputRemappingStat>(s => s.InputType == InputType.move_key_UpRight).KeyCode);
+        Scene.Press(KeyCode.Escape, 0.5f);
+        Assert.False(Settings.ControlsSubMenu.gameObject.activeInHierarchy);
     }
 
     [Fact]
