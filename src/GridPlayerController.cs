@@ -129,7 +129,7 @@ public class GridPlayerController : GridActorController
                 return Properties.FearTileTimeScale;
             }
 
-            if (ActorStatusFactory.HasActorStatus<FearActorStatus>(this))
+            if (ActorStatusFactory.HasActorStatus<SpeedPotionStatus>(this))
             {
                 return Properties.SpeedPotionTileTimeScale;
             }

@@ -136,4 +136,31 @@ public class PotionTests
         Scene.Press(move.key, 3f);
         Assert.Same(exit, player.DominateSpace);
     }
+
+    [Fact]
+    public void UnderTheSpeedPotionASlideRunsAtThePotionsOwnSlowerTileTimeScale()
+    {
+        // On the same floor, the game time from the key to the end of the first slide: plain, then
+        // after drinking the speed potion, whose tile time scale is 2 against the usual 10.
+        var took = new float[2];
+        foreach (var speed in new[] { false, true })
+        {
+            Scene.BootToPlaying();
+            var player = GameInfo.Player;
+            var start = (TileBase)player.DominateSpace;
+            if (speed)
+            {
+                Singleton<PotionStore>.Instance.GivePotion(PotionType.Speed.GetAsset());
+                Scene.Press(KeyCode.Space);
+                Assert.True(player.HasActorStatus<SpeedPotionStatus>());
+            }
+            var move = Scene.Moves.First(m => start.GetTileInLane(m.direction) != null && start.GetTileInLane(m.direction).CanMoveInto(m.direction, false));
+
+            var began = Time.time;
+            Engine.PressKeys(move.key);
+            Assert.True(Scene.RunUntil(() => player.DominateSpace != start && player.CanMove(), 3f));
+            took[speed ? 1 : 0] = Time.time - began;
+        }
+        Assert.InRange(took[1], 2 * took[0], 1f);
+    }
 }
