@@ -25,7 +25,7 @@ public class BurningTileStatus : TileStatus {
 			
 			if(actor.OccupiedSpaces.Contains(Tile) && !ShouldIgnoreEffect(actor)){
 
-		    	StartCoroutine(Tile.ApplyDamage(DamagePerTurn, gameObject, Direction.None, DamageType.Burn));
+		    	StartCoroutine(actor.ApplyDamage(DamagePerTurn, gameObject, Direction.None, DamageType.Burn));
 		    	
 			}
 

@@ -20,7 +20,7 @@ public class PoisonGasTileStatus : TileStatus {
 		foreach(IGridActor actor in new System.Collections.Generic.List<IGridActor>(Tile.OccupiedActors)){
 			if(ShouldIgnoreEffect(actor))
 				continue;
-			StartCoroutine(Tile.ApplyDamage(DamagePerTurn, gameObject, Direction.None, DamageType.Poison));
+			StartCoroutine(actor.ApplyDamage(DamagePerTurn, gameObject, Direction.None, DamageType.Poison));
 		}
 	}
 

@@ -163,4 +163,25 @@ public class PotionTests
         }
         Assert.InRange(took[1], 2 * took[0], 1f);
     }
+
+    [Fact]
+    public void PoisonGasHurtsAnEnemyThatSharesItsTileWithAPickupOnlyOnce()
+    {
+        var scene = Scene.BootToPlaying();
+        var start = (TileBase)GameInfo.Player.DominateSpace;
+        var tile = start.GetTileInLane(Scene.Moves.First(m => start.GetTileInLane(m.direction) is TileBase t && t.CanMoveInto(m.direction, false)).direction);
+        // An Impaler (2 health) beside the drinker, on a cheat-death pickup, which enemies leave lying.
+        var impaler = ActorFactory.SpawnActor(scene.Data.EnemyTypes[EnemyType.Impaler], tile);
+        var factory = Singleton<ActorFactory>.Instance;
+        factory.StartCoroutine(factory.SpawnPickup(PickupItemType.CheatDeath, tile, tile.StandPosition));
+        Engine.Run(1f);
+        Assert.Contains(tile.OccupiedActors, a => a is CheatDeathPickup);
+        var health = impaler.HealthCtrl.HealthPoints;
+
+        Singleton<PotionStore>.Instance.GivePotion(PotionType.Poison.GetAsset());
+        Scene.Press(KeyCode.Space);
+
+        Assert.True(tile.HasTileStatus<PoisonGasTileStatus>());
+        Assert.Equal(1, health.value);
+    }
 }
