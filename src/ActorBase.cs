@@ -663,10 +663,10 @@ public abstract class ActorBase : MonoBehaviour, IGridActor, IInventoryHolder
     {
         Leave(DominateSpace, true);
         Enter(to, true);
-        _SnapToTile = true;
+        _SnapToTile = false;
         yield return transform.DOMove(to.StandPosition, slideDuration).WaitForCompletion();
         yield return to.PushOccupiedAway(gameObject,1);
-        _SnapToTile = false;
+        _SnapToTile = true;
 
     }
 

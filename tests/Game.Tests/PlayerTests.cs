@@ -135,6 +135,25 @@ public class PlayerTests
     static BootScene _scene;
 
     [Fact]
+    public void AShieldSlidBackByABlowOnItsShieldBouncesWithItsNewTileWhenAHitOnThePlayerShakesTheFloor()
+    {
+        BootToEmptyFloor();
+        var (key, direction) = Scene.Moves.First(m => PlayerTile.GetTileInLane(m.direction) is TileBase t && t.CanMoveInto(m.direction, false)
+            && t.GetTileInLane(m.direction) is TileBase behind && behind.CanMoveInto(m.direction, false));
+        var tile = PlayerTile.GetTileInLane(direction);
+        var shield = ActorFactory.SpawnActor(_scene.Data.EnemyTypes[EnemyType.Shield], tile);
+        shield.FacingDirection = direction.Back();
+        Engine.Run(0.5f);
+        Scene.Press(key);
+        Assert.Equal(tile.GetTileInLane(direction), shield.DominateSpace);
+
+        // The hit's shockwave bounces the tiles around the player down and back; the Shield rides its tile.
+        var restY = shield.transform.position.y;
+        GameInfo.StartChildCoroutine(Player.ApplyDamage(1, null));
+        Assert.True(Scene.RunUntil(() => shield.transform.position.y < restY - 0.5f, 3f), $"the Shield stayed at y {shield.transform.position.y}");
+    }
+
+    [Fact]
     public void AKilledEnemyDropsTheItemItCarries()
     {
         BootToEmptyFloor();
