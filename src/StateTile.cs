@@ -8,6 +8,11 @@ public class StateTile : TileBase
     
     public  EventVariable<TileState> State =  new EventVariable<TileState>(TileState.enabled);
 
+    private void Awake()
+    {
+        State.OnVariableChanged += OnTileStateChanged;
+    }
+
     private void OnTileStateChanged(TileState newStateValue)
     {
             switch (newStateValue)
